@@ -1074,9 +1074,9 @@ namespace AuxControls
         protected void drawAxesToGraphics(Graphics gr)
         {
             // Tick sizes are in logical units converted for the current display scaling.
-            int smallLength1 = LogicalToDeviceUnits(2);
-            int ttextOff = LogicalToDeviceUnits(3);
-            int stickLength = LogicalToDeviceUnits(4);
+            int smallLength1 = this.LogicalToDeviceUnits(2);
+            int ttextOff = this.LogicalToDeviceUnits(3);
+            int stickLength = this.LogicalToDeviceUnits(4);
 
 
             // simple rectangle around plot

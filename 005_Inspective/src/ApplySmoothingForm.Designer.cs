@@ -212,7 +212,7 @@ namespace Inspective
       Controls.Add(label1);
       FormBorderStyle = FormBorderStyle.FixedDialog;
       MaximizeBox = false;
-      MdiChildrenMinimizedAnchorBottom = false;
+      this.MdiChildrenMinimizedAnchorBottom = false;
       MinimizeBox = false;
       Name = "ApplySmoothingForm";
       ShowIcon = false;

@@ -40,8 +40,8 @@ namespace Inspective
             status2label.Text = "";
             status3label.Text = "";
             // These two are placed again in scaled device units after InitializeComponent.
-            label1.Location = new Point(LogicalToDeviceUnits(6), LogicalToDeviceUnits(204));
-            calibratedUnitTextBox.Location = new Point(LogicalToDeviceUnits(96), LogicalToDeviceUnits(201));
+            label1.Location = new Point(this.LogicalToDeviceUnits(6), this.LogicalToDeviceUnits(204));
+            calibratedUnitTextBox.Location = new Point(this.LogicalToDeviceUnits(96), this.LogicalToDeviceUnits(201));
         }
 
         public Spectrum SelectedSpectrum
@@ -76,7 +76,7 @@ namespace Inspective
             diagram1.MaxY = (float)measuredSpectrum.Maximum * 1.05f;
             diagram1.Layers.Clear();
             diagram1.Layers.Add(new Diagram.DoublePrecDataLayer(measuredSpectrum.Wavelengths.Lambdas,  measuredSpectrum.Values,
-                measuredSpectrum.Color, Diagram.CurveStyle.Line));
+                measuredSpectrum.Color, Diagram.CurveStyle.Lines));
 
             // Stop at the first failed check so the Load button stays disabled and no reference
             // can be loaded.
@@ -112,20 +112,20 @@ namespace Inspective
         /// <summary>Load previously stored sensitivity correction spectrum</summary>
         private void LoadPreviousSensitivityCalibration()
         {
-            SpectrumData spectrumData = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCorr);
+            SpectrumData spectrumData = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal);
             if (spectrumData != null)
             {
                 // If the stored curve has SensitivityCorrection among these four flags but none of
                 // the other three, set the other three as well. Only that exact combination is
                 // changed; any other is kept as read.
-                if ((spectrumData.AppliedProcessing & (SpectrumData.ProcessingValues.DarkCorrection |
-                    SpectrumData.ProcessingValues.RemovePersistency | SpectrumData.ProcessingValues.Linearize
-                    | SpectrumData.ProcessingValues.SensitivityCorrection)) ==
-                    SpectrumData.ProcessingValues.SensitivityCorrection)
+                if (((Spectrum.ProcessingValues)spectrumData.AppliedProcessing & (Spectrum.ProcessingValues.DarkCorrection |
+                    Spectrum.ProcessingValues.RemovePersistency | Spectrum.ProcessingValues.Linearize
+                    | Spectrum.ProcessingValues.SensitivityCorrection)) ==
+                    Spectrum.ProcessingValues.SensitivityCorrection)
                 {
-                    spectrumData.AppliedProcessing |= (SpectrumData.ProcessingValues.DarkCorrection |
-                        SpectrumData.ProcessingValues.RemovePersistency | SpectrumData.ProcessingValues.Linearize
-                        | SpectrumData.ProcessingValues.SensitivityCorrection);
+                    spectrumData.AppliedProcessing |= (SpectrumData.ProcessingValues)(Spectrum.ProcessingValues.DarkCorrection |
+                        Spectrum.ProcessingValues.RemovePersistency | Spectrum.ProcessingValues.Linearize
+                        | Spectrum.ProcessingValues.SensitivityCorrection);
                 }
                 previousSensCal = AcquisitionTools.ConvertSpectrumFromDevice(spectrumData, spectrumData.Name, Color.LightGreen, deviceWavelength);
                 previousSensCal.CalculateSpectrumValues();
@@ -139,7 +139,7 @@ namespace Inspective
 
                 diagram3.Layers.Clear();
                 diagram3.Layers.Add(new Diagram.DoublePrecDataLayer(previousSensCal.Wavelengths.Lambdas,
-                    previousSensCal.Values, Color.LightGreen, Diagram.CurveStyle.Line));
+                    previousSensCal.Values, Color.LightGreen, Diagram.CurveStyle.Lines));
                 diagram3.Layers.Add(new Diagram.WindowLabelLayer("previous", ContentAlignment.TopLeft, 0, Color.LightGreen));
             }
         }
@@ -184,7 +184,7 @@ namespace Inspective
                         diagram2.MaxY = (float)referenceSpectrum.Maximum * 1.05f;
                         diagram2.Layers.Clear();
                         diagram2.Layers.Add(new Diagram.DoublePrecDataLayer(referenceSpectrum.Wavelengths.Lambdas,
-                            referenceSpectrum.Values, referenceSpectrum.Color, Diagram.CurveStyle.Line));
+                            referenceSpectrum.Values, referenceSpectrum.Color, Diagram.CurveStyle.Lines));
 
                         status2pictureBox.Image = Icons.Icons.GetIcon(okIcon, iconSize);
                         status2label.Text = "Reference spectrum loaded.";
@@ -272,10 +272,10 @@ namespace Inspective
             for (int i = 0; i < newSensCal.Length; i++) newSensCal.Values[i] = newSensCal.Values[i] / referenceSpectrum.Values[i];
             // Clear the four processing flags and then set all of them, so the stored curve is
             // always marked with exactly this set, whatever the measured spectrum carried.
-            newSensCal.AppliedProcessing &= ~(Spectrum.ProcessingValues.DarkCorrection |
+            newSensCal.AppliedProcessing &= ~(int)(Spectrum.ProcessingValues.DarkCorrection |
                 Spectrum.ProcessingValues.RemovePersistency | Spectrum.ProcessingValues.Linearize
                 | Spectrum.ProcessingValues.SensitivityCorrection);
-            newSensCal.AppliedProcessing |= (Spectrum.ProcessingValues.DarkCorrection |
+            newSensCal.AppliedProcessing |= (int)(Spectrum.ProcessingValues.DarkCorrection |
                 Spectrum.ProcessingValues.RemovePersistency | Spectrum.ProcessingValues.Linearize
                 | Spectrum.ProcessingValues.SensitivityCorrection);
             newSensCal.CalculateSpectrumValues();
@@ -286,7 +286,7 @@ namespace Inspective
             if (diagram3.MaxY > 3f * (float)newSensCal.Maximum) diagram3.MaxY = 3f * (float)newSensCal.Maximum;
 
             diagram3.Layers.Add(new Diagram.DoublePrecDataLayer(newSensCal.Wavelengths.Lambdas,
-                newSensCal.Values, Color.Green, Diagram.CurveStyle.Line));
+                newSensCal.Values, Color.Green, Diagram.CurveStyle.Lines));
             diagram3.Layers.Add(new Diagram.WindowLabelLayer("new", ContentAlignment.TopLeft, 1, Color.Green));
         }
 
@@ -321,7 +321,7 @@ namespace Inspective
             int textLen = 22 - spectrumData.IntensityUnit.Length;
             if (textLen < 0) textLen = 0;
             if (spectrumData.Name.Length > textLen) spectrumData.Name = spectrumData.Name.Substring(0, textLen);
-            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCorr, spectrumData, -1);
+            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal, spectrumData, -1);
         }
 
         /// <summary>

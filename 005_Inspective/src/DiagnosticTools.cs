@@ -71,13 +71,13 @@ namespace Inspective
                     if (spectr is IGalsafenLinkProtocol)
                         {
                         res.AppendLine("PARAMETERS:");
-                        GalsafenLinkDeviceSettings zset = new(spectr as IGalsafenLinkProtocol, DeviceSettingsType.CurrentParameters);
+                        GalsafenLinkDeviceSettings zset = new(spectr as IGalsafenLinkProtocol, DeviceSettingsType.Parameters);
                         zset.Read();
                         for (int i = 0; i < zset.Length; i++)
                             res.AppendLine(zset[i].Name + ": " + zset[i].Value + " " + zset[i].Unit);
                         res.AppendLine();
                         res.AppendLine("DEVICE PROPERTIES:");
-                        zset = new(spectr as IGalsafenLinkProtocol, DeviceSettingsType.Properties);
+                        zset = new(spectr as IGalsafenLinkProtocol, DeviceSettingsType.DeviceProperties);
                         zset.Read();
                         for (int i = 0; i < zset.Length; i++)
                             res.AppendLine(zset[i].Name + ": " + zset[i].Value + " " + zset[i].Unit);

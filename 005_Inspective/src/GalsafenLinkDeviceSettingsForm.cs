@@ -90,10 +90,10 @@ namespace Inspective
 			// only its own kind of entry.
 			this.devSettingsParam = new DeviceClasses.GalsafenLinkDeviceSettings(
 				Device as DeviceClasses.IGalsafenLinkProtocol,
-				DeviceClasses.DeviceSettingsType.Parameter);
+				DeviceClasses.DeviceSettingsType.Parameters);
 			this.devSettingsDevProp = new DeviceClasses.GalsafenLinkDeviceSettings(
 				Device as DeviceClasses.IGalsafenLinkProtocol,
-				DeviceClasses.DeviceSettingsType.DeviceProperty);
+				DeviceClasses.DeviceSettingsType.DeviceProperties);
 			this.devSettingsMeasVal = new DeviceClasses.GalsafenLinkDeviceSettings(
 				Device as DeviceClasses.IGalsafenLinkProtocol,
 				DeviceClasses.DeviceSettingsType.MeasuredValues);

@@ -250,16 +250,16 @@ namespace Inspective
 			Cursor.Current = Cursors.WaitCursor;
 			try
 			{
-				GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-				if (sender == readOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-               	else if (sender == readOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecHighGain;
-               	else if (sender == readFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDarkSpec;
+				GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+				if (sender == readOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+               	else if (sender == readOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_HighGain;
+               	else if (sender == readFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark;
                	else if (sender == readFactorySensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal;
 				else if (sender == readDarkSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum;
-				else if (sender == readSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensCal;
+				else if (sender == readSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal;
 				else if (sender == ReadRefSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.RefSpectrum;
-				else if (sender == readReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflecStandard;
-				else if (sender == readEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum;
+				else if (sender == readReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflectionStandard;
+				else if (sender == readEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0;
 
 				SpectrumData specData = (spectr as GalsafenLinkSpectrometer).ReadCalibrSpectrum(calibrSpec);
 				if (specData == null)
@@ -273,14 +273,14 @@ namespace Inspective
 				{
 					specData.Name = (sender as System.Windows.Forms.ToolStripMenuItem).Text;
 				}
-				if ((calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.SensCal) || (calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal))
+				if ((calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal) || (calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal))
 				{
-					// The mask keeps only the repeated-measurement bits. If they equal the
-					// single-measurement value, all of those bits are set, so sensitivity
-					// calibrations read back are flagged with the mask value.
-					if (((specData.AppliedProcessing & SpectrumData.ProcessingValues.RepeatedMeasurements15) == SpectrumData.ProcessingValues.RepeatedMeasurements1))
+					// The mask keeps only the intensity unit bits. If they hold counts/ms, as written
+					// below, all of those bits are set, so sensitivity calibrations read back are
+					// flagged with the sensitivity calibration unit.
+					if (((specData.AppliedProcessing & SpectrumData.ProcessingValues.IntensityUnit_Mask) == SpectrumData.ProcessingValues.IntensityUnit_CountsPerMs))
 					{
-						specData.AppliedProcessing |= SpectrumData.ProcessingValues.RepeatedMeasurements15;
+						specData.AppliedProcessing |= SpectrumData.ProcessingValues.IntensityUnit_SensitivityCalibration;
 					}
 				}
 
@@ -356,16 +356,16 @@ namespace Inspective
 			Cursor.Current = Cursors.WaitCursor;
 			try
 			{
-				GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-				if (sender == writeOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-               	else if (sender == writeOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecHighGain;
-               	else if (sender == writeFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDarkSpec;
+				GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+				if (sender == writeOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+               	else if (sender == writeOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_HighGain;
+               	else if (sender == writeFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark;
                	else if (sender == writeFactorySensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal;
 				else if (sender == writeDarkSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum;
-				else if (sender == writeSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensCal;
+				else if (sender == writeSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal;
 				else if (sender == writeRefSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.RefSpectrum;
-				else if (sender == writeReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflecStandard;
-				else if (sender == writeEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum;
+				else if (sender == writeReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflectionStandard;
+				else if (sender == writeEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0;
 				
 				// This relies on the declaration order of CalibrSpectra. Every member declared up
 				// to and including FactorySensCal requires the passcode prompt. Reordering the
@@ -384,7 +384,7 @@ namespace Inspective
 				}
 
 				Spectrum spectrum = spectraSet[spectraSet.SelectedIndex];
-				if (calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.ReflecStandard)
+				if (calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.ReflectionStandard)
 				{
 					// This compares references, not contents. Any spectrum whose grid is not the
 					// device's own object is cloned and interpolated from the set's grid onto the
@@ -421,7 +421,7 @@ namespace Inspective
 				}
 				SpectrumData specData = AcquisitionTools.ConvertSpectrumToDevice(spectrum);
 				
-				if ((calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.SensCal) ||
+				if ((calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal) ||
 					(calibrSpec == GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal))
 				{
 					// A name such as "SensUnit=W/m²" moves its suffix into the unit, here "W/m²",
@@ -434,11 +434,8 @@ namespace Inspective
 					// Any processing flags already on a sensitivity calibration are overwritten
 					// with this fixed set.
 					specData.AppliedProcessing =
-						SpectrumData.ProcessingValues.FactoryCal |
-						SpectrumData.ProcessingValues.DarkCorrected |
-						SpectrumData.ProcessingValues.FluorescCorrected |
-						SpectrumData.ProcessingValues.Scaled |
-						SpectrumData.ProcessingValues.RepeatedMeasurements1;
+						SpectrumData.ProcessingValues.DarkSpectrum_Subtracted |
+						SpectrumData.ProcessingValues.IntensityUnit_CountsPerMs;
 				}
 				specData.Sample = "";
                 // 22 is the maximum length for Name + IntensityUnit, so assure that NameLength >= 0.
@@ -471,11 +468,11 @@ namespace Inspective
             try
             {
             	// If the sender is neither restore item, OffsetSpecLowGain is passed unchanged.
-            	GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
+            	GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
             	// Each restore item maps to the user-level slot, DarkSpectrum or SensCal, rather
             	// than to the factory slot.
             	if (sender == restoreFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum;
-               		else if (sender == restoreFactorySensCalMainManu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensCal;
+               		else if (sender == restoreFactorySensCalMainManu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal;
                 (spectr as GalsafenLinkSpectrometer).RestoreFactoryCalibration(calibrSpec);
                 
                 MessageBox.Show("The factory calibration for the " + (sender as System.Windows.Forms.ToolStripMenuItem).Text + " was restored.", "Restore Factory Calibration", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -498,16 +495,16 @@ namespace Inspective
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-            	GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-            	if (sender == deleteOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecLowGain;
-               		else if (sender == deleteOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpecHighGain;
-               		else if (sender == deleteFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDarkSpec;
+            	GalsafenLinkSpectrometer.CalibrSpectra calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+            	if (sender == deleteOffsetSpecLowGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_LowGain;
+               		else if (sender == deleteOffsetSpecHighGainMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.OffsetSpectrum_HighGain;
+               		else if (sender == deleteFactoryDarkSpecMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark;
                		else if (sender == deleteFactorySensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal;
 				else if (sender == deleteDarkSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum;
-				else if (sender == deleteSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensCal;
+				else if (sender == deleteSensCalMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal;
 				else if (sender == deleteRefSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.RefSpectrum;
-				else if (sender == deleteReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflecStandard;
-				else if (sender == deleteEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum;
+				else if (sender == deleteReflecStandardMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.ReflectionStandard;
+				else if (sender == deleteEvalSpectrumMainMenu) calibrSpec = GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0;
 				
 				bool needsAuthentication = calibrSpec <= GalsafenLinkSpectrometer.CalibrSpectra.FactorySensCal;
 				int authentication = -1;

@@ -1,19 +1,11 @@
-using Inspective.DialogForms;
-using Inspective.Devices;
-using Inspective.Devices.Settings;
-using Inspective.SpectralAcquisition;
-using Inspective.Spectra;
 using Inspective.UserControls;
-using Inspective.Utilities;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Icons = Inspective.Iconlibrary.Icons;
 using System.Linq;
-using Inspective.SpectrumFittingAndScaling;
 
 namespace Inspective {
     /// <summary>
@@ -1363,7 +1355,7 @@ namespace Inspective {
             this.spectrumDiagram1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.spectrumDiagram1.Location = new System.Drawing.Point(0, 78);
             this.spectrumDiagram1.Name = "spectrumDiagram1";
-            this.spectrumDiagram1.SelectedTool = Inspective.SpectrumDiagramTool.CrossHairs;
+            this.spectrumDiagram1.SelectedTool = 1;
             this.spectrumDiagram1.ShowGrid = false;
             this.spectrumDiagram1.ShowReferenceLines = true;
             this.spectrumDiagram1.Size = new System.Drawing.Size(815, 461);

@@ -223,7 +223,7 @@ namespace Inspective
 
 		public MainForm()
 		{
-			AuxClasses.DpiConverter.DeviceDpi = DeviceDpi;
+			AuxClasses.DpiConverter.DeviceDpi = this.DeviceDpi;
 
 			InitializeComponent();
 
@@ -253,7 +253,7 @@ namespace Inspective
 			deviceSettingsMainMenu.Image = Icons.Icons.GetIcon("DeviceSettings.png", menuIconSize);
 			testWatchdogMainMenu.Image = Icons.Icons.GetIcon("TestWatchdog.png", menuIconSize);
 
-			toolbarIconSize = LogicalToDeviceUnits(16);
+			toolbarIconSize = this.LogicalToDeviceUnits(16);
 			openToolStripButton.Image = Icons.Icons.GetIcon("document-open.png", toolbarIconSize);
 			saveToolStripButton.Image = Icons.Icons.GetIcon("document-save.png", toolbarIconSize);
 			saveAsToolStripButton.Image = Icons.Icons.GetIcon("document-save-as.png", toolbarIconSize);
@@ -281,13 +281,13 @@ namespace Inspective
 				if (showAllToolStripButton.Image is Bitmap bi)
 				{
 					Bitmap o = showAllToolStripButton.Image as Bitmap;
-					ScaleBitmapLogicalToDevice(ref o);
+					this.ScaleBitmapLogicalToDevice(ref o);
 					showAllToolStripButton.Image = o;
 				}
 				if (hideAllToolStripButton.Image is Bitmap b)
 				{
 					Bitmap o = hideAllToolStripButton.Image as Bitmap;
-					ScaleBitmapLogicalToDevice(ref o);
+					this.ScaleBitmapLogicalToDevice(ref o);
 					hideAllToolStripButton.Image = o;
 				}
 			}
@@ -328,9 +328,9 @@ namespace Inspective
 				if (WindowState == FormWindowState.Minimized)
 					WindowState = FormWindowState.Normal;
 				Location = Settings.Default.WindowLocation;
-				Size = LogicalToDeviceUnits(Settings.Default.WindowSize);
-				splitContainer1.SplitterDistance = LogicalToDeviceUnits(Settings.Default.WindowVerticalSplitterPos);
-				splitContainer2.SplitterDistance = LogicalToDeviceUnits(Settings.Default.WindowHorizontalSplitterPos);
+				Size = this.LogicalToDeviceUnits(Settings.Default.WindowSize);
+				splitContainer1.SplitterDistance = this.LogicalToDeviceUnits(Settings.Default.WindowVerticalSplitterPos);
+				splitContainer2.SplitterDistance = this.LogicalToDeviceUnits(Settings.Default.WindowHorizontalSplitterPos);
 			}
 
 			spectrumDiagram1.SpectraSet = spectraSet;

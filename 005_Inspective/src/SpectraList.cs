@@ -206,8 +206,8 @@ namespace Inspective
 			var s = e.Item.Text;
 			if (s == "current spectrum")
 				f = new Font(f, FontStyle.Italic);
-			e.Graphics.DrawString(s, f, new SolidBrush(e.Item.ForeColor), e.Bounds.X + LogicalToDeviceUnits(20), e.Bounds.Y + LogicalToDeviceUnits(1));
-			var bp = new Point(e.Bounds.X + LogicalToDeviceUnits(3), e.Bounds.Y + LogicalToDeviceUnits(3));
+			e.Graphics.DrawString(s, f, new SolidBrush(e.Item.ForeColor), e.Bounds.X + this.LogicalToDeviceUnits(20), e.Bounds.Y + this.LogicalToDeviceUnits(1));
+			var bp = new Point(e.Bounds.X + this.LogicalToDeviceUnits(3), e.Bounds.Y + this.LogicalToDeviceUnits(3));
 			CheckBoxRenderer.DrawCheckBox(e.Graphics, bp, e.Item.Checked ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
 		}
 

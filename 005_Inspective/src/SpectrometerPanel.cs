@@ -33,10 +33,10 @@ namespace Inspective
         private SpectraSet spectraSet;
 
         /// <summary>
-        /// This starts as ProtocolError and not Idle, so that the first real status always counts
+        /// This starts as NotConnected and not Idle, so that the first real status always counts
         /// as a change and refreshes the buttons.
         /// </summary>
-        private SpectrStatus lastStatus = SpectrStatus.ProtocolError;
+        private SpectrStatus lastStatus = SpectrStatus.NotConnected;
         /// <summary>
         /// This array is indexed by (int)SpectrStatus in statusChanged. It has to keep one entry
         /// for every enum value in enum order, including the "?" placeholders. The last entry, an
@@ -124,30 +124,30 @@ namespace Inspective
 
             // Bitmaps from the designer are drawn at 96 DPI. On other DPI settings they are
             // rescaled, otherwise the icons on the run and stop buttons would be too small.
-            if (DeviceDpi != 96)
+            if (this.DeviceDpi != 96)
             {
                 if (runOnceButton.Image is Bitmap)
                 {
                     Bitmap img = runOnceButton.Image as Bitmap;
-                    ScaleBitmapLogicalToDevice(ref img);
+                    this.ScaleBitmapLogicalToDevice(ref img);
                     runOnceButton.Image = img;
                 }
                 if (runContinuouslyButton.Image is Bitmap)
                 {
                     Bitmap img = runContinuouslyButton.Image as Bitmap;
-                    ScaleBitmapLogicalToDevice(ref img);
+                    this.ScaleBitmapLogicalToDevice(ref img);
                     runContinuouslyButton.Image = img;
                 }
                 if (stopButton.Image is Bitmap)
                 {
                     Bitmap img = stopButton.Image as Bitmap;
-                    ScaleBitmapLogicalToDevice(ref img);
+                    this.ScaleBitmapLogicalToDevice(ref img);
                     stopButton.Image = img;
                 }
             }
             // This is the size of icons loaded at run time for the collapse and connect buttons:
             // 16 logical pixels, which is 24 device pixels at 144 DPI.
-            buttonIconSize = LogicalToDeviceUnits(16);
+            buttonIconSize = this.LogicalToDeviceUnits(16);
 
             // The designer height (230) is used as the full height, and 78 as the collapsed
             // height. Both are in logical units and are scaled by LogicalToDeviceUnits when
@@ -181,7 +181,7 @@ namespace Inspective
 
                 // Both heights are stored in logical units and converted to the current DPI each
                 // time the property is set.
-                Height = LogicalToDeviceUnits(collapsed ? collapsedHeight_logicalUnits : fullHeight_logicalUnits);
+                Height = this.LogicalToDeviceUnits(collapsed ? collapsedHeight_logicalUnits : fullHeight_logicalUnits);
                 if (collapsed)
                 {
                     collapseButton.Image = Icons.Icons.GetIcon("ExpandDownGroup.png", buttonIconSize);
@@ -293,7 +293,7 @@ namespace Inspective
         {
             get
             {
-                return lastStatus == SpectrStatus.ExposureInProgress || lastStatus == SpectrStatus.WaitingForTrigger || lastStatus == SpectrStatus.WaitingForTemperature;
+                return lastStatus == SpectrStatus.TakingSpectrum || lastStatus == SpectrStatus.WaitingForTrigger || lastStatus == SpectrStatus.WaitingForTemperature;
             }
         }
 
@@ -555,10 +555,10 @@ namespace Inspective
                         // the reverse mapping in intensityUnitComboBox_SelectionChangeCommitted.
                         switch ((spectr as ICalibrationSpectra).IntensityUnit)
                         {
-                            case SpectrIntensityUnits.Raw:
+                            case SpectrIntensityUnits.Counts:
                                 intensityUnitComboBox.SelectedIndex = 0;
                                 break;
-                            case SpectrIntensityUnits.RawPerMillisecond:
+                            case SpectrIntensityUnits.CountsPerMs:
                                 intensityUnitComboBox.SelectedIndex = 1;
                                 break;
                             case SpectrIntensityUnits.Transmittance:
@@ -570,7 +570,7 @@ namespace Inspective
                             case SpectrIntensityUnits.Absorbance:
                                 intensityUnitComboBox.SelectedIndex = 4;
                                 break;
-                            case SpectrIntensityUnits.Emission:
+                            case SpectrIntensityUnits.Calibrated:
                                 intensityUnitComboBox.SelectedIndex = 5;
                                 break;
                             default:
@@ -643,7 +643,7 @@ namespace Inspective
                 sensorGainPanel.Visible = false;
                 lowGainRadioButton.Checked = true;
 
-                statusChanged(SpectrStatus.ProtocolError);
+                statusChanged(SpectrStatus.NotConnected);
                 
             }
 
@@ -652,10 +652,10 @@ namespace Inspective
             {
                 switch ((spectr as GalsafenLinkSpectrometer).TriggerMode)
                 {
-                    case GalsafenLinkSpectrometer.TriggerModes.FreeRun_OnEndOfIntegration:
+                    case GalsafenLinkSpectrometer.TriggerModes.FreeRunningTriggerEnd:
                         triggerModeLabel.Text = "Free-running (trigger on end of exposure)";
                         break;
-                    case GalsafenLinkSpectrometer.TriggerModes.FreeRun_LatencyTriggerEnabled:
+                    case GalsafenLinkSpectrometer.TriggerModes.FreeRunningTriggerStart:
                         triggerModeLabel.Text = "Free-running (trigger on start of exposure)";
                         break;
                     default:
@@ -1142,7 +1142,7 @@ namespace Inspective
                         spectr.StartExposure(1);
                         Status = spectr.GetStatus(out numUnreadSpectra);
                         if (numUnreadSpectra > 0)
-                            Status = SpectrStatus.ExposureInProgress;
+                            Status = SpectrStatus.TakingSpectrum;
                     } else
                     {
                         parameterSweepForm.SweepStopped(true);
@@ -1162,9 +1162,9 @@ namespace Inspective
                 MessageBox.Show(ex.Message, "Cannot read spectrum from device", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // When an error occurs with a device connected, the exposure is cancelled and the
                 // status is set to Idle so the run buttons become usable again. Without a device,
-                // the status cannot be read and ProtocolError is used instead.
+                // the status cannot be read and NotConnected is used instead.
                 if (spectr == null)
-                    Status = SpectrStatus.ProtocolError;  // (without device, we cannot get the status...)
+                    Status = SpectrStatus.NotConnected;  // (without device, we cannot get the status...)
                 else
                 {
                     spectr.CancelExposure();
@@ -1342,10 +1342,10 @@ namespace Inspective
                     switch (intensityUnitComboBox.SelectedIndex)
                     {
                         case 0:
-                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Raw;
+                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Counts;
                             break;
                         case 1:
-                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.RawPerMillisecond;
+                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.CountsPerMs;
                             break;
                         case 2:
                             (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Transmittance;
@@ -1357,7 +1357,7 @@ namespace Inspective
                             (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Absorbance;
                             break;
                         case 5:
-                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Emission;
+                            (spectr as ICalibrationSpectra).IntensityUnit = SpectrIntensityUnits.Calibrated;
                             break;
                     }
             }

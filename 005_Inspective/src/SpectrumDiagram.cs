@@ -105,7 +105,7 @@ namespace Inspective
             {
                 if (spectraSet == null)
                     return;
-                CurveStyle curveStyle = showPointsCheckBox.Checked ? CurveStyle.Dots : CurveStyle.LineBetweenPoints;
+                CurveStyle curveStyle = showPointsCheckBox.Checked ? CurveStyle.Points : CurveStyle.Lines;
                 diagram1.Layers.Clear();
                 diagram1.Layers.Add(fillAreaLayer);
                 diagram1.Layers.Add(selectedRangeLayer);
@@ -391,7 +391,7 @@ namespace Inspective
                         // 2 pixels at 96 DPI and scales with DPI, for example 4 pixels at 192 DPI.
                         int x1 = (int)(diagram1.coordToCanvasX((float)spectraSet.Wavelengths.SelectedRangeStart) + 0.5f);
                         int x2 = (int)(diagram1.coordToCanvasX((float)spectraSet.Wavelengths.SelectedRangeEnd) + 0.5f);
-                        int tolerance = 2 * DeviceDpi / 96;
+                        int tolerance = 2 * this.DeviceDpi / 96;
                         // Clicking inside the range, or anywhere with Ctrl held, slides the whole
                         // selection; the offsets of both edges from the mouse are stored so the
                         // range keeps its width.
@@ -576,7 +576,7 @@ namespace Inspective
                         mouseStartYD = diagram1.canvasToCoordY(e.Y);
                         int x1 = (int)(diagram1.coordToCanvasX((float)spectraSet.Wavelengths.SelectedRangeStart) + 0.5f);
                         int x2 = (int)(diagram1.coordToCanvasX((float)spectraSet.Wavelengths.SelectedRangeEnd) + 0.5f);
-                        int tolerance = 2 * DeviceDpi / 96;
+                        int tolerance = 2 * this.DeviceDpi / 96;
                         if ((e.X >= x1 - tolerance && e.X < x1 + tolerance)
                             || (e.X > x2 - tolerance && e.X <= x2 + tolerance))
                         {

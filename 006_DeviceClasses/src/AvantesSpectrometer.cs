@@ -671,6 +671,7 @@ namespace DeviceClasses
 			{
 				SendCommand(Cmd.STOP_MEASUREMENT);
 			}
+			numSpectraRemaining = 0;
 			// Reading the status clears the device's done event and result fields, even when no
 			// measurement was running.
 			GetStatus(out int _); // Clear status done event and result fields of device
@@ -856,8 +857,8 @@ namespace DeviceClasses
 			}
 			lock (port)
 			{
-				// try to read, returns 0 if no bytes available
-				if ((port as AvaUsbInterface).TryRead5ms(rxbuffer, rxbuffer.Length) == 0)
+				// try to read; 0 bytes, or -1 when the 5 ms pass, means none available
+				if ((port as AvaUsbInterface).TryRead5ms(rxbuffer, rxbuffer.Length) <= 0)
 				{
 					return null;
 				}

@@ -833,11 +833,56 @@ namespace DeviceClasses
             // firmware header exactly.
             Marshal.StructureToPtr(spdHeader, ghandle.AddrOfPinnedObject(), true);
             ghandle.Free();
+            // Mono's marshaller ends the name at its first NUL, so the joined field is copied as bytes.
+            Encoding.ASCII.GetBytes(spdHeader.Name, 0, spdHeader.Name.Length, message, (int)Marshal.OffsetOf(typeof(SpectrumHeader), "Name"));
 
             // Values must hold at least PixelCount floats, or BlockCopy throws.
             Buffer.BlockCopy(spd.Values, 0, message, 64, spd.PixelCount * 4);
 
             return message;
+        }
+
+        /// <summary>
+        /// Reads a spectrum from a device reply: the 4-byte status word, then the SpectrumHeader and
+        /// the float values as ConvertSpectrumToDevice lays them out.
+        /// </summary>
+        /// <param name="buf">The reply received from the device.</param>
+        /// <param name="len">Number of bytes received.</param>
+        protected SpectrumData ConvertSpectrumFromDevice(byte[] buf, int len)
+        {
+            if (len < 4 + 64)
+                throw new CommunicationException($"Spectrum reply too short ({len} bytes).");
+            GCHandle ghandle = GCHandle.Alloc(buf, GCHandleType.Pinned);
+            SpectrumHeader spdHeader;
+            try
+            {
+                spdHeader = (SpectrumHeader)Marshal.PtrToStructure(ghandle.AddrOfPinnedObject() + 4, typeof(SpectrumHeader));
+            }
+            finally { ghandle.Free(); }
+            if (len < 4 + 64 + spdHeader.PixelCount * 4)
+                throw new CommunicationException($"Spectrum reply too short ({len} bytes for {spdHeader.PixelCount} pixels).");
+
+            var spd = new SpectrumData();
+            spd.ExposureTime = spdHeader.ExposureTime * 1e-6f;
+            spd.Averaging = (int)spdHeader.Averaging;
+            spd.TimeStamp = date0.AddDays(spdHeader.Date).AddMilliseconds(spdHeader.Time * 0.1);
+            spd.LoadLevel = spdHeader.LoadLevel;
+            spd.SensorTemperature = spdHeader.SensorTemperature;
+            spd.ExposureSettings = spdHeader.ExposureSettings;
+            spd.AppliedProcessing = (SpectrumData.ProcessingValues)spdHeader.AppliedProcessing;
+            spd.DarkAvg = spdHeader.DarkAvg;
+            spd.ReadoutNoise = spdHeader.ReadoutNoise;
+            // The name field holds name, unit and sample separated by NULs, which the marshaller
+            // would cut at the first one, so it is read from the bytes.
+            int nameOffs = 4 + (int)Marshal.OffsetOf(typeof(SpectrumHeader), "Name");
+            string[] names = Encoding.ASCII.GetString(buf, nameOffs, SpectrumHeaderNameMaxLength).TrimEnd('\0').Split('\0');
+            spd.Name = names[0];
+            spd.IntensityUnit = names.Length > 1 ? names[1] : "";
+            spd.Sample = names.Length > 2 ? names[2] : "";
+
+            spd.Values = new float[spdHeader.PixelCount];
+            Buffer.BlockCopy(buf, 4 + 64, spd.Values, 0, spdHeader.PixelCount * 4);
+            return spd;
         }
         #endregion
 

@@ -129,7 +129,7 @@ namespace DeviceClasses
 
                 // Clear spectrum data queue.
                 lock (spdQueue) { spdQueue.Clear();  }
-                // Also zeroes numSpectraRemaining, so GetStatus reports ok after opening.
+                // Also zeroes numSpectraRemaining, so GetStatus reports Idle after opening.
                 CancelExposure();
             }
             catch
@@ -245,10 +245,10 @@ namespace DeviceClasses
         {
             ExposureType = ExposureTypes.DarkSpectrum;
             int AvailableSpectra;
-            // A dark or reference spectrum starts only when status is ok. While exposing, the call
+            // A dark or reference spectrum starts only when status is Idle. While exposing, the call
             // does nothing except set ExposureType.
             SpectrStatus status = GetStatus(out AvailableSpectra);
-            if (status == SpectrStatus.ok)
+            if (status == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -259,7 +259,7 @@ namespace DeviceClasses
             ExposureType = ExposureTypes.ReferenceSpectrum;
             int AvailableSpectra;
             SpectrStatus status = GetStatus(out AvailableSpectra);
-            if (status == SpectrStatus.ok)
+            if (status == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -411,9 +411,9 @@ namespace DeviceClasses
             lock (spdQueue)
             {
                 AvailableSpectra = spdQueue.Count;
-                // The status is ok as soon as no spectra remain, even while the queue still holds
+                // The status is Idle as soon as no spectra remain, even while the queue still holds
                 // spectra not yet read.
-                return (numSpectraRemaining == 0) ? SpectrStatus.ok : SpectrStatus.Exposing;
+                return (numSpectraRemaining == 0) ? SpectrStatus.Idle : SpectrStatus.TakingSpectrum;
             }
         }
 

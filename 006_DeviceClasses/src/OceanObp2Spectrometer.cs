@@ -31,7 +31,7 @@ namespace DeviceClasses
             foreach (string p in specGuids)
             {
                 WinUsbInterface.GetVidPidFromDevicePath(p, out int vid, out int pid);
-                if (vid == 2457)
+                if (vid == 0x2457)
                 {
                     OceanObp2Spectrometer s = new OceanObp2Spectrometer(p);
                     specList.Add(s);
@@ -244,7 +244,7 @@ namespace DeviceClasses
             ExposureType = ExposureTypes.DarkSpectrum;
             // Dark and reference spectra are only started when no acquisition is running;
             // otherwise only the exposure type changes.
-            if (GetStatus(out int available) == SpectrStatus.Waiting)
+            if (GetStatus(out int available) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -253,7 +253,7 @@ namespace DeviceClasses
         public virtual void TakeReferenceSpectrum()
         {
             ExposureType = ExposureTypes.ReferenceSpectrum;
-            if (GetStatus(out int available) == SpectrStatus.Waiting)
+            if (GetStatus(out int available) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -360,8 +360,8 @@ namespace DeviceClasses
             lock (spdQueue)
             {
                 AvailableSpectra = spdQueue.Count;
-                if (numSpectraRemaining == 0) return SpectrStatus.Waiting;
-                return SpectrStatus.Running;
+                if (numSpectraRemaining == 0) return SpectrStatus.Idle;
+                return SpectrStatus.TakingSpectrum;
             }
         }
 

@@ -580,7 +580,7 @@ namespace DeviceClasses
             ExposureType = ExposureTypes.DarkSpectrum;
             // A dark or reference spectrum starts only when the device is idle; otherwise the call
             // does nothing except switch the lamp state.
-            if (GetStatus(out int _) == SpectrStatus.Ready)
+            if (GetStatus(out int _) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -592,7 +592,7 @@ namespace DeviceClasses
         public virtual void TakeReferenceSpectrum()
         {
             ExposureType = ExposureTypes.ReferenceSpectrum;
-            if (GetStatus(out int _) == SpectrStatus.Ready)
+            if (GetStatus(out int _) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
             }
@@ -620,7 +620,7 @@ namespace DeviceClasses
                     {
                         SpectrumData spd = TakeSpectrum(cts.Token);
                         // A null spectrum (taken as cancellation) ends the loop but leaves
-                        // numSpectraRemaining unchanged, so the status can stay Busy.
+                        // numSpectraRemaining unchanged, so the status can stay TakingSpectrum.
                         if (spd is null) { break; }
                         lock (spdQueue)
                         {
@@ -804,9 +804,9 @@ namespace DeviceClasses
             lock (spdQueue)
             {
                 AvailableSpectra = spdQueue.Count;
-                // Ready means no spectra are left to take; spectra can still be queued and waiting
+                // Idle means no spectra are left to take; spectra can still be queued and waiting
                 // to be fetched.
-                return numSpectraRemaining == 0 ? SpectrStatus.Ready : SpectrStatus.Busy;
+                return numSpectraRemaining == 0 ? SpectrStatus.Idle : SpectrStatus.TakingSpectrum;
             }
         }
         #endregion

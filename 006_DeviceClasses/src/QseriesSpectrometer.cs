@@ -237,7 +237,7 @@ namespace DeviceClasses
 		public override SpectrStatus GetStatus(out int AvailableSpectra)
 		{
 			SpectrStatus status = base.GetStatus(out AvailableSpectra);
-			if (status == SpectrStatus.SpectrumAvailable)
+			if (status == SpectrStatus.Idle)
 			{
 				// The device may hold fewer spectra than were requested, so the status stays
 				// TakingSpectrum until all of them are available; a negative count always reads as
@@ -389,7 +389,6 @@ namespace DeviceClasses
 				{
 					case SpectrIntensityUnits.Calibrated:
 					case SpectrIntensityUnits.CountsPerMs:
-					case SpectrIntensityUnits.CountsPerS:
 						// With ExposureTime in seconds, 1e-4 / t gives e.g. 0.01 for t = 0.01 s,
 						// scaling values and readout noise per unit exposure.
 						float f = (1.0f / 10000) / spd.ExposureTime;
@@ -496,9 +495,6 @@ namespace DeviceClasses
 		{
 			if (devType == DeviceType.GalsafenLink)
 			{
-				if (index == CalibrSpectra.UserSpectrum1)
-					throw new InvalidOperationException("Not available in NioLink protocol mode.");
-
 				return base.ReadCalibrSpectrum(index);
 			}
 

@@ -3,7 +3,6 @@ using System.IO.Ports;
 using System.Collections.Generic;
 using System.Threading;
 using System.Globalization;
-using ClassLibraries.Communication;
 
 namespace DeviceClasses
 {

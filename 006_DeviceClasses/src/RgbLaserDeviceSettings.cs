@@ -1,6 +1,5 @@
 using System;
 
-using ZiLibs;
 
 namespace DeviceClasses
 {

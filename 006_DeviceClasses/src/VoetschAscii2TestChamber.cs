@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Collections.Generic;
 
-using BsshPackets;
 
 namespace DeviceClasses
 {

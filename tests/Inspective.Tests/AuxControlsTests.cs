@@ -1,0 +1,109 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using AuxControls;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    // Controls need a display: run under xvfb-run -a.
+    public class AuxControlsTests
+    {
+        class TestDiagram : Diagram
+        {
+            public void UpdateTransform()
+            {
+                using (var bitmap = new Bitmap(1, 1))
+                using (var gr = Graphics.FromImage(bitmap)) updateTransform(gr);
+            }
+            public float[] Ticks(float mindist, float min, float max, bool log) => getAxisTicks(mindist, min, max, log);
+        }
+
+        class TestFloatBox : FloatBox
+        {
+            public void Key(Keys key) => OnKeyDown(new KeyEventArgs(key));
+        }
+
+        [Fact]
+        public void DiagramMapsCoordinatesOntoTheCanvasAndBack()
+        {
+            var diagram = new TestDiagram { Size = new Size(400, 300), MinX = 0, MaxX = 350, MinY = 0, MaxY = 250 };
+            diagram.UpdateTransform();
+            Assert.Equal(40, diagram.coordToCanvasX(0), 3);
+            Assert.Equal(390, diagram.coordToCanvasX(350), 3);
+            Assert.Equal(260, diagram.coordToCanvasY(0), 3);
+            Assert.Equal(10, diagram.coordToCanvasY(250), 3);
+            Assert.Equal(299, diagram.coordToCanvasY(float.NaN));
+            Assert.Equal(123, diagram.canvasToCoordX(diagram.coordToCanvasX(123)), 3);
+            Assert.Equal(77, diagram.canvasToCoordY(diagram.coordToCanvasY(77)), 3);
+
+            diagram.LogY = true;
+            diagram.MinY = 1;
+            diagram.MaxY = 100;
+            diagram.UpdateTransform();
+            Assert.Equal(135, diagram.coordToCanvasY(10), 3);
+            Assert.Equal(299, diagram.coordToCanvasY(-1));
+        }
+
+        [Fact]
+        public void DiagramAxisTicksAreRoundStepsOrDecades()
+        {
+            var diagram = new TestDiagram();
+            Assert.Equal(new float[] { -3, -2, -1, 0, 1, 2, 3 }, diagram.Ticks(1, -3.7f, 3.2f, false));
+            Assert.Equal(new float[] { 1, 10, 100, 1000 }, diagram.Ticks(0, 0.5f, 2000, true));
+            Assert.Throws<ArgumentException>(() => diagram.Ticks(0, -1, 10, true));
+        }
+
+        [Fact]
+        public void FloatBoxParsesCommasClampsAndSteps()
+        {
+            var box = new TestFloatBox { Minimum = 0, Maximum = 10 };
+            int byUser = 0;
+            box.ValueChangedByUser += (s, e) => byUser++;
+            box.Text = "2,5";
+            box.Key(Keys.Return);
+            Assert.Equal(2.5f, box.Value);
+            box.Text = "12";
+            box.Key(Keys.Return);
+            Assert.Equal(10f, box.Value);
+            Assert.Equal("10", box.Text);
+            Assert.Equal(2, byUser);
+
+            box.Value = 1;
+            box.Key(Keys.Up);
+            Assert.Equal(2f, box.Value);
+            box.Value = 1;
+            box.Key(Keys.Down);
+            Assert.Equal(0.9f, box.Value);
+        }
+
+        [Fact]
+        public void SpectrumColorsFollowTheWavelength()
+        {
+            var colors = new SpectrumColors();
+            Color blue = colors[450.0], green = colors[530.0], red = colors[650.0];
+            Assert.True(blue.B > blue.R && blue.B > blue.G);
+            Assert.True(green.G > green.R && green.G > green.B);
+            Assert.True(red.R > red.G && red.R > red.B);
+            Assert.Equal(colors[360.0], colors[300.0]);
+            Assert.Equal(colors[830.0], colors[1000.0]);
+            Assert.True(colors[790.0].R < red.R);
+        }
+
+        [Fact]
+        public void EveryIconLoadsAtMenuToolbarAndStatusSizes()
+        {
+            var names = typeof(Icons.Icons).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("Icons._48x48.")).ToList();
+            Assert.NotEmpty(names);
+            foreach (string name in names)
+                foreach (int size in new[] { 16, 22, 32, 48 })
+                {
+                    using (var icon = (Bitmap)Icons.Icons.GetIcon(name.Substring("Icons._48x48.".Length), size))
+                    {
+                        Assert.Equal(new Size(size, size), icon.Size);
+                        icon.GetPixel(size - 1, size - 1);
+                    }
+                }
+        }
+    }
+}

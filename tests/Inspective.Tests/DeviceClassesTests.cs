@@ -1,0 +1,137 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using DeviceClasses;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    public class DeviceClassesTests
+    {
+        /// <summary>
+        /// Polls GetStatus as the spectrometer panel's readout timer does, until a spectrum is there.
+        /// </summary>
+        static SpectrumData WaitForSpectrum(Spectrometer spectr)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 10000)
+            {
+                spectr.GetStatus(out int available);
+                if (available > 0) return spectr.GetSpectrumData();
+                System.Threading.Thread.Sleep(5);
+            }
+            throw new TimeoutException("No spectrum.");
+        }
+
+        static Spectrometer OpenSimulated()
+        {
+            Spectrometer spectr = SimulatedSpectrometer.FindDevices().Single();
+            Assert.True(spectr is ISimulatedDevice);
+            Assert.Equal(SpectrStatus.NotConnected, spectr.GetStatus());
+            spectr.Open();
+            Assert.Equal(SpectrStatus.Idle, spectr.GetStatus());
+            return spectr;
+        }
+
+        [Fact]
+        public void SimulatedSpectrometerAveragesASpectrumWithItsPeak()
+        {
+            Spectrometer spectr = OpenSimulated();
+            spectr.ExposureTime = 0.02f;
+            spectr.Averaging = 3;
+            spectr.StartExposure(1);
+            Assert.Equal(SpectrStatus.TakingSpectrum, spectr.GetStatus());
+            SpectrumData spd = WaitForSpectrum(spectr);
+
+            Assert.Equal(SpectrStatus.Idle, spectr.GetStatus());
+            Assert.Equal(3, spd.Averaging);
+            Assert.Equal(0.02f, spd.ExposureTime);
+            Assert.Equal(spectr.PixelCount, spd.PixelCount);
+            int peak = Array.IndexOf(spd.Values, spd.Values.Max());
+            Assert.InRange(peak, 880, 940);
+            // The peak scales with the exposure time: 0.02 s * 300000 counts/s, averaged, not summed.
+            Assert.InRange(spd.Values[peak], 5500, 7000);
+            Assert.Throws<InvalidOperationException>(() => spectr.GetSpectrumData());
+            spectr.Close();
+        }
+
+        [Fact]
+        public void SimulatedSpectrometerRefusesSettingsOutOfRange()
+        {
+            Spectrometer spectr = OpenSimulated();
+            Assert.Throws<ArgumentOutOfRangeException>(() => spectr.ExposureTime = spectr.MaxExposureTime * 2);
+            Assert.Throws<ArgumentOutOfRangeException>(() => spectr.Averaging = 0);
+            Assert.Equal(0.1f, spectr.ExposureTime);
+            spectr.Close();
+        }
+
+        [Fact]
+        public void SimulatedSpectrometerAutoExposureBringsThePeakNearFullScale()
+        {
+            Spectrometer spectr = OpenSimulated();
+            var auto = (IAutoExposure)spectr;
+            auto.AutoExposureTime = 0.3f;
+            auto.AutoExposure = true;
+            spectr.StartExposure(-1);
+            // While the exposure is chosen automatically, it cannot be set by hand.
+            Assert.Throws<InvalidOperationException>(() => spectr.ExposureTime = 0.05f);
+            SpectrumData spd = WaitForSpectrum(spectr);
+            spd = WaitForSpectrum(spectr);
+            spectr.CancelExposure();
+
+            Assert.Equal(ExposureSettings.AutoExposure, spd.ExposureSettings & ExposureSettings.AutoExposure);
+            Assert.InRange(spd.LoadLevel, 0.6f, 1f);
+            Assert.NotEqual(0.1f, spectr.ExposureTime);
+            spectr.Close();
+        }
+
+        /// <summary>
+        /// Gives the tests the spectrum conversion of the GalsafenLink protocol; the serial path is
+        /// never opened.
+        /// </summary>
+        class GalsafenLinkConversion : GalsafenLinkSpectrometer
+        {
+            public GalsafenLinkConversion() : base("COM99") { }
+            public byte[] ToDevice(SpectrumData spd) => ConvertSpectrumToDevice(spd);
+            public SpectrumData FromDevice(byte[] buf, int len) => ConvertSpectrumFromDevice(buf, len);
+        }
+
+        [Fact]
+        public void GalsafenLinkSpectrumConversionRoundTrips()
+        {
+            var spd = new SpectrumData
+            {
+                Values = new float[] { 1.5f, -2f, 30000f },
+                Averaging = 7,
+                TimeStamp = new DateTime(2024, 5, 6, 7, 8, 9, 123),
+                SensorTemperature = 24.5f,
+                ExposureTime = 0.0125f,
+                LoadLevel = 0.75f,
+                ExposureSettings = ExposureSettings.AutoExposure,
+                Name = "Lamp",
+                IntensityUnit = "counts",
+                Sample = "S1",
+                AppliedProcessing = SpectrumData.ProcessingValues.DarkSpectrum_Subtracted | SpectrumData.ProcessingValues.IntensityUnit_CountsPerMs,
+                DarkAvg = 12.25f,
+                ReadoutNoise = 3.5f,
+            };
+            var conv = new GalsafenLinkConversion();
+            byte[] message = conv.ToDevice(spd);
+            // A device reply starts with its 4-byte status word.
+            byte[] reply = new byte[4 + message.Length];
+            message.CopyTo(reply, 4);
+            SpectrumData back = conv.FromDevice(reply, reply.Length);
+
+            Assert.Equal(spd.Values, back.Values);
+            Assert.Equal(spd.Averaging, back.Averaging);
+            Assert.Equal(spd.TimeStamp, back.TimeStamp);
+            Assert.Equal(spd.ExposureTime, back.ExposureTime, 6);
+            Assert.Equal(new object[] { spd.SensorTemperature, spd.LoadLevel, spd.ExposureSettings, spd.AppliedProcessing, spd.DarkAvg, spd.ReadoutNoise },
+                new object[] { back.SensorTemperature, back.LoadLevel, back.ExposureSettings, back.AppliedProcessing, back.DarkAvg, back.ReadoutNoise });
+            Assert.Equal(new[] { "Lamp", "counts", "S1" }, new[] { back.Name, back.IntensityUnit, back.Sample });
+
+            // A reply cut short inside the values is refused.
+            Assert.Throws<CommunicationException>(() => conv.FromDevice(reply, reply.Length - 4));
+        }
+    }
+}

@@ -1,0 +1,204 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DeviceClasses;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    /// <summary>
+    /// Starts the GalsafenLink stand-in (stubs/GalsafenLinkDevice) on a pseudo-terminal with socat,
+    /// as stubs/GalsafenLinkDevice/start.sh does, under a COM name of its own in the current folder.
+    /// The test host runs with the modem-line shim in LD_PRELOAD (set in the test project).
+    /// </summary>
+    public class GalsafenLinkDevicePair : IDisposable
+    {
+        public readonly string Port = "COM" + Process.GetCurrentProcess().Id;
+        readonly Process socat;
+
+        public GalsafenLinkDevicePair()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalsafenLinkDevice.exe");
+            socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={Port},raw,echo=0 \"EXEC:mono {exe}\"") { UseShellExecute = false });
+            var sw = Stopwatch.StartNew();
+            while (!File.Exists(Port) && sw.ElapsedMilliseconds < 10000)
+                System.Threading.Thread.Sleep(20);
+        }
+
+        public void Dispose()
+        {
+            socat.Kill();
+            socat.WaitForExit();
+            File.Delete(Port);
+        }
+    }
+
+    public class GalsafenLinkDeviceTests : IClassFixture<GalsafenLinkDevicePair>
+    {
+        readonly GalsafenLinkDevicePair pair;
+
+        public GalsafenLinkDeviceTests(GalsafenLinkDevicePair pair) { this.pair = pair; }
+
+        GalsafenLinkSpectrometer Open()
+        {
+            var spectr = new GalsafenLinkSpectrometer(pair.Port);
+            spectr.Open();
+            return spectr;
+        }
+
+        /// <summary>
+        /// Polls GetStatus as the spectrometer panel's readout timer does, until a spectrum is there.
+        /// </summary>
+        static SpectrumData WaitForSpectrum(Spectrometer spectr)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 10000)
+            {
+                spectr.GetStatus(out int available);
+                if (available > 0) return spectr.GetSpectrumData();
+                System.Threading.Thread.Sleep(5);
+            }
+            throw new TimeoutException("No spectrum.");
+        }
+
+        [Fact]
+        public void OpensOverTheSerialLineAndTakesASpectrum()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            Assert.Equal(new[] { "Galsafen", "Siena" }, new[] { spectr.Manufacturer, spectr.DeviceName });
+            Assert.Equal(2048, spectr.PixelCount);
+            Assert.Equal(350f, spectr.Wavelengths[0]);
+            spectr.ExposureTime = 0.02f;
+            spectr.Averaging = 2;
+            spectr.StartExposure(1);
+            SpectrumData spd = WaitForSpectrum(spectr);
+
+            Assert.Equal(SpectrStatus.Idle, spectr.GetStatus());
+            Assert.Equal(0.02f, spd.ExposureTime);
+            Assert.Equal(2, spd.Averaging);
+            Assert.Equal("counts", spd.IntensityUnit);
+            // The line of the light at 650 nm.
+            Assert.InRange(spectr.Wavelengths[Array.IndexOf(spd.Values, spd.Values.Max())], 648, 652);
+            spectr.Close();
+            Assert.False(spectr.IsOpen);
+        }
+
+        [Fact]
+        public void DarkAndReferenceSpectraGiveTransmittance()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            spectr.ExposureTime = 0.02f;
+            spectr.TakeDarkSpectrum();
+            SpectrumData dark = WaitForSpectrum(spectr);
+            spectr.TakeReferenceSpectrum();
+            WaitForSpectrum(spectr);
+            Assert.Equal(dark.Values, spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum).Values);
+
+            spectr.IntensityUnit = SpectrIntensityUnits.Transmittance;
+            spectr.StartExposure(1);
+            SpectrumData spd = WaitForSpectrum(spectr);
+            spectr.IntensityUnit = SpectrIntensityUnits.Counts;
+            Assert.Equal("%", spd.IntensityUnit);
+            Assert.InRange(spd.Values[1500], 95, 105);
+            spectr.Close();
+        }
+
+        [Fact]
+        public void ContinuousSpectraAreReadAllAtOnce()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            spectr.ExposureTime = 0.005f;
+            spectr.StartExposure(-2);
+            System.Threading.Thread.Sleep(100);
+            spectr.GetStatus(out int available);
+            SpectrumData[] all = spectr.GetAllSpectrumData();
+            spectr.CancelExposure();
+
+            Assert.InRange(all.Length, Math.Max(available, 2), 100);
+            Assert.All(all, spd => Assert.Equal(2048, spd.PixelCount));
+            Assert.Equal(SpectrStatus.Idle, spectr.GetStatus());
+            spectr.Close();
+        }
+
+        [Fact]
+        public void SettingsAreReadAndParametersWritten()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var parameters = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.Parameters);
+            parameters.Read();
+            Assert.Equal("us", parameters["ExposureTime"].Unit);
+            Assert.True(parameters["Averaging"].SetValue("7"));
+            Assert.True(parameters.Write());
+            // Writing parameters reopens the device, which reads them again.
+            Assert.Equal(7, spectr.Averaging);
+            parameters.WriteDefaults();
+            Assert.Equal(1, spectr.Averaging);
+
+            var properties = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.DeviceProperties);
+            properties.Read();
+            Assert.Equal("Siena", properties["ModelName"].Value);
+            Assert.Equal("4.4.2.0", properties["SoftwareVersion"].Value);
+            var measured = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.MeasuredValues);
+            measured.Read();
+            Assert.Equal("°C", measured["Temperature"].Unit);
+            // Device properties need the device's passcode, which is not known.
+            properties["SamplingPoint"].SetValue("40");
+            properties.Passcode = 1;
+            Assert.Throws<ArgumentException>(() => properties.Write());
+            spectr.Close();
+        }
+
+        [Fact]
+        public void CalibrationSpectraAreWrittenReadAndRestored()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            SpectrumData factoryDark = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark);
+            factoryDark.Name = "Lamp";
+            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0, factoryDark, -1);
+            SpectrumData back = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0);
+            Assert.Equal("Lamp", back.Name);
+            Assert.Equal(factoryDark.Values, back.Values);
+            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0, null, -1);
+            Assert.Null(spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0));
+
+            spectr.RestoreFactoryCalibration(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum);
+            Assert.Equal(factoryDark.Values, spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum).Values);
+            // Factory spectra need the device's passcode.
+            Assert.Throws<ArgumentException>(() => spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark, factoryDark, 1));
+            spectr.Close();
+        }
+
+        [Fact]
+        public void UserDataIsWrittenAndReadBack()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            spectr.WriteUserData(Encoding.ASCII.GetBytes("hello"));
+            Assert.Equal("hello", Encoding.ASCII.GetString(spectr.ReadUserData()));
+            Assert.Throws<ArgumentException>(() => spectr.WriteUserData(new byte[5000]));
+            spectr.WriteUserData(new byte[0]);
+            Assert.Throws<InvalidOperationException>(() => spectr.ReadUserData());
+            spectr.Close();
+        }
+
+        [Fact]
+        public void ErrorCodesAndMissingRepliesThrow()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            // Error codes in the reply's status word.
+            Assert.Throws<ArgumentException>(() => spectr.ExposureTime = 20f);
+            Assert.Throws<InvalidOperationException>(() => spectr.GetSpectrumData());
+            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum, null, -1);
+            spectr.SubtractDark = true;
+            var ex = Assert.Throws<Exception>(() => spectr.StartExposure(1));
+            Assert.Contains("Dark spectrum missing", ex.Message);
+            spectr.SubtractDark = false;
+            // The watchdog test hangs the device: no reply within the timeout, then it restarts.
+            Assert.Throws<CommunicationException>(() => spectr.ReadInt(254));
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal(2048, spectr.ReadInt(0x2007));
+            spectr.Close();
+        }
+    }
+}
