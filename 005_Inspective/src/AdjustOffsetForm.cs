@@ -78,12 +78,11 @@ namespace Inspective
             {
                 Spectrum spectrum = spectraSet[selIndices[j]];
                 double offset = valueBox.Value;
-                bool inRange = selectionOnlyCheckBox.Checked && selectionOnlyCheckBox.Enabled;
                 // A target minimum of 0 on a spectrum whose minimum is 25 gives an offset of -25.
                 if (offsetModeComboBox.SelectedIndex == 1)
-                    offset -= inRange ? spectrum.SelectedRangeMinimum : spectrum.Minimum;
+                    offset -= selectionOnlyCheckBox.Checked ? spectrum.SelectedRangeMinimum : spectrum.Minimum;
                 else if (offsetModeComboBox.SelectedIndex == 2)
-                    offset -= inRange ? spectrum.SelectedRangeAverage : spectrum.Average;
+                    offset -= selectionOnlyCheckBox.Checked ? spectrum.SelectedRangeAverage : spectrum.Average;
 
                 double[] values = spectrum.Values;
                 double[] newValues = new double[values.Length];

@@ -49,8 +49,8 @@ namespace Inspective.Dialogs
 
         private void fitButton_Click(object sender, EventArgs e)
         {
-            var pixels = new System.Collections.Generic.List<double>();
-            var references = new System.Collections.Generic.List<double>();
+            var pixels = new List<double>();
+            var references = new List<double>();
             foreach (DataGridViewRow row in peaksGridView.Rows)
             {
                 if (row.IsNewRow || !double.TryParse(Convert.ToString(row.Cells[2].Value)?.Replace(',', '.'),
@@ -79,7 +79,7 @@ namespace Inspective.Dialogs
             }
             var sb = new StringBuilder();
             for (int k = 0; k < 4; k++)
-                sb.AppendLine("WavelengthCoeff" + k.ToString() + " = " + (k <= order ? c[k] : 0).ToString("R", CultureInfo.InvariantCulture));
+                sb.AppendLine("WavelengthCoeff" + k.ToString() + " = " + (k <= order ? c[k] : 0).ToString("G9", CultureInfo.InvariantCulture));
             sb.AppendLine("RMS deviation of the new calibration: " + Math.Sqrt(newSquares / pixels.Count).ToString("0.000") + " nm");
             sb.AppendLine("RMS deviation of the present calibration: " + Math.Sqrt(oldSquares / pixels.Count).ToString("0.000") + " nm");
             resultTextBox.Text = sb.ToString();

@@ -30,8 +30,8 @@ namespace Inspective.Dialogs
         {
             diagram1.Layers.Clear();
             int n = Math.Min(time.Count, temperature.Count);
-            var minutes = new System.Collections.Generic.List<double>(n);
-            var values = new System.Collections.Generic.List<double>(n);
+            var minutes = new List<double>(n);
+            var values = new List<double>(n);
             for (int i = 0; i < n; i++)
             {
                 if (temperature[i] < -273.15f)

@@ -45,7 +45,7 @@ namespace Inspective.Properties
 
         /// <summary>The recent spectrum files, most recent first, separated by '*'.</summary>
         [UserScopedSetting, DefaultSettingValue("")]
-        public string RecentSpectrumFiles { get { return (string)this["RecentSpectrumFiles"] ?? ""; } set { this["RecentSpectrumFiles"] = value; } }
+        public string RecentSpectrumFiles { get { return (string)this["RecentSpectrumFiles"]; } set { this["RecentSpectrumFiles"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("False")]
         public bool ExperimentalFeatures { get { return (bool)this["ExperimentalFeatures"]; } set { this["ExperimentalFeatures"] = value; } }

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using ClosedXML.Excel;
+using DeviceClasses;
+using SpectralAcquisition;
+using SpectralData;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    public class InspectiveTests
+    {
+        private static SimulatedSpectrometer OpenSimulator(float exposureTime)
+        {
+            var spectr = new SimulatedSpectrometer();
+            spectr.Open();
+            spectr.ExposureTime = exposureTime;
+            return spectr;
+        }
+
+        private static SpectraSet MakeSet(Unit unit, params string[] names)
+        {
+            var set = new SpectraSet();
+            var wavelengths = new Wavelengths(3) { Unit = unit };
+            for (int i = 0; i < 3; i++) wavelengths.Lambdas[i] = 500 + 10 * i;
+            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
+            foreach (string name in names)
+            {
+                var spectrum = new Spectrum(name, wavelengths, System.DateTime.Now);
+                for (int i = 0; i < 3; i++) spectrum.Values[i] = set.Count + 0.5 * i;
+                set.Do(new AddSpectrumCmd(spectrum, set));
+            }
+            return set;
+        }
+
+        [Fact]
+        public void AcquiredSpectraJoinTheSetWithTheDeviceScaleAndMetadata()
+        {
+            var spectr = OpenSimulator(0.01f);
+            try
+            {
+                var set = new SpectraSet();
+                AcquisitionTools.UserName = "tester";
+                Wavelengths wavelengths = AcquisitionTools.GetWavelengthsFromDevice(spectr);
+                Spectrum[] spectra = { AcquisitionTools.TakeSpectrum(spectr, "first", wavelengths), AcquisitionTools.TakeSpectrum(spectr, "second", wavelengths) };
+                List<SpectrumCmd> cmds = AcquisitionTools.MergeWavelengthsAddMetadata(spectr, set, spectra);
+                cmds.Add(new AddMultipleSpectraCmd(spectra, true, set));
+                set.Do(new CombinedCmd(cmds, "Add", set));
+
+                Assert.Equal(2, set.Count);
+                Assert.Equal(759.4, set.Wavelengths.Lambdas[2047], 3);
+                Assert.InRange(set[1].Values[910], 2500, 3500);  // the simulated peak: 300000 * exposure time
+                Assert.Equal(new[] { "Simulated Spectrometer", "Belderio Photonics", "000001", "tester" },
+                    new[] { set.DeviceName, set.DeviceManufacturer, set.DeviceSerialNo, set.UserName });
+                // the same device and user need no new metadata
+                cmds = AcquisitionTools.MergeWavelengthsAddMetadata(spectr, set, new[] { AcquisitionTools.TakeSpectrum(spectr, "third", set.Wavelengths) });
+                Assert.DoesNotContain(cmds, c => c is ChangeMetaDataCmd);
+            }
+            finally { spectr.Close(); }
+        }
+
+        [Fact]
+        public void SpectraOnAnotherWavelengthUnitAreRefused()
+        {
+            SpectraSet set = MakeSet(Unit.nm, "a");
+            var other = new Spectrum("b", new Wavelengths(3) { Unit = Unit.cm_1 }, System.DateTime.Now);
+            var e = Assert.ThrowsAny<System.Exception>(() => AcquisitionTools.MergeWavelengthsBeforeAdd(set, new[] { other }));
+            Assert.Contains("different unit", e.Message);
+        }
+
+        [Fact]
+        public void TemporalNoiseAddsTheAverageAndTheNoiseOfEachPixel()
+        {
+            var spectr = OpenSimulator(1e-6f);
+            try
+            {
+                var set = new SpectraSet();
+                AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
+                Assert.Equal(2, set.Count);
+                Assert.InRange(set[0].Values[1500], 2950, 3050);  // the simulated peak that does not depend on exposure time
+                double noise = 0;
+                for (int i = 0; i < set[1].Length; i++) noise += set[1].Values[i] / set[1].Length;
+                Assert.InRange(noise, 95, 105);  // the simulator adds noise of 100 RMS
+            }
+            finally { spectr.Close(); }
+        }
+
+        [Fact]
+        public void ASpectrumConvertsToTheDeviceAndBack()
+        {
+            var data = new SpectrumData
+            {
+                Values = new float[] { 1, 2.5f, 4 }, Name = "SensCal", IntensityUnit = "counts", Averaging = 3, ExposureTime = 0.5f,
+                AppliedProcessing = SpectrumData.ProcessingValues.DarkSpectrum_Subtracted | SpectrumData.ProcessingValues.IntensityUnit_CountsPerMs,
+                DarkAvg = 12, ReadoutNoise = 3, SensorTemperature = 25, Sample = "lamp"
+            };
+            Spectrum spectrum = AcquisitionTools.ConvertSpectrumFromDevice(data, "read", Color.Red, MakeSet(Unit.nm).Wavelengths);
+            Assert.Equal(new double[] { 1, 2.5, 4 }, spectrum.Values);
+            Assert.True(spectrum.IntensityUnit == new Unit("counts"));
+            Assert.Equal(0x11, spectrum.AppliedProcessing);
+
+            SpectrumData back = AcquisitionTools.ConvertSpectrumToDevice(spectrum);
+            Assert.Equal(data.Values, back.Values);
+            Assert.Equal(new object[] { "read", "counts", 3, 0.5f, data.AppliedProcessing, 12f, 3f, 25f, "lamp" },
+                new object[] { back.Name, back.IntensityUnit, back.Averaging, back.ExposureTime, back.AppliedProcessing, back.DarkAvg, back.ReadoutNoise, back.SensorTemperature, back.Sample });
+        }
+
+        [Fact]
+        public void SettingsSurviveSaveAndReload()
+        {
+            var settings = Properties.Settings.Default;
+            settings.RecentSpectrumFiles = "a.spz*b.spz";
+            settings.WindowSize = new Size(640, 480);
+            settings.Save();
+            settings.RecentSpectrumFiles = "changed";
+            settings.Reload();
+            Assert.Equal("a.spz*b.spz", settings.RecentSpectrumFiles);
+            Assert.Equal(new Size(640, 480), settings.WindowSize);
+        }
+
+        [Fact]
+        public void ExportToExcelWritesPropertiesAndValues()
+        {
+            SpectraSet set = MakeSet(Unit.nm, "a", "b");
+            string file = Path.Combine(Path.GetTempPath(), "InspectiveTests.xlsx");
+            ExportSpectra.ExportToExcel(set, file);
+            using (var workbook = new XLWorkbook(file))
+            {
+                IXLWorksheet sheet = workbook.Worksheet("Spectrum Data");
+                Assert.Equal(2, sheet.Cell(1, 2).GetDouble());
+                Assert.Equal("b", sheet.Cell(11, 3).GetString());
+                Assert.Equal(520, sheet.Cell(27, 1).GetDouble());
+                Assert.Equal(2, sheet.Cell(27, 3).GetDouble());
+            }
+            File.Delete(file);
+        }
+    }
+}
