@@ -2,6 +2,7 @@
 // Mono do not have (they came with .NET Core 3 to .NET 7). They are extension members on the
 // framework types, or small types in the framework's namespace, so the calling lines stay as written.
 
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace System.Windows.Forms
@@ -32,6 +33,21 @@ namespace System.Windows.Forms
                 if (Environment.OSVersion.Platform != PlatformID.Win32NT || highDpiMode == HighDpiMode.DpiUnaware)
                     return false;
                 return SetProcessDPIAware();
+            }
+
+            /// <summary>
+            /// Sets the font of every control that sets none. Since .NET Core 3 that default is
+            /// Segoe UI 9 pt, for which the designer forms' AutoScaleDimensions (7, 15) are written;
+            /// Mono's is Microsoft Sans Serif 8.25 pt, which measures (7, 14), so those forms shrank
+            /// to 21 px high buttons with no room for their text. Mono keeps it in its theme.
+            /// </summary>
+            public static void SetDefaultFont(Drawing.Font font)
+            {
+                Assembly forms = typeof(Control).Assembly;
+                object theme = forms.GetType("System.Windows.Forms.ThemeEngine")
+                    .GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                forms.GetType("System.Windows.Forms.Theme")
+                    .GetField("default_font", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(theme, font);
             }
         }
 

@@ -18,6 +18,7 @@ namespace Inspective
 				// DPI mode must be set before any window is created, which is why it precedes the
 				// form.
 				Application.SetHighDpiMode(HighDpiMode.SystemAware);
+				Application.SetDefaultFont(new System.Drawing.Font("Segoe UI", 9F));
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
 				Application.Run(new MainForm());
