@@ -39,13 +39,16 @@ namespace System.Windows.Forms
             /// Sets the font of every control that sets none. Since .NET Core 3 that default is
             /// Segoe UI 9 pt, for which the designer forms' AutoScaleDimensions (7, 15) are written;
             /// Mono's is Microsoft Sans Serif 8.25 pt, which measures (7, 14), so those forms shrank
-            /// to 21 px high buttons with no room for their text. Mono keeps it in its theme.
+            /// to 21 px high buttons with no room for their text. Mono keeps it in its theme; on
+            /// .NET Framework nothing is set.
             /// </summary>
             public static void SetDefaultFont(Drawing.Font font)
             {
                 Assembly forms = typeof(Control).Assembly;
-                object theme = forms.GetType("System.Windows.Forms.ThemeEngine")
-                    .GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                Type engine = forms.GetType("System.Windows.Forms.ThemeEngine");
+                if (engine == null)
+                    return;
+                object theme = engine.GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
                 forms.GetType("System.Windows.Forms.Theme")
                     .GetField("default_font", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(theme, font);
             }
