@@ -954,9 +954,8 @@ namespace Inspective
                     // slots.
                     if (spectr is GalsafenLinkSpectrometer && numUnreadSpectra > 1)  // only Galsafen Link supports getting multiple spectra at once
                     {
-                        // The array that comes back replaces sd. The conversion loop below still
-                        // counts to numUnreadSpectra, so this array must hold at least that many
-                        // entries.
+                        // The array that comes back replaces sd. It holds every spectrum finished
+                        // by now, which may be more than GetStatus counted; all of them are taken.
                         sd = (spectr as GalsafenLinkSpectrometer).GetAllSpectrumData();
                     } else
                     {
@@ -973,7 +972,7 @@ namespace Inspective
                     try
                     {
                         {
-                            for (int i = 0; i < numUnreadSpectra; i++)
+                            for (int i = 0; i < sd.Length; i++)
                             {
                                 // read spectrum data
                                 // conversion call

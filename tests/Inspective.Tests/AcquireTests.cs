@@ -1,0 +1,56 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using DeviceClasses;
+using SpectralData;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    /// <summary>
+    /// The spectrometer panel's acquisition jobs, driven through its buttons; the readout timer's
+    /// tick is called as the timer would.
+    /// </summary>
+    public class AcquireTests : IClassFixture<GalsafenLinkDevicePair>
+    {
+        readonly GalsafenLinkDevicePair pair;
+
+        public AcquireTests(GalsafenLinkDevicePair pair) { this.pair = pair; }
+
+        static void Tick(SpectrometerPanel panel)
+        {
+            typeof(SpectrometerPanel).GetMethod("readoutTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void KeepAllKeepsEverySpectrumTheDeviceHandsOver()
+        {
+            var spectr = new GalsafenLinkSpectrometer(pair.Port);
+            spectr.Open();
+            var set = new SpectraSet();
+            var panel = new SpectrometerPanel { SpectraSet = set };
+            panel.Spectr = spectr;
+            try
+            {
+                spectr.ExposureTime = 0.002f;
+                panel.KeepAllSpectra = true;
+                panel.runContinuouslyButton_Click(panel, EventArgs.Empty);
+                Thread.Sleep(10);
+                Tick(panel);
+                // The spectra finished after the tick follow those it kept, one period apart.
+                SpectrumData[] next = spectr.GetAllSpectrumData();
+                panel.stopButton_Click(panel, EventArgs.Empty);
+
+                Assert.InRange(set.Count, 2, 100);
+                Assert.False(set.LastSpectrumIsCurrent);
+                TimeSpan period = next[1].TimeStamp - next[0].TimeStamp;
+                for (int i = 1; i <= set.Count; i++)
+                {
+                    DateTime t = i < set.Count ? set[i].TimeStamp : next[0].TimeStamp;
+                    Assert.InRange((t - set[i - 1].TimeStamp - period).Duration().TotalMilliseconds, 0, 0.2);
+                }
+            }
+            finally { panel.CloseDevice(); }
+        }
+    }
+}
