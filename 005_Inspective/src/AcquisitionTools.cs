@@ -98,7 +98,11 @@ namespace SpectralAcquisition
         public static void MeasureTemporalNoise(Spectrometer spectr, SpectraSet spectraSet, bool showResult)
         {
             const int numSpectra = 100;
+            // The spectra get the wavelength unit chosen in the spectrometer panel, as every new spectrum does.
             Wavelengths wavelengths = GetWavelengthsFromDevice(spectr);
+            Unit unit = Inspective.SpectrometerPanel.WavelengthUnitComboBoxItems[Inspective.Properties.Settings.Default.SelectedWavelengthUnit];
+            if (unit != Unit.nm)
+                wavelengths.ConvertTo(unit);
             SpectrumData sd = null;
             double[] sum = null, sumOfSquares = null;
             for (int n = 0; n < numSpectra; n++)

@@ -93,7 +93,7 @@ namespace Inspective
         /// the saved setting SelectedWavelengthUnit. Index 0 (nm) is the unit the device reports
         /// its wavelengths in.
         /// </summary>
-        SpectralData.Unit[] WavelengthUnitComboBoxItems = new SpectralData.Unit[]
+        internal static SpectralData.Unit[] WavelengthUnitComboBoxItems = new SpectralData.Unit[]
         {
             Unit.nm,
             Unit.um,

@@ -1,7 +1,9 @@
 using System;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using DeviceClasses;
+using SpectralAcquisition;
 using SpectralData;
 using Xunit;
 
@@ -51,6 +53,36 @@ namespace Inspective.Tests
                 }
             }
             finally { panel.CloseDevice(); }
+        }
+
+        [Fact]
+        public void TheWavelengthUnitChosenInThePanelIsTheUnitOfNewSpectraAndOfTheTemporalNoise()
+        {
+            var spectr = new SimulatedSpectrometer();
+            spectr.Open();
+            spectr.ExposureTime = 1e-6f;
+            var set = new SpectraSet();
+            var panel = new SpectrometerPanel { SpectraSet = set };
+            panel.Spectr = spectr;
+            try
+            {
+                ((ComboBox)panel.Controls.Find("wavelengthUnitComboBox", true)[0]).SelectedIndex = 4;
+                typeof(SpectrometerPanel).GetMethod("wavelengthUnitComboBox_SelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+                panel.runOnceButton_Click(panel, EventArgs.Empty);
+                for (int i = 0; i < 100 && set.Count == 0; i++)
+                    Tick(panel);
+                Assert.True(set.LastSpectrumIsCurrent);
+                Assert.True(set.Wavelengths.Unit == Unit.eV);
+
+                AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
+                Assert.Equal(3, set.Count);
+                Assert.True(set.Wavelengths.Unit == Unit.eV);
+            }
+            finally
+            {
+                Properties.Settings.Default.SelectedWavelengthUnit = 0;
+                panel.CloseDevice();
+            }
         }
     }
 }
