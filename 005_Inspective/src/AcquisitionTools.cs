@@ -132,6 +132,10 @@ namespace SpectralAcquisition
 
             Spectrum[] toAdd = new Spectrum[] { average, noise };
             List<SpectrumCmd> cmds = MergeWavelengthsAddMetadata(spectr, spectraSet, toAdd);
+            // A live current spectrum is kept first, as File > Add Spectrum File does, so that it
+            // does not stay behind under the reserved name.
+            if (spectraSet.LastSpectrumIsCurrent)
+                cmds.Add(new KeepCurrentSpectrumCmd(spectraSet));
             cmds.Add(new AddMultipleSpectraCmd(toAdd, true, spectraSet));
             spectraSet.Do(new CombinedCmd(cmds, "Measure temporal noise", spectraSet));
 

@@ -75,7 +75,7 @@ namespace Inspective.Tests
                 Assert.True(set.Wavelengths.Unit == Unit.eV);
 
                 AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
-                Assert.Equal(3, set.Count);
+                Assert.Equal(new[] { "spectrum 1", "Average of 100 spectra", "Temporal noise of 100 spectra" }, new[] { set[0].Name, set[1].Name, set[2].Name });
                 Assert.True(set.Wavelengths.Unit == Unit.eV);
             }
             finally
