@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using AuxControls;
 using DeviceClasses;
 using SpectralAcquisition;
 using SpectralData;
@@ -10,7 +11,7 @@ using Xunit;
 namespace Inspective.Tests
 {
     /// <summary>
-    /// The spectrometer panel's acquisition jobs, driven through its buttons; the readout timer's
+    /// The spectrometer panel's device and acquisition jobs, driven through its controls; the readout timer's
     /// tick is called as the timer would.
     /// </summary>
     public class AcquireTests : IClassFixture<GalsafenLinkDevicePair>
@@ -19,9 +20,67 @@ namespace Inspective.Tests
 
         public AcquireTests(GalsafenLinkDevicePair pair) { this.pair = pair; }
 
-        static void Tick(SpectrometerPanel panel)
+        /// <summary>
+        /// Calls one of the panel's event handlers, as its control or timer would.
+        /// </summary>
+        static void Raise(SpectrometerPanel panel, string handler)
         {
-            typeof(SpectrometerPanel).GetMethod("readoutTimer_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+            typeof(SpectrometerPanel).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+        }
+
+        static T Find<T>(Control panel, string name) where T : Control => (T)panel.Controls.Find(name, true)[0];
+
+        /// <summary>
+        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
+        /// </summary>
+        static void Type(Control box, string text)
+        {
+            box.Text = text;
+            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void ThePanelOpensTheSimulatorOnlyWhenAskedAndHandsItsSettingsOn()
+        {
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            var form = new Form();
+            form.Controls.Add(panel);
+            form.Show();
+            var spectr = new SimulatedSpectrometer();
+            try
+            {
+                // The silent open at start finds only the simulator, which is never opened unasked.
+                panel.OpenDevice(true, false);
+                Assert.False(panel.IsOpen);
+
+                spectr.Open();
+                panel.Spectr = spectr;
+                Type(Find<FloatBox>(panel, "expTimeFloatBox"), "20");
+                Type(Find<IntegerBox>(panel, "averagingIntBox"), "3");
+                Assert.Equal(0.02f, spectr.ExposureTime, 5);
+                Assert.Equal(3, spectr.Averaging);
+
+                Find<RadioButton>(panel, "autoExpRadioButton").PerformClick();
+                Assert.True(spectr.AutoExposure);
+                // The auto exposure time is also the limit of the exposure time.
+                Type(Find<FloatBox>(panel, "autoExpTimeFloatBox"), "10");
+                Assert.Equal(0.01f, spectr.AutoExposureTime, 5);
+                Assert.Equal(0.01f, spectr.ExposureTime, 5);
+
+                bool collapsed = panel.Collapsed;
+                panel.collapseButton_Click(panel, EventArgs.Empty);
+                Assert.NotEqual(collapsed, panel.Collapsed);
+                panel.collapseButton_Click(panel, EventArgs.Empty);
+
+                panel.CloseDevice();
+                Assert.False(spectr.IsOpen);
+                Assert.Null(panel.Spectr);
+            }
+            finally
+            {
+                spectr.Close();
+                form.Close();
+            }
         }
 
         [Fact]
@@ -35,10 +94,13 @@ namespace Inspective.Tests
             try
             {
                 spectr.ExposureTime = 0.002f;
+                Find<ComboBox>(panel, "intensityUnitComboBox").SelectedIndex = 1;
+                Raise(panel, "intensityUnitComboBox_SelectionChangeCommitted");
+                Assert.Equal(SpectrIntensityUnits.CountsPerMs, spectr.IntensityUnit);
                 panel.KeepAllSpectra = true;
                 panel.runContinuouslyButton_Click(panel, EventArgs.Empty);
                 Thread.Sleep(10);
-                Tick(panel);
+                Raise(panel, "readoutTimer_Tick");
                 // The spectra finished after the tick follow those it kept, one period apart.
                 SpectrumData[] next = spectr.GetAllSpectrumData();
                 panel.stopButton_Click(panel, EventArgs.Empty);
@@ -66,11 +128,11 @@ namespace Inspective.Tests
             panel.Spectr = spectr;
             try
             {
-                ((ComboBox)panel.Controls.Find("wavelengthUnitComboBox", true)[0]).SelectedIndex = 4;
-                typeof(SpectrometerPanel).GetMethod("wavelengthUnitComboBox_SelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+                Find<ComboBox>(panel, "wavelengthUnitComboBox").SelectedIndex = 4;
+                Raise(panel, "wavelengthUnitComboBox_SelectionChangeCommitted");
                 panel.runOnceButton_Click(panel, EventArgs.Empty);
                 for (int i = 0; i < 100 && set.Count == 0; i++)
-                    Tick(panel);
+                    Raise(panel, "readoutTimer_Tick");
                 Assert.True(set.LastSpectrumIsCurrent);
                 Assert.True(set.Wavelengths.Unit == Unit.eV);
 
