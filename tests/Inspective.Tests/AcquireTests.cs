@@ -11,8 +11,8 @@ using Xunit;
 namespace Inspective.Tests
 {
     /// <summary>
-    /// The spectrometer panel's device and acquisition jobs, driven through its controls; the readout timer's
-    /// tick is called as the timer would.
+    /// The spectrometer panel's device and acquisition jobs, driven through its controls; the
+    /// readout timer's tick is called as the timer would.
     /// </summary>
     public class AcquireTests : IClassFixture<GalsafenLinkDevicePair>
     {
