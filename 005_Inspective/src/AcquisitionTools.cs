@@ -98,7 +98,8 @@ namespace SpectralAcquisition
         public static void MeasureTemporalNoise(Spectrometer spectr, SpectraSet spectraSet, bool showResult)
         {
             const int numSpectra = 100;
-            // The spectra get the wavelength unit chosen in the spectrometer panel, as every new spectrum does.
+            // The spectra get the wavelength unit chosen in the spectrometer panel, as every new
+            // spectrum does.
             Wavelengths wavelengths = GetWavelengthsFromDevice(spectr);
             Unit unit = Inspective.SpectrometerPanel.WavelengthUnitComboBoxItems[Inspective.Properties.Settings.Default.SelectedWavelengthUnit];
             if (unit != Unit.nm)
