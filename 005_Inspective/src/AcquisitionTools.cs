@@ -98,7 +98,12 @@ namespace SpectralAcquisition
         public static void MeasureTemporalNoise(Spectrometer spectr, SpectraSet spectraSet, bool showResult)
         {
             const int numSpectra = 100;
+            // The spectra get the wavelength unit chosen in the spectrometer panel, as every new
+            // spectrum does.
             Wavelengths wavelengths = GetWavelengthsFromDevice(spectr);
+            Unit unit = Inspective.SpectrometerPanel.WavelengthUnitComboBoxItems[Inspective.Properties.Settings.Default.SelectedWavelengthUnit];
+            if (unit != Unit.nm)
+                wavelengths.ConvertTo(unit);
             SpectrumData sd = null;
             double[] sum = null, sumOfSquares = null;
             for (int n = 0; n < numSpectra; n++)
@@ -128,6 +133,10 @@ namespace SpectralAcquisition
 
             Spectrum[] toAdd = new Spectrum[] { average, noise };
             List<SpectrumCmd> cmds = MergeWavelengthsAddMetadata(spectr, spectraSet, toAdd);
+            // A live current spectrum is kept first, as File > Add Spectrum File does, so that it
+            // does not stay behind under the reserved name.
+            if (spectraSet.LastSpectrumIsCurrent)
+                cmds.Add(new KeepCurrentSpectrumCmd(spectraSet));
             cmds.Add(new AddMultipleSpectraCmd(toAdd, true, spectraSet));
             spectraSet.Do(new CombinedCmd(cmds, "Measure temporal noise", spectraSet));
 

@@ -1,0 +1,150 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AuxControls;
+using DeviceClasses;
+using SpectralAcquisition;
+using SpectralData;
+using Xunit;
+
+namespace Inspective.Tests
+{
+    /// <summary>
+    /// The spectrometer panel's device and acquisition jobs, driven through its controls; the
+    /// readout timer's tick is called as the timer would.
+    /// </summary>
+    public class AcquireTests : IClassFixture<GalsafenLinkDevicePair>
+    {
+        readonly GalsafenLinkDevicePair pair;
+
+        public AcquireTests(GalsafenLinkDevicePair pair) { this.pair = pair; }
+
+        /// <summary>
+        /// Calls one of the panel's event handlers, as its control or timer would.
+        /// </summary>
+        static void Raise(SpectrometerPanel panel, string handler)
+        {
+            typeof(SpectrometerPanel).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+        }
+
+        static T Find<T>(Control panel, string name) where T : Control => (T)panel.Controls.Find(name, true)[0];
+
+        /// <summary>
+        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
+        /// </summary>
+        static void Type(Control box, string text)
+        {
+            box.Text = text;
+            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void ThePanelOpensTheSimulatorOnlyWhenAskedAndHandsItsSettingsOn()
+        {
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            var form = new Form();
+            form.Controls.Add(panel);
+            form.Show();
+            var spectr = new SimulatedSpectrometer();
+            try
+            {
+                // The silent open at start finds only the simulator, which is never opened unasked.
+                panel.OpenDevice(true, false);
+                Assert.False(panel.IsOpen);
+
+                spectr.Open();
+                panel.Spectr = spectr;
+                Type(Find<FloatBox>(panel, "expTimeFloatBox"), "20");
+                Type(Find<IntegerBox>(panel, "averagingIntBox"), "3");
+                Assert.Equal(0.02f, spectr.ExposureTime, 5);
+                Assert.Equal(3, spectr.Averaging);
+
+                Find<RadioButton>(panel, "autoExpRadioButton").PerformClick();
+                Assert.True(spectr.AutoExposure);
+                // The auto exposure time is also the limit of the exposure time.
+                Type(Find<FloatBox>(panel, "autoExpTimeFloatBox"), "10");
+                Assert.Equal(0.01f, spectr.AutoExposureTime, 5);
+                Assert.Equal(0.01f, spectr.ExposureTime, 5);
+
+                bool collapsed = panel.Collapsed;
+                panel.collapseButton_Click(panel, EventArgs.Empty);
+                Assert.NotEqual(collapsed, panel.Collapsed);
+                panel.collapseButton_Click(panel, EventArgs.Empty);
+
+                panel.CloseDevice();
+                Assert.False(spectr.IsOpen);
+                Assert.Null(panel.Spectr);
+            }
+            finally
+            {
+                spectr.Close();
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KeepAllKeepsEverySpectrumTheDeviceHandsOver()
+        {
+            var spectr = new GalsafenLinkSpectrometer(pair.Port);
+            spectr.Open();
+            var set = new SpectraSet();
+            var panel = new SpectrometerPanel { SpectraSet = set };
+            panel.Spectr = spectr;
+            try
+            {
+                spectr.ExposureTime = 0.002f;
+                Find<ComboBox>(panel, "intensityUnitComboBox").SelectedIndex = 1;
+                Raise(panel, "intensityUnitComboBox_SelectionChangeCommitted");
+                Assert.Equal(SpectrIntensityUnits.CountsPerMs, spectr.IntensityUnit);
+                panel.KeepAllSpectra = true;
+                panel.runContinuouslyButton_Click(panel, EventArgs.Empty);
+                Thread.Sleep(10);
+                Raise(panel, "readoutTimer_Tick");
+                // The spectra finished after the tick follow those it kept, one period apart.
+                SpectrumData[] next = spectr.GetAllSpectrumData();
+                panel.stopButton_Click(panel, EventArgs.Empty);
+
+                Assert.InRange(set.Count, 2, 100);
+                Assert.False(set.LastSpectrumIsCurrent);
+                TimeSpan period = next[1].TimeStamp - next[0].TimeStamp;
+                for (int i = 1; i <= set.Count; i++)
+                {
+                    DateTime t = i < set.Count ? set[i].TimeStamp : next[0].TimeStamp;
+                    Assert.InRange((t - set[i - 1].TimeStamp - period).Duration().TotalMilliseconds, 0, 0.2);
+                }
+            }
+            finally { panel.CloseDevice(); }
+        }
+
+        [Fact]
+        public void TheWavelengthUnitChosenInThePanelIsTheUnitOfNewSpectraAndOfTheTemporalNoise()
+        {
+            var spectr = new SimulatedSpectrometer();
+            spectr.Open();
+            spectr.ExposureTime = 1e-6f;
+            var set = new SpectraSet();
+            var panel = new SpectrometerPanel { SpectraSet = set };
+            panel.Spectr = spectr;
+            try
+            {
+                Find<ComboBox>(panel, "wavelengthUnitComboBox").SelectedIndex = 4;
+                Raise(panel, "wavelengthUnitComboBox_SelectionChangeCommitted");
+                panel.runOnceButton_Click(panel, EventArgs.Empty);
+                for (int i = 0; i < 100 && set.Count == 0; i++)
+                    Raise(panel, "readoutTimer_Tick");
+                Assert.True(set.LastSpectrumIsCurrent);
+                Assert.True(set.Wavelengths.Unit == Unit.eV);
+
+                AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
+                Assert.Equal(new[] { "spectrum 1", "Average of 100 spectra", "Temporal noise of 100 spectra" }, new[] { set[0].Name, set[1].Name, set[2].Name });
+                Assert.True(set.Wavelengths.Unit == Unit.eV);
+            }
+            finally
+            {
+                Properties.Settings.Default.SelectedWavelengthUnit = 0;
+                panel.CloseDevice();
+            }
+        }
+    }
+}
