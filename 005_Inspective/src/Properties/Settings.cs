@@ -100,7 +100,7 @@ namespace Inspective.Properties
         [UserScopedSetting, DefaultSettingValue("")]
         public string ManualConfigDevicePath { get { return (string)this["ManualConfigDevicePath"]; } set { this["ManualConfigDevicePath"] = value; } }
 
-        [UserScopedSetting, DefaultSettingValue("0")]
+        [UserScopedSetting, DefaultSettingValue("115200")]
         public int ManualConfigSpeed { get { return (int)this["ManualConfigSpeed"]; } set { this["ManualConfigSpeed"] = value; } }
 
         [UserScopedSetting, DefaultSettingValue("10")]
