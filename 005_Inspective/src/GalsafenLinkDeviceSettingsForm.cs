@@ -237,6 +237,7 @@ namespace Inspective
 			} catch (Exception ex) {
 				MessageBox.Show(ex.Message, "Cannot write device properties", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				rc = false;
+				return;
 			}
 			if (rc) {
 				// reset device ------------------------------------------------
@@ -343,7 +344,7 @@ namespace Inspective
 				string devPropFile = Properties.Settings.Default.RecentDevicePropertyFile;
 				// A missing or empty recent path gives no existing directory, and the dialog then
 				// opens at its own default location.
-				string devPropDir = System.IO.Path.GetDirectoryName(devPropFile);
+				string devPropDir = devPropFile == "" ? "" : System.IO.Path.GetDirectoryName(devPropFile);
 				if (System.IO.Directory.Exists(devPropDir)) {
 					saveFileDialog1.InitialDirectory = devPropDir;
 					saveFileDialog1.FileName =
@@ -384,7 +385,7 @@ namespace Inspective
 				openFileDialog1.DefaultExt = "json";
 				// Set initial directory to the device properties file directory
 				string devPropFile = Properties.Settings.Default.RecentDevicePropertyFile;
-				string devPropDir = System.IO.Path.GetDirectoryName(devPropFile);
+				string devPropDir = devPropFile == "" ? "" : System.IO.Path.GetDirectoryName(devPropFile);
 				if (System.IO.Directory.Exists(devPropDir))
 					openFileDialog1.InitialDirectory = devPropDir;
 				// The file name is filled in only when the recent file still exists.

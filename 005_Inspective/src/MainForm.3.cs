@@ -234,7 +234,7 @@ namespace Inspective
                     sfd.Filter = "Binary files (*.bin)|*.bin|All files|*.*";
                     sfd.DefaultExt = "bin";
                     string fullPath = Settings.Default.RecentUserDataFile;
-                    string dirName = Path.GetDirectoryName(fullPath);
+                    string dirName = fullPath == "" ? "" : Path.GetDirectoryName(fullPath);
                     // The last used folder and file are offered only while that folder still
                     // exists; otherwise the dialog uses its own default location.
                     if (Directory.Exists(dirName))
@@ -269,7 +269,7 @@ namespace Inspective
                 ofd.Filter = "Binary files (*.bin)|*.bin|All files|*.*";
                 ofd.DefaultExt = "bin";
                 string fullPath = Settings.Default.RecentUserDataFile;
-                string dirName = Path.GetDirectoryName(fullPath);
+                string dirName = fullPath == "" ? "" : Path.GetDirectoryName(fullPath);
                 if (Directory.Exists(dirName))
                 {
                     ofd.InitialDirectory = dirName;
