@@ -1417,11 +1417,6 @@ namespace Inspective
             }
         }
 
-        /// <summary>
-        /// This handler is attached to CheckedChanged, so it also runs when DoSpectrometerChanged
-        /// sets the box from code. In that case the value read from the device is written straight
-        /// back.
-        /// </summary>
         private void triggerEachExposureCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             try
