@@ -206,7 +206,7 @@ namespace GalsafenLinkDevice
             calibr[Prnu] = Encode(Enumerable.Repeat(1f, PixelCount).ToArray(), 0, 0, 0, "", 0);
             calibr[FactoryDark] = Measure(Kind.Dark, Now);
             calibr[FactorySensCal] = Encode(Enumerable.Range(0, PixelCount)
-                .Select(p => (float)(2e-3 / Math.Max(Rate(Wavelength(p)) / 250, 0.05))).ToArray(), 0, 0, 0xF, "mW/(m2 nm)", 0);
+                .Select(p => (float)(Math.Max(Rate(Wavelength(p)) / 250, 0.05) / 2e-3)).ToArray(), 0, 0, 0xF, "mW/(m2 nm)", 0);
         }
 
         int PixelCount => properties[7].Value;
@@ -519,7 +519,7 @@ namespace GalsafenLinkDevice
                     case 2: v[p] = (float)(100 * t); break;
                     case 3: v[p] = (float)(100 * t * (standard == null ? 1 : standard[p] / (Unpack(calibr[ReflectionStandard])[1] == "%" ? 100 : 1))); break;
                     case 4: v[p] = (float)(t > 0 ? -Math.Log10(t) : 0); break;
-                    case 5: v[p] = (float)((v[p] - d) / ms * (sens == null ? 0 : sens[p])); break;
+                    case 5: v[p] = (float)(sens == null ? 0 : (v[p] - d) / ms / sens[p]); break;
                 }
             }
             int exposureSettings = (kind == Kind.Light && AutoExposure ? 1 : 0) | (subtract ? 2 : 0);
