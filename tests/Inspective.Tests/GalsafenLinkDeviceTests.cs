@@ -1,9 +1,14 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Windows.Forms;
 using DeviceClasses;
+using SpectralAcquisition;
+using SpectralData;
 using Xunit;
 
 namespace Inspective.Tests
@@ -198,6 +203,165 @@ namespace Inspective.Tests
             Assert.Throws<CommunicationException>(() => spectr.ReadInt(254));
             System.Threading.Thread.Sleep(1500);
             Assert.Equal(2048, spectr.ReadInt(0x2007));
+            spectr.Close();
+        }
+
+        static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        static void Call(object owner, string method, params object[] args) =>
+            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+
+        /// <summary>
+        /// Runs the message loop (timers, Shown) until the condition holds.
+        /// </summary>
+        static void Pump(Func<bool> until)
+        {
+            var sw = Stopwatch.StartNew();
+            while (!until() && sw.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(until());
+        }
+
+        /// <summary>
+        /// The captions of the dialogs and message boxes that the action shows; each is closed (as
+        /// cancelled) as it opens.
+        /// </summary>
+        static string[] DialogsDuring(Action action)
+        {
+            var captions = new System.Collections.Generic.List<string>();
+            EventHandler idle = (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    captions.Add(box.Text);
+                    box.Close();
+                }
+            };
+            Application.Idle += idle;
+            try { action(); }
+            finally { Application.Idle -= idle; }
+            return captions.ToArray();
+        }
+
+        /// <summary>
+        /// A user's choice in a combo box: the index, then the commit that only the user raises.
+        /// </summary>
+        static void Choose(ComboBox box, int index)
+        {
+            box.SelectedIndex = index;
+            Call(box, "OnSelectionChangeCommitted", EventArgs.Empty);
+        }
+
+        [Fact]
+        public void AllDeviceSettingsFormShowsTheTablesAndWritesAnEditedParameter()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var form = new GalsafenLinkDeviceSettingsForm(spectr);
+            int changed = 0;
+            form.SpectrometerChanged += (s, e) => changed++;
+            form.Show();
+            var parameters = Field<ListView>(form, "paramListView");
+            Pump(() => Field<ListView>(form, "measValuesListView").Items.Count == 9);
+            Assert.Equal("Averaging", parameters.Items[1].SubItems[2].Text);
+            Assert.Equal("Siena", Field<ListView>(form, "devPropListView").Items[3].Text);
+
+            // The value typed into the list, then Write To Device.
+            Call(parameters, "OnAfterLabelEdit", new LabelEditEventArgs(1, "7"));
+            Field<Button>(form, "writeParamButton").PerformClick();
+            Assert.Equal(1, changed);
+            Assert.Equal(7, spectr.Averaging);
+            Assert.Equal("7", parameters.Items[1].Text);
+            Field<Button>(form, "writeDefaultsButton").PerformClick();
+            Assert.Equal(1, spectr.Averaging);
+
+            // Device properties need the device's passcode, which is not known: its refusal is shown.
+            Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+            Call(Field<ListView>(form, "devPropListView"), "OnAfterLabelEdit", new LabelEditEventArgs(21, "40"));
+            Field<Control>(form, "passCodeTextBox").Text = "1234";
+            Assert.Equal(new[] { "Cannot write device properties" }, DialogsDuring(Field<Button>(form, "writeDevPropButton").PerformClick));
+            Assert.Equal(new[] { "Save device properties to file" }, DialogsDuring(Field<Button>(form, "saveToFileButton").PerformClick));
+            form.Close();
+            spectr.Close();
+        }
+
+        [Fact]
+        public void CalibratedSpectraUseTheSensitivityThatCalibrateSensitivityWrites()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            spectr.ExposureTime = 0.02f;
+            spectr.TakeDarkSpectrum();
+            WaitForSpectrum(spectr);
+            spectr.SubtractDark = true;
+            spectr.StartExposure(1);
+            Spectrum measured = AcquisitionTools.ConvertSpectrumFromDevice(WaitForSpectrum(spectr), "lamp", Color.Black, AcquisitionTools.GetWavelengthsFromDevice(spectr));
+            var reference = new Spectrum("lamp reference", measured.Wavelengths, DateTime.Now);
+            for (int i = 0; i < reference.Length; i++) reference.Values[i] = 20 + 0.01 * i;
+
+            var form = new CalibrateSensitivityForm(spectr) { SelectedSpectrum = measured };
+            form.Show();
+            Assert.True(Field<Button>(form, "loadReferenceButton").Enabled);
+            // What Load does with the reference file once it is read.
+            form.GetType().GetField("referenceSpectrum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, reference);
+            Field<TextBox>(form, "calibratedUnitTextBox").Text = "mW/(m2 nm)";
+            Call(form, "CalculateSensitivitySpectrum");
+            form.DialogResult = DialogResult.OK;
+            form.Close();
+
+            spectr.IntensityUnit = SpectrIntensityUnits.Calibrated;
+            spectr.StartExposure(1);
+            SpectrumData calibrated = WaitForSpectrum(spectr);
+            spectr.IntensityUnit = SpectrIntensityUnits.Counts;
+            spectr.SubtractDark = false;
+            Assert.Equal("mW/(m2 nm)", calibrated.IntensityUnit);
+            Assert.InRange(calibrated.Values[1000], 27, 33);
+            spectr.Close();
+        }
+
+        [Fact]
+        public void PanelTriggerAndIoControlsReachTheDeviceAndDarkTurnsTheAuxVoltageOff()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            spectr.ExposureTime = 0.02f;
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            panel.Spectr = spectr;
+            Call(Field<CheckBox>(panel, "externalTriggerCheckBox"), "OnClick", EventArgs.Empty);
+            Choose(Field<ComboBox>(panel, "edgeSelectionComboBox"), 1);
+            Call(Field<CheckBox>(panel, "triggerEachSpectrumCheckBox"), "OnClick", EventArgs.Empty);
+            Choose(Field<ComboBox>(panel, "auxVoltageComboBox"), 1);
+            Call(Field<CheckBox>(panel, "turnOffLedsCheckBox"), "OnClick", EventArgs.Empty);
+            Call(Field<RadioButton>(panel, "highGainRadioButton"), "OnClick", EventArgs.Empty);
+            Assert.True(spectr.UseExternalTrigger);
+            Assert.Equal(GalsafenLinkSpectrometer.TriggerEdges.FallingEdge, spectr.TriggerEdge);
+            Assert.True(spectr.TriggerEachSpectrumInAvgCycle);
+            Assert.True(spectr.TurnOffLeds);
+            Assert.Equal(1, spectr.SensorGain);
+            Call(Field<CheckBox>(panel, "externalTriggerCheckBox"), "OnClick", EventArgs.Empty);
+            Call(Field<RadioButton>(panel, "lowGainRadioButton"), "OnClick", EventArgs.Empty);
+
+            var readout = Field<System.Windows.Forms.Timer>(panel, "readoutTimer");
+            Field<CheckBox>(panel, "turnAuxVoltageOffForDarkCheckBox").Checked = true;
+            panel.takeDarkButton_Click(this, EventArgs.Empty);
+            Assert.Equal(0, spectr.AuxVoltageEnable);
+            Pump(() => !readout.Enabled);
+            Assert.Equal(1, panel.SpectraSet.Count);
+            Assert.Equal(1, spectr.AuxVoltageEnable);
+            panel.takeRefButton_Click(this, EventArgs.Empty);
+            Pump(() => !readout.Enabled);
+            Call(Field<CheckBox>(panel, "subtractDarkCheckBox"), "OnClick", EventArgs.Empty);
+            Assert.True(spectr.SubtractDark);
+            Choose(Field<ComboBox>(panel, "intensityUnitComboBox"), 2);
+            panel.runOnceButton_Click(this, EventArgs.Empty);
+            Pump(() => !readout.Enabled);
+            Assert.Equal("%", panel.SpectraSet[0].IntensityUnit.ToString());
+            Assert.InRange(panel.SpectraSet[0].Values[1500], 90, 110);
+
+            // Closing clears the trigger boxes, which must not write to the device that is gone.
+            Assert.Empty(DialogsDuring(panel.CloseDevice));
+            spectr.Open();
+            new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.Parameters).WriteDefaults();
             spectr.Close();
         }
     }
