@@ -279,6 +279,8 @@ namespace Inspective
                 Spectrum.ProcessingValues.RemovePersistency | Spectrum.ProcessingValues.Linearize
                 | Spectrum.ProcessingValues.SensitivityCorrection);
             newSensCal.CalculateSpectrumValues();
+            diagram3.MinX = (float)newSensCal.Wavelengths.Minimum;
+            diagram3.MaxX = (float)newSensCal.Wavelengths.Maximum;
             diagram3.MinY = Math.Min(diagram3.MinY, (float)newSensCal.Minimum);
             diagram3.MaxY = Math.Max(diagram3.MaxY, (float)newSensCal.Maximum * 1.2f);
             // Keep the previous curve's larger scale only up to three times the new maximum, so

@@ -291,6 +291,8 @@ namespace Inspective.Tests
         public void CalibratedSpectraUseTheSensitivityThatCalibrateSensitivityWrites()
         {
             GalsafenLinkSpectrometer spectr = Open();
+            // The first calibration: none in the device yet.
+            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.SensitivityCal, null, -1);
             spectr.ExposureTime = 0.02f;
             spectr.TakeDarkSpectrum();
             WaitForSpectrum(spectr);
@@ -307,6 +309,7 @@ namespace Inspective.Tests
             form.GetType().GetField("referenceSpectrum", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, reference);
             Field<TextBox>(form, "calibratedUnitTextBox").Text = "mW/(m2 nm)";
             Call(form, "CalculateSensitivitySpectrum");
+            Assert.Equal(759.4f, Field<AuxControls.Diagram>(form, "diagram3").MaxX, 3);
             form.DialogResult = DialogResult.OK;
             form.Close();
 
