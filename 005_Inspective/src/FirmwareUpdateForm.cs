@@ -162,7 +162,7 @@ namespace Inspective
                 dialog.Filter = "Binary files (*.bin)|*.bin|All files|*.*";
                 dialog.DefaultExt = "bin";
                 string fileName = customFilenameTextBox.Text;
-                string dirName = Path.GetDirectoryName(fileName);
+                string dirName = fileName == "" ? "" : Path.GetDirectoryName(fileName);
                 if (Directory.Exists(dirName)) dialog.InitialDirectory = dirName;
                 if (File.Exists(fileName)) dialog.FileName = Path.GetFileName(fileName);
                 if (dialog.ShowDialog() == DialogResult.OK)
