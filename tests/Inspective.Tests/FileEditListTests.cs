@@ -155,6 +155,7 @@ namespace Inspective.Tests
             Click(form, "saveMainMenu");
             Assert.Contains("Name:\trenamed\tB", File.ReadAllText(file));
             Assert.False(Set(form).Modified);
+            Settings.Default.SaveAsZipFile = true;
             Close(form);
         }
 
