@@ -65,8 +65,12 @@ namespace Inspective.Tests
             Settings.Default.FirstStart = false;
             var form = new MainForm();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) => All(Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible) ?? new Form())
-                .OfType<Button>().FirstOrDefault(b => b.Text == "OK")?.PerformClick();
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (box != null)
+                    All(box).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            };
             timer.Start();
             form.Show();
             DoEvents();
