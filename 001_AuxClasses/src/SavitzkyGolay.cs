@@ -23,27 +23,11 @@ namespace AuxClasses
             half = numPoints / 2;
             int order = polyOrder + 1;
 
-            // Normal equations (A^T A) C = A^T, A[j,k] = (j - half)^k; row k of C gives the
-            // polynomial's k-th coefficient from the window's values.
-            Matrix normal = new Matrix(order, order);
-            Matrix transposed = new Matrix(order, numPoints);
-            for (int j = 0; j < numPoints; j++)
-            {
-                for (int k = 0; k < order; k++)
-                {
-                    transposed[k, j] = Math.Pow(j - half, k);
-                }
-            }
-            for (int k = 0; k < order; k++)
-            {
-                for (int l = 0; l < order; l++)
-                {
-                    double sum = 0;
-                    for (int j = 0; j < numPoints; j++) sum += transposed[k, j] * transposed[l, j];
-                    normal[k, l] = sum;
-                }
-            }
-            Matrix coefficients = new LUDecomposition(normal).Solve(transposed);
+            // Row k of coefficients gives the polynomial's k-th coefficient from the window's
+            // values, at offsets -half to half from its centre.
+            double[] offsets = new double[numPoints];
+            for (int j = 0; j < numPoints; j++) offsets[j] = j - half;
+            Matrix coefficients = PolynomialFit.CoefficientWeights(offsets, polyOrder);
 
             filters = new double[numPoints][];
             for (int t = -half; t <= half; t++)

@@ -17,7 +17,10 @@ namespace Inspective.Dialogs
     /// </summary>
     public class CalibrateWavelengthsForm : Form
     {
-        private Spectrometer spectr;
+        /// <summary>
+        /// The spectrometer's present calibration, which gives the wavelength of a (fractional) pixel.
+        /// </summary>
+        private Wavelengths deviceWavelengths;
 
         private DataGridView peaksGridView;
         private Label orderLabel;
@@ -29,22 +32,12 @@ namespace Inspective.Dialogs
         public CalibrateWavelengthsForm(Spectrometer spectrometer, Spectrum spectrum)
         {
             InitializeComponent();
-            spectr = spectrometer;
-            this.Text = "Calibrate Wavelengths of " + spectr.DeviceName + " " + spectr.SerialNumber;
+            this.Text = "Calibrate Wavelengths of " + spectrometer.DeviceName + " " + spectrometer.SerialNumber;
+            deviceWavelengths = SpectralAcquisition.AcquisitionTools.GetWavelengthsFromDevice(spectrometer);
             foreach (SpectrumPeak peak in spectrum.Peaks)
                 peaksGridView.Rows.Add(peak.PositionIndex.ToString("0.00", CultureInfo.InvariantCulture),
-                    DeviceLambda(peak.PositionIndex).ToString("0.00", CultureInfo.InvariantCulture), "");
+                    deviceWavelengths.GetLambda(peak.PositionIndex).ToString("0.00", CultureInfo.InvariantCulture), "");
             orderComboBox.SelectedIndex = 2;
-        }
-
-        /// <summary>
-        /// The wavelength of a (fractional) pixel in the spectrometer's present calibration.
-        /// </summary>
-        private double DeviceLambda(double pixel)
-        {
-            float[] wl = spectr.Wavelengths;
-            int i = Math.Max(0, Math.Min((int)pixel, wl.Length - 2));
-            return wl[i] + (wl[i + 1] - wl[i]) * (pixel - i);
         }
 
         private void fitButton_Click(object sender, EventArgs e)
@@ -67,7 +60,7 @@ namespace Inspective.Dialogs
                 return;
             }
 
-            double[] c = FitPolynomial(pixels.ToArray(), references.ToArray(), order);
+            double[] c = AuxClasses.PolynomialFit.Fit(pixels.ToArray(), references.ToArray(), order);
             double newSquares = 0, oldSquares = 0;
             for (int i = 0; i < pixels.Count; i++)
             {
@@ -75,7 +68,7 @@ namespace Inspective.Dialogs
                 for (int k = order; k >= 0; k--)
                     fit = fit * p + c[k];
                 newSquares += (fit - references[i]) * (fit - references[i]);
-                oldSquares += (DeviceLambda(p) - references[i]) * (DeviceLambda(p) - references[i]);
+                oldSquares += (deviceWavelengths.GetLambda(p) - references[i]) * (deviceWavelengths.GetLambda(p) - references[i]);
             }
             var sb = new StringBuilder();
             for (int k = 0; k < 4; k++)
@@ -83,48 +76,6 @@ namespace Inspective.Dialogs
             sb.AppendLine("RMS deviation of the new calibration: " + Math.Sqrt(newSquares / pixels.Count).ToString("0.000") + " nm");
             sb.AppendLine("RMS deviation of the present calibration: " + Math.Sqrt(oldSquares / pixels.Count).ToString("0.000") + " nm");
             resultTextBox.Text = sb.ToString();
-        }
-
-        /// <summary>
-        /// Least-squares polynomial through (x, y): returns c[0..order] with y = sum c[k] x^k,
-        /// from the normal equations, solved by Gaussian elimination with pivoting.
-        /// </summary>
-        private static double[] FitPolynomial(double[] x, double[] y, int order)
-        {
-            int n = order + 1;
-            var a = new double[n, n + 1];
-            for (int i = 0; i < x.Length; i++)
-            {
-                for (int r = 0; r < n; r++)
-                {
-                    for (int k = 0; k < n; k++)
-                        a[r, k] += Math.Pow(x[i], r + k);
-                    a[r, n] += y[i] * Math.Pow(x[i], r);
-                }
-            }
-            for (int col = 0; col < n; col++)
-            {
-                int pivot = col;
-                for (int r = col + 1; r < n; r++)
-                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
-                        pivot = r;
-                for (int k = 0; k <= n; k++)
-                {
-                    double t = a[col, k]; a[col, k] = a[pivot, k]; a[pivot, k] = t;
-                }
-                for (int r = 0; r < n; r++)
-                {
-                    if (r == col)
-                        continue;
-                    double f = a[r, col] / a[col, col];
-                    for (int k = col; k <= n; k++)
-                        a[r, k] -= f * a[col, k];
-                }
-            }
-            var c = new double[n];
-            for (int r = 0; r < n; r++)
-                c[r] = a[r, n] / a[r, r];
-            return c;
         }
 
         private void InitializeComponent()
