@@ -46,12 +46,5 @@ namespace AuxClasses
             start = 0;
             Count = 0;
         }
-
-        public T[] ToArray()
-        {
-            T[] result = new T[Count];
-            for (int i = 0; i < Count; i++) result[i] = this[i];
-            return result;
-        }
     }
 }

@@ -376,14 +376,12 @@ namespace SpectralData
     {
         private readonly List<SpectrumCmd> commands;
         private readonly string description;
-        private readonly SpectraSet set;
 
         /// <param name="commands">May be null, which gives a command that changes nothing.</param>
         public CombinedCmd(List<SpectrumCmd> commands, string description, SpectraSet set)
         {
             this.commands = commands ?? new List<SpectrumCmd>();
             this.description = description;
-            this.set = set;
         }
 
         public override void Execute()
