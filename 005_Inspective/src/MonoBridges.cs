@@ -10,10 +10,7 @@ namespace System.Windows.Forms
     public enum HighDpiMode
     {
         DpiUnaware,
-        SystemAware,
-        PerMonitor,
-        PerMonitorV2,
-        DpiUnawareGdiScaled
+        SystemAware
     }
 
     public static class MonoApplicationBridges
@@ -69,7 +66,6 @@ namespace System.Windows.Forms
 
     public enum TaskDialogStartupLocation
     {
-        CenterScreen,
         CenterParent
     }
 
