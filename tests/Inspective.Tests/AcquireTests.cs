@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AuxControls;
@@ -7,6 +6,7 @@ using DeviceClasses;
 using SpectralAcquisition;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
@@ -23,21 +23,7 @@ namespace Inspective.Tests
         /// <summary>
         /// Calls one of the panel's event handlers, as its control or timer would.
         /// </summary>
-        static void Raise(SpectrometerPanel panel, string handler)
-        {
-            typeof(SpectrometerPanel).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
-        }
-
-        static T Find<T>(Control panel, string name) where T : Control => (T)panel.Controls.Find(name, true)[0];
-
-        /// <summary>
-        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
-        /// </summary>
-        static void Type(Control box, string text)
-        {
-            box.Text = text;
-            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-        }
+        static void Raise(SpectrometerPanel panel, string handler) => Call(panel, handler, panel, EventArgs.Empty);
 
         [Fact]
         public void ThePanelOpensTheSimulatorOnlyWhenAskedAndHandsItsSettingsOn()

@@ -1,28 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using DeviceClasses;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
     public class DeviceClassesTests
     {
-        /// <summary>
-        /// Polls GetStatus as the spectrometer panel's readout timer does, until a spectrum is there.
-        /// </summary>
-        static SpectrumData WaitForSpectrum(Spectrometer spectr)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < 10000)
-            {
-                spectr.GetStatus(out int available);
-                if (available > 0) return spectr.GetSpectrumData();
-                System.Threading.Thread.Sleep(5);
-            }
-            throw new TimeoutException("No spectrum.");
-        }
-
         static Spectrometer OpenSimulated()
         {
             Spectrometer spectr = SimulatedSpectrometer.FindDevices().Single();

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using DeviceClasses;
 using DeviceForms;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
@@ -17,7 +18,7 @@ namespace Inspective.Tests
             form.Shown += (s, e) =>
             {
                 choose(form);
-                ((Button)form.Controls.Find("okButton", true)[0]).PerformClick();
+                Find<Button>(form, "okButton").PerformClick();
                 if (form.DialogResult != DialogResult.OK) form.Close();
             };
             return form.ShowDialog();
@@ -32,7 +33,7 @@ namespace Inspective.Tests
                 Assert.Null(form.SelectedDevice);
                 DialogResult result = PickAndClickOk(form, f =>
                 {
-                    var list = (ListView)f.Controls.Find("deviceListView", true)[0];
+                    var list = Find<ListView>(f, "deviceListView");
                     list.Items.Cast<ListViewItem>().Single(i => i.Text == "Simulated Spectrometer").Selected = true;
                 });
                 Assert.Equal(DialogResult.OK, result);
@@ -49,7 +50,7 @@ namespace Inspective.Tests
                 form.ManualConfigInterfaceType = "Serial (COM port)";
                 form.ManualConfigDevicePath = "COM7";
                 form.ManualConfigSpeed = 115200;
-                DialogResult result = PickAndClickOk(form, f => ((TabControl)f.Controls.Find("tabControl", true)[0]).SelectedIndex = 1);
+                DialogResult result = PickAndClickOk(form, f => Find<TabControl>(f, "tabControl").SelectedIndex = 1);
                 Assert.Equal(DialogResult.OK, result);
                 Assert.IsType<GalsafenLinkSpectrometer>(form.SelectedDevice);
                 Assert.Equal("COM7", form.SelectedDevice.DevicePath);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using AuxClasses;
 using AuxControls;
@@ -9,53 +8,17 @@ using Inspective.Properties;
 using Inspective.UserControls;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
     // The dialogs are driven through their own controls, as a user would: run under xvfb-run -a.
     public class DialogTests
     {
-        /// <summary>
-        /// Two spectra on 400, 410 ... 500 nm: s0 = i + 2, s1 = 2 (i + 2); s0 is selected.
-        /// </summary>
-        private static SpectraSet MakeSet()
-        {
-            var set = new SpectraSet();
-            var wavelengths = new Wavelengths(11);
-            for (int i = 0; i < 11; i++) wavelengths.Lambdas[i] = 400 + 10 * i;
-            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
-            for (int k = 0; k < 2; k++)
-            {
-                var spectrum = new Spectrum("s" + k, set.Wavelengths, DateTime.MinValue);
-                for (int i = 0; i < 11; i++) spectrum.Values[i] = (k + 1) * (i + 2);
-                set.Do(new AddSpectrumCmd(spectrum, set));
-            }
-            set[0].Selected = true;
-            set.DoSelectionChanged();
-            return set;
-        }
-
-        private static T Get<T>(Control parent, int n = 0) where T : Control => parent.Controls.OfType<T>().ElementAt(n);
-
-        /// <summary>
-        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
-        /// </summary>
-        private static void Type(Control box, string text)
-        {
-            box.Text = text;
-            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-        }
-
-        private static void Close(Form form, DialogResult result)
-        {
-            form.DialogResult = result;
-            form.Close();
-        }
-
         [Fact]
         public void AdjustOffsetMovesTheMinimumOfTheSelectedSpectrumAndCancelUndoesIt()
         {
-            var set = MakeSet();
+            var set = TwoSpectra(selected: 1);
             var form = new AdjustOffsetForm(set);
             form.Show();
             Get<FloatBox>(form).Value = 5;
@@ -77,7 +40,7 @@ namespace Inspective.Tests
         [Fact]
         public void ArithmeticOperationSubtractsAnotherSpectrumOrDividesByAValue()
         {
-            var set = MakeSet();
+            var set = TwoSpectra(selected: 1);
             var form = new ArithmeticOperationsForm(set);
             form.Show();
             Get<ComboBox>(form, 1).SelectedIndex = 1;  // itself minus
@@ -95,7 +58,7 @@ namespace Inspective.Tests
         [Fact]
         public void ChangeWavelengthsInterpolatesOntoAnEvenAxisAndRejectsAZeroFactor()
         {
-            var set = MakeSet();
+            var set = TwoSpectra(selected: 1);
             var form = new ChangeWavelengthsForm(set);
             form.Show();
             Get<ComboBox>(form).SelectedIndex = 1;  // interpolate onto even wavelengths
@@ -222,7 +185,7 @@ namespace Inspective.Tests
         [Fact]
         public void SpectrumPropertiesPanelShowsTheSelectedSpectrum()
         {
-            var panel = new SpectrumProperties { SpectraSet = MakeSet() };
+            var panel = new SpectrumProperties { SpectraSet = TwoSpectra(selected: 1) };
             Assert.StartsWith("Spectrum 's0' selected.", Get<TextBox>(panel).Text);
         }
     }

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Inspective.Properties;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
@@ -13,9 +13,6 @@ namespace Inspective.Tests
     // its file dialogs and questions are answered through their own controls: run under xvfb-run -a.
     public class FileEditListTests
     {
-        private static T Field<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-
         private static IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
@@ -272,11 +269,10 @@ namespace Inspective.Tests
             Assert.Equal(new[] { 0, 2 }, set.GetSelectedIndices());
             Assert.True(set.SelectedIndex < -1);
 
-            MethodInfo afterLabelEdit = list.GetType().GetMethod("listView1_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance);
             var rejected = new LabelEditEventArgs(1, SpectraSet.CurrentSpectrumName);
-            afterLabelEdit.Invoke(list, new object[] { view, rejected });
+            Call(list, "listView1_AfterLabelEdit", view, rejected);
             Assert.True(rejected.CancelEdit);
-            afterLabelEdit.Invoke(list, new object[] { view, new LabelEditEventArgs(1, "renamed") });
+            Call(list, "listView1_AfterLabelEdit", view, new LabelEditEventArgs(1, "renamed"));
             Assert.Equal(new[] { "A", "renamed", "C" }, Names(set));
             Assert.Equal("Undo Rename spectrum", Field<ToolStripMenuItem>(form, "undoToolStripMenuItem").Text);
             Close(form);

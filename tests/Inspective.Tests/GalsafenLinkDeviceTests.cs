@@ -10,6 +10,7 @@ using DeviceClasses;
 using SpectralAcquisition;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
@@ -51,21 +52,6 @@ namespace Inspective.Tests
             var spectr = new GalsafenLinkSpectrometer(pair.Port);
             spectr.Open();
             return spectr;
-        }
-
-        /// <summary>
-        /// Polls GetStatus as the spectrometer panel's readout timer does, until a spectrum is there.
-        /// </summary>
-        static SpectrumData WaitForSpectrum(Spectrometer spectr)
-        {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < 10000)
-            {
-                spectr.GetStatus(out int available);
-                if (available > 0) return spectr.GetSpectrumData();
-                System.Threading.Thread.Sleep(5);
-            }
-            throw new TimeoutException("No spectrum.");
         }
 
         [Fact]
@@ -205,11 +191,6 @@ namespace Inspective.Tests
             Assert.Equal(2048, spectr.ReadInt(0x2007));
             spectr.Close();
         }
-
-        static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-
-        static void Call(object owner, string method, params object[] args) =>
-            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
 
         /// <summary>
         /// Runs the message loop (timers, Shown) until the condition holds.

@@ -1,57 +1,21 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using AuxControls;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
     // The Modify and Tools menus, driven through their dialogs and the main window's handlers: run under xvfb-run -a.
     public class ModifyToolsTests
     {
-        /// <summary>
-        /// Spectra on 400, 410 ... 500 nm, both selected: s0 = i + 2 (taken in 2020), s1 = 2 (i + 2) (taken in 2010).
-        /// </summary>
-        private static SpectraSet MakeSet(SpectraSet set = null)
-        {
-            set ??= new SpectraSet();
-            var wavelengths = new Wavelengths(11);
-            for (int i = 0; i < 11; i++) wavelengths.Lambdas[i] = 400 + 10 * i;
-            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
-            for (int k = 0; k < 2; k++)
-            {
-                var spectrum = new Spectrum("s" + k, set.Wavelengths, new DateTime(2020 - 10 * k, 1, 1));
-                for (int i = 0; i < 11; i++) spectrum.Values[i] = (k + 1) * (i + 2);
-                set.Do(new AddSpectrumCmd(spectrum, set));
-                set[k].Selected = true;
-            }
-            set.DoSelectionChanged();
-            return set;
-        }
-
-        private static T Get<T>(Control parent, int n = 0) where T : Control => parent.Controls.OfType<T>().ElementAt(n);
-
-        private static void Type(Control box, string text)
-        {
-            box.Text = text;
-            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-        }
-
-        private static void Close(Form form, DialogResult result)
-        {
-            form.DialogResult = result;
-            form.Close();
-        }
-
         [Fact]
         public void ScaleToAMaximumWithinTheSelectedRangeKeepsTheDesignedButtonHeight()
         {
-            var set = MakeSet();
-            set[1].Selected = false;
-            set.DoSelectionChanged();
+            var set = TwoSpectra(selected: 1);
             set.Wavelengths.SelectedRangeStart = 440;
             set.Wavelengths.SelectedRangeEnd = 460;
             set.DoSelectedRangeChanged();
@@ -81,7 +45,7 @@ namespace Inspective.Tests
         [Fact]
         public void SmoothingPreviewsBothAlgorithmsLimitsTheDerivativeOrderAndCancelRestores()
         {
-            var set = MakeSet();
+            var set = TwoSpectra();
             set.Do(new ChangeValuesSpectrumCmd(new double[] { 0, 0, 0, 0, 0, 9, 0, 0, 0, 0, 0 }, 0, set));
             var form = new ApplySmoothingForm(set) { NumPoints = 3, PolynomialOrder = 2, DerivativeOrder = 0, Algorithm = 0 };
             form.Show();
@@ -99,14 +63,11 @@ namespace Inspective.Tests
         public void ModifyMenuAddsAverageMaximumAndStdDevSortsThreeWaysAndResetsColors()
         {
             using var mainForm = new MainForm();
-            var set = (SpectraSet)typeof(MainForm).GetField("spectraSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mainForm);
-            MakeSet(set);
+            var set = Field<SpectraSet>(mainForm, "spectraSet");
+            TwoSpectra(set);
             string[] Names() => Enumerable.Range(0, set.Count).Select(i => set[i].Name).ToArray();
             void Click(string handler, string sender = null)
-            {
-                object item = sender == null ? null : typeof(MainForm).GetField(sender, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mainForm);
-                typeof(MainForm).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mainForm, new object[] { item, EventArgs.Empty });
-            }
+                => Call(mainForm, handler, sender == null ? null : Field<object>(mainForm, sender), EventArgs.Empty);
             Click("addAverageSelectedSpectraMainMenu_Click");
             Click("addMaximumSelectedSpectraMainMenu_Click");
             Click("addStdDevSelectedSpectraMainMenu_Click");
@@ -134,8 +95,7 @@ namespace Inspective.Tests
         [Fact]
         public void ToolWindowsListTheValuesAndPlotThePeakWidthsOfTheSelectedSpectrum()
         {
-            var set = MakeSet();
-            set[1].Selected = false;
+            var set = TwoSpectra(selected: 1);
             set.Do(new ChangeValuesSpectrumCmd(new double[] { 0, 0, 0, 2, 4, 6, 4, 2, 0, 0, 0 }, 0, set));
             set.DoSelectionChanged();
             var values = new SpectrumValuesForm { SpectraSet = set };

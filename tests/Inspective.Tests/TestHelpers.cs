@@ -1,0 +1,76 @@
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DeviceClasses;
+using SpectralData;
+
+namespace Inspective.Tests
+{
+    /// <summary>
+    /// Helpers that several test classes share.
+    /// </summary>
+    static class TestHelpers
+    {
+        /// <summary>
+        /// Spectra on 400, 410 ... 500 nm: s0 = i + 2 (taken in 2020), s1 = 2 (i + 2) (taken in 2010);
+        /// the first selected of them are selected.
+        /// </summary>
+        internal static SpectraSet TwoSpectra(SpectraSet set = null, int selected = 2)
+        {
+            set ??= new SpectraSet();
+            var wavelengths = new Wavelengths(11);
+            for (int i = 0; i < 11; i++) wavelengths.Lambdas[i] = 400 + 10 * i;
+            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
+            for (int k = 0; k < 2; k++)
+            {
+                var spectrum = new Spectrum("s" + k, set.Wavelengths, new DateTime(2020 - 10 * k, 1, 1));
+                for (int i = 0; i < 11; i++) spectrum.Values[i] = (k + 1) * (i + 2);
+                set.Do(new AddSpectrumCmd(spectrum, set));
+                set[k].Selected = k < selected;
+            }
+            set.DoSelectionChanged();
+            return set;
+        }
+
+        internal static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        internal static void Call(object owner, string method, params object[] args) =>
+            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+
+        internal static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true)[0];
+
+        internal static T Get<T>(Control parent, int n = 0) where T : Control => parent.Controls.OfType<T>().ElementAt(n);
+
+        /// <summary>
+        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
+        /// </summary>
+        internal static void Type(Control box, string text)
+        {
+            box.Text = text;
+            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+        }
+
+        internal static void Close(Form form, DialogResult result)
+        {
+            form.DialogResult = result;
+            form.Close();
+        }
+
+        /// <summary>
+        /// Polls GetStatus as the spectrometer panel's readout timer does, until a spectrum is there.
+        /// </summary>
+        internal static SpectrumData WaitForSpectrum(Spectrometer spectr)
+        {
+            var sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 10000)
+            {
+                spectr.GetStatus(out int available);
+                if (available > 0) return spectr.GetSpectrumData();
+                System.Threading.Thread.Sleep(5);
+            }
+            throw new TimeoutException("No spectrum.");
+        }
+    }
+}
