@@ -32,7 +32,7 @@ namespace DeviceClasses
         // DFU class requests (USB DFU 1.1, table 3.2)
         const byte DFU_DNLOAD = 1, DFU_UPLOAD = 2, DFU_GETSTATUS = 3, DFU_CLRSTATUS = 4, DFU_ABORT = 6;
         // DFU states (USB DFU 1.1, section 6.1.2)
-        const byte dfuIDLE = 2, dfuDNBUSY = 4, dfuERROR = 10;
+        const byte dfuDNBUSY = 4, dfuERROR = 10;
         // DfuSe commands, sent as a download to block 0
         const byte SetAddressPointer = 0x21, Erase = 0x41;
         /// <summary>
