@@ -80,8 +80,7 @@ namespace Inspective.Tests
             try
             {
                 spectr.ExposureTime = 0.002f;
-                Find<ComboBox>(panel, "intensityUnitComboBox").SelectedIndex = 1;
-                Raise(panel, "intensityUnitComboBox_SelectionChangeCommitted");
+                Choose(Find<ComboBox>(panel, "intensityUnitComboBox"), 1);
                 Assert.Equal(SpectrIntensityUnits.CountsPerMs, spectr.IntensityUnit);
                 panel.KeepAllSpectra = true;
                 panel.runContinuouslyButton_Click(panel, EventArgs.Empty);
@@ -114,8 +113,7 @@ namespace Inspective.Tests
             panel.Spectr = spectr;
             try
             {
-                Find<ComboBox>(panel, "wavelengthUnitComboBox").SelectedIndex = 4;
-                Raise(panel, "wavelengthUnitComboBox_SelectionChangeCommitted");
+                Choose(Find<ComboBox>(panel, "wavelengthUnitComboBox"), 4);
                 panel.runOnceButton_Click(panel, EventArgs.Empty);
                 for (int i = 0; i < 100 && set.Count == 0; i++)
                     Raise(panel, "readoutTimer_Tick");

@@ -7,7 +7,6 @@ using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
-    [Collection("WinForms")]
     public class DeviceFormsTests
     {
         /// <summary>

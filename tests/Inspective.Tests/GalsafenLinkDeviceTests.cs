@@ -227,15 +227,6 @@ namespace Inspective.Tests
             return captions.ToArray();
         }
 
-        /// <summary>
-        /// A user's choice in a combo box: the index, then the commit that only the user raises.
-        /// </summary>
-        static void Choose(ComboBox box, int index)
-        {
-            box.SelectedIndex = index;
-            Call(box, "OnSelectionChangeCommitted", EventArgs.Empty);
-        }
-
         [Fact]
         public void AllDeviceSettingsFormShowsTheTablesAndWritesAnEditedParameter()
         {

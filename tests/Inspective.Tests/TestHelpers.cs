@@ -39,6 +39,15 @@ namespace Inspective.Tests
         internal static void Call(object owner, string method, params object[] args) =>
             owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
 
+        /// <summary>
+        /// A user's choice in a combo box: the index, then the commit that only the user raises.
+        /// </summary>
+        internal static void Choose(ComboBox box, int index)
+        {
+            box.SelectedIndex = index;
+            Call(box, "OnSelectionChangeCommitted", EventArgs.Empty);
+        }
+
         internal static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true)[0];
 
         internal static T Get<T>(Control parent, int n = 0) where T : Control => parent.Controls.OfType<T>().ElementAt(n);
