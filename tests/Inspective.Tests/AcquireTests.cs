@@ -123,6 +123,10 @@ namespace Inspective.Tests
                 AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
                 Assert.Equal(new[] { "spectrum 1", "Average of 100 spectra", "Temporal noise of 100 spectra" }, new[] { set[0].Name, set[1].Name, set[2].Name });
                 Assert.True(set.Wavelengths.Unit == Unit.eV);
+                Assert.InRange(set[1].Values[1500], 2950, 3050);  // the simulated peak that does not depend on exposure time
+                double noise = 0;
+                for (int i = 0; i < set[2].Length; i++) noise += set[2].Values[i] / set[2].Length;
+                Assert.InRange(noise, 95, 105);  // the simulator adds noise of 100 RMS
             }
             finally
             {

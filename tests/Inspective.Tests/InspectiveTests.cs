@@ -11,14 +11,6 @@ namespace Inspective.Tests
 {
     public class InspectiveTests
     {
-        private static SimulatedSpectrometer OpenSimulator(float exposureTime)
-        {
-            var spectr = new SimulatedSpectrometer();
-            spectr.Open();
-            spectr.ExposureTime = exposureTime;
-            return spectr;
-        }
-
         private static SpectraSet MakeSet(Unit unit, params string[] names)
         {
             var set = new SpectraSet();
@@ -37,7 +29,9 @@ namespace Inspective.Tests
         [Fact]
         public void AcquiredSpectraJoinTheSetWithTheDeviceScaleAndMetadata()
         {
-            var spectr = OpenSimulator(0.01f);
+            var spectr = new SimulatedSpectrometer();
+            spectr.Open();
+            spectr.ExposureTime = 0.01f;
             try
             {
                 var set = new SpectraSet();
@@ -67,23 +61,6 @@ namespace Inspective.Tests
             var other = new Spectrum("b", new Wavelengths(3) { Unit = Unit.cm_1 }, System.DateTime.Now);
             var e = Assert.ThrowsAny<System.Exception>(() => AcquisitionTools.MergeWavelengthsBeforeAdd(set, new[] { other }));
             Assert.Contains("different unit", e.Message);
-        }
-
-        [Fact]
-        public void TemporalNoiseAddsTheAverageAndTheNoiseOfEachPixel()
-        {
-            var spectr = OpenSimulator(1e-6f);
-            try
-            {
-                var set = new SpectraSet();
-                AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
-                Assert.Equal(2, set.Count);
-                Assert.InRange(set[0].Values[1500], 2950, 3050);  // the simulated peak that does not depend on exposure time
-                double noise = 0;
-                for (int i = 0; i < set[1].Length; i++) noise += set[1].Values[i] / set[1].Length;
-                Assert.InRange(noise, 95, 105);  // the simulator adds noise of 100 RMS
-            }
-            finally { spectr.Close(); }
         }
 
         [Fact]
