@@ -6,26 +6,12 @@ using DeviceClasses;
 using SpectralAcquisition;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
     public class InspectiveTests
     {
-        private static SpectraSet MakeSet(Unit unit, params string[] names)
-        {
-            var set = new SpectraSet();
-            var wavelengths = new Wavelengths(3) { Unit = unit };
-            for (int i = 0; i < 3; i++) wavelengths.Lambdas[i] = 500 + 10 * i;
-            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
-            foreach (string name in names)
-            {
-                var spectrum = new Spectrum(name, wavelengths, System.DateTime.Now);
-                for (int i = 0; i < 3; i++) spectrum.Values[i] = set.Count + 0.5 * i;
-                set.Do(new AddSpectrumCmd(spectrum, set));
-            }
-            return set;
-        }
-
         [Fact]
         public void AcquiredSpectraJoinTheSetWithTheDeviceScaleAndMetadata()
         {
@@ -57,7 +43,7 @@ namespace Inspective.Tests
         [Fact]
         public void SpectraOnAnotherWavelengthUnitAreRefused()
         {
-            SpectraSet set = MakeSet(Unit.nm, "a");
+            SpectraSet set = MakeSet("a");
             var other = new Spectrum("b", new Wavelengths(3) { Unit = Unit.cm_1 }, System.DateTime.Now);
             var e = Assert.ThrowsAny<System.Exception>(() => AcquisitionTools.MergeWavelengthsBeforeAdd(set, new[] { other }));
             Assert.Contains("different unit", e.Message);
@@ -68,12 +54,12 @@ namespace Inspective.Tests
         {
             var data = new SpectrumData
             {
-                Values = new float[] { 1, 2.5f, 4 }, Name = "SensCal", IntensityUnit = "counts", Averaging = 3, ExposureTime = 0.5f,
+                Values = new float[] { 1, 2.5f, 4, 5.5f }, Name = "SensCal", IntensityUnit = "counts", Averaging = 3, ExposureTime = 0.5f,
                 AppliedProcessing = SpectrumData.ProcessingValues.DarkSpectrum_Subtracted | SpectrumData.ProcessingValues.IntensityUnit_CountsPerMs,
                 DarkAvg = 12, ReadoutNoise = 3, SensorTemperature = 25, Sample = "lamp"
             };
-            Spectrum spectrum = AcquisitionTools.ConvertSpectrumFromDevice(data, "read", Color.Red, MakeSet(Unit.nm).Wavelengths);
-            Assert.Equal(new double[] { 1, 2.5, 4 }, spectrum.Values);
+            Spectrum spectrum = AcquisitionTools.ConvertSpectrumFromDevice(data, "read", Color.Red, MakeSet().Wavelengths);
+            Assert.Equal(new double[] { 1, 2.5, 4, 5.5 }, spectrum.Values);
             Assert.True(spectrum.IntensityUnit == new Unit("counts"));
             Assert.Equal(0x11, spectrum.AppliedProcessing);
 
@@ -99,7 +85,7 @@ namespace Inspective.Tests
         [Fact]
         public void ExportToExcelWritesPropertiesAndValues()
         {
-            SpectraSet set = MakeSet(Unit.nm, "a", "b");
+            SpectraSet set = MakeSet("a", "b");
             string file = Path.Combine(Path.GetTempPath(), "InspectiveTests.xlsx");
             ExportSpectra.ExportToExcel(set, file);
             using (var workbook = new XLWorkbook(file))

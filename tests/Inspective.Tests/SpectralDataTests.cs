@@ -2,27 +2,12 @@ using System.Drawing;
 using System.Globalization;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
     public class SpectralDataTests
     {
-        private static SpectraSet MakeSet(params string[] names)
-        {
-            var set = new SpectraSet();
-            var wavelengths = new Wavelengths(4);
-            for (int i = 0; i < 4; i++) wavelengths.Lambdas[i] = 500 + 10 * i;
-            var spectra = new Spectrum[names.Length];
-            for (int k = 0; k < names.Length; k++)
-            {
-                spectra[k] = new Spectrum(names[k], wavelengths, DateTime.MinValue);
-                for (int i = 0; i < 4; i++) spectra[k].Values[i] = k + 0.5 * i;
-            }
-            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
-            set.Do(new AddMultipleSpectraCmd(spectra, true, set));
-            return set;
-        }
-
         private static string Describe(SpectraSet set)
         {
             var text = string.Join(" ", set.Wavelengths.Lambdas) + " " + set.Wavelengths.Unit.ToAsciiString() + "|" + set.Comments + "|" + set.DeviceName;

@@ -13,6 +13,25 @@ namespace Inspective.Tests
     static class TestHelpers
     {
         /// <summary>
+        /// Spectra of the given names on 500, 510, 520, 530 nm: spectrum k = k + 0.5 i.
+        /// </summary>
+        internal static SpectraSet MakeSet(params string[] names)
+        {
+            var set = new SpectraSet();
+            var wavelengths = new Wavelengths(4);
+            for (int i = 0; i < 4; i++) wavelengths.Lambdas[i] = 500 + 10 * i;
+            var spectra = new Spectrum[names.Length];
+            for (int k = 0; k < names.Length; k++)
+            {
+                spectra[k] = new Spectrum(names[k], wavelengths, DateTime.MinValue);
+                for (int i = 0; i < 4; i++) spectra[k].Values[i] = k + 0.5 * i;
+            }
+            set.Do(new ChangeWavelengthsCmd(wavelengths, false, set));
+            set.Do(new AddMultipleSpectraCmd(spectra, true, set));
+            return set;
+        }
+
+        /// <summary>
         /// Spectra on 400, 410 ... 500 nm: s0 = i + 2 (taken in 2020), s1 = 2 (i + 2) (taken in 2010);
         /// the first selected of them are selected.
         /// </summary>
