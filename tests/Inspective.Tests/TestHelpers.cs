@@ -77,7 +77,7 @@ namespace Inspective.Tests
         internal static void Type(Control box, string text)
         {
             box.Text = text;
-            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            Call(box, "OnLostFocus", EventArgs.Empty);
         }
 
         internal static void Close(Form form, DialogResult result)
