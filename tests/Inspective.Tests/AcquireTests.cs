@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AuxControls;
@@ -7,6 +6,7 @@ using DeviceClasses;
 using SpectralAcquisition;
 using SpectralData;
 using Xunit;
+using static Inspective.Tests.TestHelpers;
 
 namespace Inspective.Tests
 {
@@ -23,21 +23,7 @@ namespace Inspective.Tests
         /// <summary>
         /// Calls one of the panel's event handlers, as its control or timer would.
         /// </summary>
-        static void Raise(SpectrometerPanel panel, string handler)
-        {
-            typeof(SpectrometerPanel).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
-        }
-
-        static T Find<T>(Control panel, string name) where T : Control => (T)panel.Controls.Find(name, true)[0];
-
-        /// <summary>
-        /// Types into a box and leaves it, which is how a user's edit reaches ValueChangedByUser.
-        /// </summary>
-        static void Type(Control box, string text)
-        {
-            box.Text = text;
-            typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
-        }
+        static void Raise(SpectrometerPanel panel, string handler) => Call(panel, handler, panel, EventArgs.Empty);
 
         [Fact]
         public void ThePanelOpensTheSimulatorOnlyWhenAskedAndHandsItsSettingsOn()
@@ -94,8 +80,7 @@ namespace Inspective.Tests
             try
             {
                 spectr.ExposureTime = 0.002f;
-                Find<ComboBox>(panel, "intensityUnitComboBox").SelectedIndex = 1;
-                Raise(panel, "intensityUnitComboBox_SelectionChangeCommitted");
+                Choose(Find<ComboBox>(panel, "intensityUnitComboBox"), 1);
                 Assert.Equal(SpectrIntensityUnits.CountsPerMs, spectr.IntensityUnit);
                 panel.KeepAllSpectra = true;
                 panel.runContinuouslyButton_Click(panel, EventArgs.Empty);
@@ -128,8 +113,7 @@ namespace Inspective.Tests
             panel.Spectr = spectr;
             try
             {
-                Find<ComboBox>(panel, "wavelengthUnitComboBox").SelectedIndex = 4;
-                Raise(panel, "wavelengthUnitComboBox_SelectionChangeCommitted");
+                Choose(Find<ComboBox>(panel, "wavelengthUnitComboBox"), 4);
                 panel.runOnceButton_Click(panel, EventArgs.Empty);
                 for (int i = 0; i < 100 && set.Count == 0; i++)
                     Raise(panel, "readoutTimer_Tick");
@@ -139,6 +123,10 @@ namespace Inspective.Tests
                 AcquisitionTools.MeasureTemporalNoise(spectr, set, false);
                 Assert.Equal(new[] { "spectrum 1", "Average of 100 spectra", "Temporal noise of 100 spectra" }, new[] { set[0].Name, set[1].Name, set[2].Name });
                 Assert.True(set.Wavelengths.Unit == Unit.eV);
+                Assert.InRange(set[1].Values[1500], 2950, 3050);  // the simulated peak that does not depend on exposure time
+                double noise = 0;
+                for (int i = 0; i < set[2].Length; i++) noise += set[2].Values[i] / set[2].Length;
+                Assert.InRange(noise, 95, 105);  // the simulator adds noise of 100 RMS
             }
             finally
             {
