@@ -94,9 +94,8 @@ namespace DeviceClasses
             byte[] one = new byte[1];
             while (true)
             {
-                // The return value of Read is ignored; a short read appends whatever byte the
-                // buffer already holds.
-                Read(one, 1);
+                // A read that brings no byte (the interface's timeout) ends the line with an error.
+                if (Read(one, 1) == 0) throw new CommunicationException("No reply from device.");
                 // For "\r\n" the line ends only on an LF directly after a CR. Any other terminator
                 // ends on its first character alone, so further characters of it are not consumed.
                 if (newLine == "\r\n")

@@ -1087,12 +1087,12 @@ namespace DeviceClasses
                     if ((triggerInConf & 0x06) != 0x06) return TriggerModes.FreeRunningTriggerEnd;
                     else return TriggerModes.HardwareTrigger;
                 }
-                else return (TriggerModes)(triggerInConf & 0xFF);
+                else return (TriggerModes)(triggerInConf & 0x0F);
             }
             set 
             {
-                // Only the low byte holds the mode; the edge and flag bits above it are kept.
-                int configuration = triggerInConf & ~0xFF;
+                // Only the low four bits hold the mode; the flag (bit 4) and edge bits above them are kept.
+                int configuration = triggerInConf & ~0x0F;
                 if (softwareVersion < minFirmwareNewTriggering)
                     configuration |= (value == TriggerModes.HardwareTrigger) ? 0x06 : 0x00;
                 else configuration |= (int)value;

@@ -252,7 +252,7 @@ namespace DeviceClasses
                     Debug.WriteLine("FPGA firmware version: " + (baudautonull[2] >> 4) + "." + (baudautonull[2] & 0xf) + (baudautonull[1] >> 4) + "." + (baudautonull[1] & 0xf));
                 }
                 // Marking the read time as already in the device prevents
-                // updateExposureTimeInDevice from rewriting it right after Open.
+                // UpdateExposureTimeInDevice from rewriting it right after Open.
                 exposureTimeInDevice = exposureTime;
 
                 // Packet size is 512 bytes at high speed and 64 at full speed, and the packets
@@ -313,6 +313,23 @@ namespace DeviceClasses
         public override string Manufacturer { get { return manufacturer; } }
         public override string SerialNumber { get { return serialNumber; } }
 
+        /// <summary>
+        /// Read settings from spectrometer.
+        /// </summary>
+        public override DeviceSettingsItem[] DeviceSettings
+        {
+            get
+            {
+                return new DeviceSettingsItem[]
+                {
+                    new DeviceSettingsItem("Serial number", ReadString(Cmd.QueryInformation, 0)),
+                    new DeviceSettingsItem("Stray light constant", ReadString(Cmd.QueryInformation, 5)),
+                    new DeviceSettingsItem("Configuration string 1", ReadString(Cmd.QueryInformation, 15)),
+                    new DeviceSettingsItem("Configuration string 2", ReadString(Cmd.QueryInformation, 16)),
+                };
+            }
+        }
+
         public override string ToString()
         {
             return deviceName + " (s/n: " + serialNumber + ")";
@@ -351,7 +368,7 @@ namespace DeviceClasses
             }
         }
 
-        protected override void updateExposureTimeInDevice()
+        protected override void UpdateExposureTimeInDevice()
         {
             if (exposureTime != exposureTimeInDevice)
             {
@@ -406,7 +423,7 @@ namespace DeviceClasses
                   {
                       try
                       {
-                          SpectrumData spd = takeSpectrum(cts.Token);
+                          SpectrumData spd = TakeSpectrum(cts.Token);
                           if (spd == null) break; // handle cancellation
                           lock (spdQueue)
                           {
@@ -417,7 +434,7 @@ namespace DeviceClasses
                           }
                           // Exposure changes requested while acquiring are applied between
                           // spectra, never during a USB read.
-                          updateExposureTimeInDevice();
+                          UpdateExposureTimeInDevice();
                       }
                       catch (Exception ex)
                       {
@@ -458,7 +475,7 @@ namespace DeviceClasses
         }
 
         Exception exposureTaskException = null;
-        protected override void takeSpectrumRaw()
+        protected override void TakeSpectrumRaw()
         {
             lock (usb)
             {
@@ -540,7 +557,7 @@ namespace DeviceClasses
                 lock (usb) { }
             }
             numSpectraRemaining = 0;
-            updateExposureTimeInDevice();
+            UpdateExposureTimeInDevice();
         }
 
         public override SpectrStatus GetStatus(out int AvailableSpectra)

@@ -296,6 +296,24 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void TheTriggerModeAndTheEachSpectrumFlagAreReadAndSetApart()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            panel.Spectr = spectr;
+            Call(Field<CheckBox>(panel, "triggerEachSpectrumCheckBox"), "OnClick", EventArgs.Empty);
+            spectr.TriggerMode = GalsafenLinkSpectrometer.TriggerModes.FreeRunningTriggerStart;
+            // The panel reads both again from the reopened device.
+            panel.CloseDevice();
+            spectr.Open();
+            panel.Spectr = spectr;
+            Assert.Equal("Free-running (trigger on start of exposure)", Field<Label>(panel, "triggerModeLabel").Text);
+            Assert.True(Field<CheckBox>(panel, "triggerEachSpectrumCheckBox").Checked);
+            new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.Parameters).WriteDefaults();
+            panel.CloseDevice();
+        }
+
+        [Fact]
         public void PanelTriggerAndIoControlsReachTheDeviceAndDarkTurnsTheAuxVoltageOff()
         {
             GalsafenLinkSpectrometer spectr = Open();
