@@ -66,7 +66,7 @@ namespace Inspective {
                 // The invariant culture keeps the decimal point as '.', so Number cells still
                 // parse under a locale that uses a comma.
                 for (int i = 0; i < spset.Count; i++)
-                    excelWriter.Write(spset[i].ExposureTime.ToString(System.Globalization.CultureInfo.InvariantCulture), i + 2, 13, DataType.Number);
+                    excelWriter.Write((spset[i].ExposureTime * 1000).ToString(System.Globalization.CultureInfo.InvariantCulture), i + 2, 13, DataType.Number);
                 excelWriter.Write("Averaging", 1, 14);
                 for (int i = 0; i < spset.Count; i++)
                     excelWriter.Write(spset[i].Averaging.ToString(), i + 2, 14, DataType.Number);

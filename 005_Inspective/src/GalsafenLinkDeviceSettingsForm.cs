@@ -237,6 +237,8 @@ namespace Inspective
 			} catch (Exception ex) {
 				MessageBox.Show(ex.Message, "Cannot write device properties", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				rc = false;
+				this.devPropStatusLabel.Text = "";
+				Cursor.Current = Cursors.Default;
 				return;
 			}
 			if (rc) {

@@ -317,8 +317,8 @@ namespace Inspective
       runOnceMainMenu.Enabled = spectrometerPanel1.IsIdle;
       runContinuouslyMainMenu.Enabled = spectrometerPanel1.IsIdle;
       stopMainMenu.Enabled = spectrometerPanel1.InProgress;
-      takeDarkSpectrumMainMenu.Enabled = spectrometerPanel1.IsIdle;
-      takeReferenceSpectrumMainMenu.Enabled = spectrometerPanel1.IsIdle;
+      takeDarkSpectrumMainMenu.Enabled = spectrometerPanel1.IsIdle && spectr is ICalibrationSpectra;
+      takeReferenceSpectrumMainMenu.Enabled = spectrometerPanel1.IsIdle && spectr is ICalibrationSpectra;
       // Because && binds tighter than ||, this item is always enabled when no spectrometer is set.
       // Otherwise the panel must be idle and the device must support firmware update.
       firmwareUpdateMainMenu.Enabled = spectr == null || spectrometerPanel1.IsIdle && FirmwareUpdateForm.IsSupported(spectr);

@@ -145,7 +145,7 @@ namespace Inspective
             {
                 diagram1.Layers.Add(new HorizontalLineLayer(median, Color.LightBlue));
             }
-            diagram1.Layers.Add(new DoublePrecDataLayer(xAxis, yAxis, Color.Black, CurveStyle.LinesAndPoints));
+            diagram1.Layers.Add(new DoublePrecDataLayer(xAxis, yAxis, Color.Black, CurveStyle.Points));
             diagram1.ShowGrid = true;
         }
 

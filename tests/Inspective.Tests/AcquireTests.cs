@@ -70,6 +70,28 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void TakeDarkAndReferenceAreOfferedOnlyForADeviceWithCalibrationSpectra()
+        {
+            MainForm mainForm = ShowMainForm();
+            var panel = Field<SpectrometerPanel>(mainForm, "spectrometerPanel1");
+            var takeDark = Field<ToolStripMenuItem>(mainForm, "takeDarkSpectrumMainMenu");
+            var takeReference = Field<ToolStripMenuItem>(mainForm, "takeReferenceSpectrumMainMenu");
+            var simulated = new SimulatedSpectrometer();
+            simulated.Open();
+            panel.Spectr = simulated;
+            Assert.True(Field<ToolStripMenuItem>(mainForm, "runOnceMainMenu").Enabled);
+            Assert.False(takeDark.Enabled || takeReference.Enabled);
+            panel.CloseDevice();
+
+            var galsafen = new GalsafenLinkSpectrometer(pair.Port);
+            galsafen.Open();
+            panel.Spectr = galsafen;
+            Assert.True(takeDark.Enabled && takeReference.Enabled);
+            panel.CloseDevice();
+            mainForm.Close();
+        }
+
+        [Fact]
         public void KeepAllKeepsEverySpectrumTheDeviceHandsOver()
         {
             var spectr = new GalsafenLinkSpectrometer(pair.Port);

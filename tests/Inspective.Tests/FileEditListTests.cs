@@ -13,9 +13,6 @@ namespace Inspective.Tests
     // its file dialogs and questions are answered through their own controls: run under xvfb-run -a.
     public class FileEditListTests
     {
-        private static IEnumerable<Control> All(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-
         /// <summary>
         /// Answers the next modal dialogs in turn: a file dialog gets the answer as its file name,
         /// a question or message the button of that text. Returns the captions of the dialogs.
@@ -46,33 +43,6 @@ namespace Inspective.Tests
             };
             timer.Start();
             return captions;
-        }
-
-        private static void DoEvents()
-        {
-            for (int i = 0; i < 10; i++) Application.DoEvents();
-        }
-
-        /// <summary>
-        /// Shows the main window; what the test host's command line makes it open fails, and
-        /// those messages are acknowledged.
-        /// </summary>
-        private static MainForm ShowMainForm()
-        {
-            Settings.Default.FirstStart = false;
-            var form = new MainForm();
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (box != null)
-                    All(box).OfType<Button>().First(b => b.Text == "OK").PerformClick();
-            };
-            timer.Start();
-            form.Show();
-            DoEvents();
-            timer.Dispose();
-            return form;
         }
 
         private static void Close(MainForm form)

@@ -86,6 +86,7 @@ namespace Inspective.Tests
         public void ExportToExcelWritesPropertiesAndValues()
         {
             SpectraSet set = MakeSet("a", "b");
+            set[0].ExposureTime = 0.1f;
             string file = Path.Combine(Path.GetTempPath(), "InspectiveTests.xlsx");
             ExportSpectra.ExportToExcel(set, file);
             using (var workbook = new XLWorkbook(file))
@@ -93,6 +94,8 @@ namespace Inspective.Tests
                 IXLWorksheet sheet = workbook.Worksheet("Spectrum Data");
                 Assert.Equal(2, sheet.Cell(1, 2).GetDouble());
                 Assert.Equal("b", sheet.Cell(11, 3).GetString());
+                Assert.Equal("Exposure time [ms]", sheet.Cell(13, 1).GetString());
+                Assert.Equal(100, sheet.Cell(13, 2).GetDouble());
                 Assert.Equal(520, sheet.Cell(27, 1).GetDouble());
                 Assert.Equal(2, sheet.Cell(27, 3).GetDouble());
             }

@@ -102,9 +102,17 @@ namespace Inspective.Tests
             Assert.Equal("     3  430.00      2.00", Get<TextBox>(values).Lines[3]);
 
             var widths = new PeakWidthDiagram { SpectraSet = set };
-            var curve = Get<Diagram>(widths).Layers.OfType<Diagram.DoublePrecDataLayer>().Single();
+            var diagram = Get<Diagram>(widths);
+            var curve = diagram.Layers.OfType<Diagram.DoublePrecDataLayer>().Single();
             Assert.Equal(new double[] { 450 }, curve.DataX);
             Assert.Equal(30, curve.DataY[0], 6);   // half height 3 is crossed at 435 and 465 nm
+            // The one peak is drawn as a point: a line through a single point is refused by GDI+.
+            using (var bitmap = new Bitmap(diagram.Width, diagram.Height))
+            using (var gr = Graphics.FromImage(bitmap))
+            {
+                Call(diagram, "updateTransform", gr);
+                Call(diagram, "drawCanvasToGraphics", gr);
+            }
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -50,6 +51,36 @@ namespace Inspective.Tests
             }
             set.DoSelectionChanged();
             return set;
+        }
+
+        internal static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        internal static void DoEvents()
+        {
+            for (int i = 0; i < 10; i++) Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Shows the main window; what the test host's command line makes it open fails, and
+        /// those messages are acknowledged.
+        /// </summary>
+        internal static MainForm ShowMainForm()
+        {
+            Properties.Settings.Default.FirstStart = false;
+            var form = new MainForm();
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (box != null)
+                    All(box).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            };
+            timer.Start();
+            form.Show();
+            DoEvents();
+            timer.Dispose();
+            return form;
         }
 
         internal static T Field<T>(object owner, string name) =>
