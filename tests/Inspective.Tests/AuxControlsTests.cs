@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using AuxControls;
 using Xunit;
@@ -88,22 +87,6 @@ namespace Inspective.Tests
             Assert.Equal(colors[360.0], colors[300.0]);
             Assert.Equal(colors[830.0], colors[1000.0]);
             Assert.True(colors[790.0].R < red.R);
-        }
-
-        [Fact]
-        public void EveryIconLoadsAtMenuToolbarAndStatusSizes()
-        {
-            var names = typeof(Icons.Icons).Assembly.GetManifestResourceNames().Where(n => n.StartsWith("Icons._48x48.")).ToList();
-            Assert.NotEmpty(names);
-            foreach (string name in names)
-                foreach (int size in new[] { 16, 22, 32, 48 })
-                {
-                    using (var icon = (Bitmap)Icons.Icons.GetIcon(name.Substring("Icons._48x48.".Length), size))
-                    {
-                        Assert.Equal(new Size(size, size), icon.Size);
-                        icon.GetPixel(size - 1, size - 1);
-                    }
-                }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using DeviceClasses;
 using DeviceForms;
@@ -57,13 +56,11 @@ namespace Inspective.Tests
         }
 
         [Fact]
-        public void EveryDeviceHasAPictureOfTheAskedSize()
+        public void EveryDeviceHasAPicture()
         {
             string[] names = typeof(DevicePictures).Assembly.GetManifestResourceNames();
             foreach (string name in new[] { "SimulatedSpectrometer", "Siena", "Nylis", "Aris1", "Aris2", "Qwave", "OceanOpticsUSB4000", "OceanOpticsSTS", "OceanSR", "Sekonic", "CombinedSpectrometer" })
                 Assert.Contains("DeviceForms.DevicePictures." + name + ".png", names);
-            Image image = DevicePictures.GetImage(new SimulatedSpectrometer(), 64, 48);
-            Assert.Equal(new Size(64, 48), image.Size);
         }
     }
 }

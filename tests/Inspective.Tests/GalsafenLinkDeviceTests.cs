@@ -114,54 +114,6 @@ namespace Inspective.Tests
         }
 
         [Fact]
-        public void SettingsAreReadAndParametersWritten()
-        {
-            GalsafenLinkSpectrometer spectr = Open();
-            var parameters = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.Parameters);
-            parameters.Read();
-            Assert.Equal("us", parameters["ExposureTime"].Unit);
-            Assert.True(parameters["Averaging"].SetValue("7"));
-            Assert.True(parameters.Write());
-            // Writing parameters reopens the device, which reads them again.
-            Assert.Equal(7, spectr.Averaging);
-            parameters.WriteDefaults();
-            Assert.Equal(1, spectr.Averaging);
-
-            var properties = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.DeviceProperties);
-            properties.Read();
-            Assert.Equal("Siena", properties["ModelName"].Value);
-            Assert.Equal("4.4.2.0", properties["SoftwareVersion"].Value);
-            var measured = new GalsafenLinkDeviceSettings(spectr, DeviceSettingsType.MeasuredValues);
-            measured.Read();
-            Assert.Equal("°C", measured["Temperature"].Unit);
-            // Device properties need the device's passcode, which is not known.
-            properties["SamplingPoint"].SetValue("40");
-            properties.Passcode = 1;
-            Assert.Throws<ArgumentException>(() => properties.Write());
-            spectr.Close();
-        }
-
-        [Fact]
-        public void CalibrationSpectraAreWrittenReadAndRestored()
-        {
-            GalsafenLinkSpectrometer spectr = Open();
-            SpectrumData factoryDark = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark);
-            factoryDark.Name = "Lamp";
-            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0, factoryDark, -1);
-            SpectrumData back = spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0);
-            Assert.Equal("Lamp", back.Name);
-            Assert.Equal(factoryDark.Values, back.Values);
-            spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0, null, -1);
-            Assert.Null(spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.EvalSpectrum0));
-
-            spectr.RestoreFactoryCalibration(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum);
-            Assert.Equal(factoryDark.Values, spectr.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum).Values);
-            // Factory spectra need the device's passcode.
-            Assert.Throws<ArgumentException>(() => spectr.WriteCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.FactoryDark, factoryDark, 1));
-            spectr.Close();
-        }
-
-        [Fact]
         public void UserDataIsWrittenAndReadBack()
         {
             GalsafenLinkSpectrometer spectr = Open();
@@ -228,6 +180,44 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void CalibrationMenusRestoreWriteReadAndDeleteCalibrationSpectra()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            using MainForm mainForm = ShowMainForm();
+            var panel = Field<SpectrometerPanel>(mainForm, "spectrometerPanel1");
+            panel.Spectr = spectr;
+            var set = Field<SpectraSet>(mainForm, "spectraSet");
+            string[] Click(string handler, string item) => DialogsDuring(() => Call(mainForm, handler, Field<object>(mainForm, item), EventArgs.Empty));
+            void Select(int index)
+            {
+                for (int i = 0; i < set.Count; i++) set[i].Selected = i == index;
+                set.DoSelectionChanged();
+            }
+
+            Assert.Equal(new[] { "Restore Factory Calibration" }, Click("restoreFactoryCalibration_Click", "restoreFactoryDarkSpecMainMenu"));
+            Assert.Empty(Click("readCalibration_Click", "readDarkSpectrumMainMenu"));
+            Assert.Empty(Click("readCalibration_Click", "readFactoryDarkSpecMainMenu"));
+            Assert.Equal(set[1].Values, set[0].Values);
+
+            // The dark spectrum as reflectance standard: flagged as one, its unit from its maximum.
+            Select(0);
+            Assert.Equal(new[] { "Calibration spectrum written successfully" }, Click("writeCalibration_Click", "writeReflecStandardMainMenu"));
+            Assert.Empty(Click("readCalibration_Click", "readReflecStandardMainMenu"));
+            Assert.Equal(set[0].Values, set[2].Values);
+            Assert.Equal(3, set[2].AppliedProcessing & 15);
+            Assert.Equal("%", set[2].IntensityUnit.ToString());
+            Assert.Equal(new[] { "Calibration spectrum deleted successfully" }, Click("deleteCalibration_Click", "deleteReflecStandardMainMenu"));
+            Assert.Equal(new[] { "Cannot Read Calibration Spectrum" }, Click("readCalibration_Click", "readReflecStandardMainMenu"));
+            Assert.Equal(3, set.Count);
+
+            // Factory spectra need the device's passcode, which is not known.
+            Select(0);
+            Assert.Equal(new[] { "Passcode Required for Writing Factory Dark Spectrum", "Cannot Write Calibration Spectrum" },
+                Click("writeCalibration_Click", "writeFactoryDarkSpecMainMenu"));
+            panel.CloseDevice();
+        }
+
+        [Fact]
         public void AllDeviceSettingsFormShowsTheTablesAndWritesAnEditedParameter()
         {
             GalsafenLinkSpectrometer spectr = Open();
@@ -238,7 +228,11 @@ namespace Inspective.Tests
             var parameters = Field<ListView>(form, "paramListView");
             Pump(() => Field<ListView>(form, "measValuesListView").Items.Count == 9);
             Assert.Equal("Averaging", parameters.Items[1].SubItems[2].Text);
-            Assert.Equal("Siena", Field<ListView>(form, "devPropListView").Items[3].Text);
+            Assert.Equal("us", parameters.Items[0].SubItems[3].Text);
+            var properties = Field<ListView>(form, "devPropListView");
+            Assert.Equal(new[] { "Siena", "4.4.2.0" }, new[] { properties.Items[3].Text, properties.Items[5].Text });
+            var temperature = Field<ListView>(form, "measValuesListView").Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == "Temperature");
+            Assert.Equal("°C", temperature.SubItems[3].Text);
 
             // The value typed into the list, then Write To Device.
             Call(parameters, "OnAfterLabelEdit", new LabelEditEventArgs(1, "7"));
@@ -251,7 +245,7 @@ namespace Inspective.Tests
 
             // Device properties need the device's passcode, which is not known: its refusal is shown.
             Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
-            Call(Field<ListView>(form, "devPropListView"), "OnAfterLabelEdit", new LabelEditEventArgs(21, "40"));
+            Call(properties, "OnAfterLabelEdit", new LabelEditEventArgs(21, "40"));
             Field<Control>(form, "passCodeTextBox").Text = "1234";
             Assert.Equal(new[] { "Cannot write device properties" }, DialogsDuring(Field<Button>(form, "writeDevPropButton").PerformClick));
             Assert.Equal(new[] { "Save device properties to file" }, DialogsDuring(Field<Button>(form, "saveToFileButton").PerformClick));

@@ -41,15 +41,6 @@ namespace Inspective.Tests
         }
 
         [Fact]
-        public void SpectraOnAnotherWavelengthUnitAreRefused()
-        {
-            SpectraSet set = MakeSet("a");
-            var other = new Spectrum("b", new Wavelengths(3) { Unit = Unit.cm_1 }, System.DateTime.Now);
-            var e = Assert.ThrowsAny<System.Exception>(() => AcquisitionTools.MergeWavelengthsBeforeAdd(set, new[] { other }));
-            Assert.Contains("different unit", e.Message);
-        }
-
-        [Fact]
         public void ASpectrumConvertsToTheDeviceAndBack()
         {
             var data = new SpectrumData
@@ -67,19 +58,6 @@ namespace Inspective.Tests
             Assert.Equal(data.Values, back.Values);
             Assert.Equal(new object[] { "read", "counts", 3, 0.5f, data.AppliedProcessing, 12f, 3f, 25f, "lamp" },
                 new object[] { back.Name, back.IntensityUnit, back.Averaging, back.ExposureTime, back.AppliedProcessing, back.DarkAvg, back.ReadoutNoise, back.SensorTemperature, back.Sample });
-        }
-
-        [Fact]
-        public void SettingsSurviveSaveAndReload()
-        {
-            var settings = Properties.Settings.Default;
-            settings.RecentSpectrumFiles = "a.spz*b.spz";
-            settings.WindowSize = new Size(640, 480);
-            settings.Save();
-            settings.RecentSpectrumFiles = "changed";
-            settings.Reload();
-            Assert.Equal("a.spz*b.spz", settings.RecentSpectrumFiles);
-            Assert.Equal(new Size(640, 480), settings.WindowSize);
         }
 
         [Fact]

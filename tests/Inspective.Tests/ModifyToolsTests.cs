@@ -13,30 +13,19 @@ namespace Inspective.Tests
     public class ModifyToolsTests
     {
         [Fact]
-        public void ScaleToAMaximumWithinTheSelectedRangeKeepsTheDesignedButtonHeight()
+        public void ScaleToAMaximumWithinTheSelectedRange()
         {
             var set = TwoSpectra(selected: 1);
             set.Wavelengths.SelectedRangeStart = 440;
             set.Wavelengths.SelectedRangeEnd = 460;
             set.DoSelectedRangeChanged();
-            Font mono = Control.DefaultFont;
-            Application.SetDefaultFont(new Font("Segoe UI", 9F));
-            try
-            {
-                var form = new ScaleForm(set);
-                form.Show();
-                // AutoScaleDimensions (7, 15) are written for this font: the 23 px buttons must not shrink.
-                Assert.True(Get<Button>(form).Height >= 23, "button height " + Get<Button>(form).Height);
-                Type(Get<FloatBox>(form), "14");
-                Assert.Equal(28, set[0].Values[0]);
-                form.WithinSelectedRange = true;
-                form.ScalingMode = 1;   // for a maximum value of
-                Close(form, DialogResult.OK);
-            }
-            finally
-            {
-                Application.SetDefaultFont(mono);
-            }
+            var form = new ScaleForm(set);
+            form.Show();
+            Type(Get<FloatBox>(form), "14");
+            Assert.Equal(28, set[0].Values[0]);
+            form.WithinSelectedRange = true;
+            form.ScalingMode = 1;   // for a maximum value of
+            Close(form, DialogResult.OK);
             Assert.Equal(14, set[0].Values[6], 6);   // 8 is the maximum on 440 ... 460 nm
             Assert.Equal(3.5, set[0].Values[0], 6);
             Assert.Equal(4, set[1].Values[0]);

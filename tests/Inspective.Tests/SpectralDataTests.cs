@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Globalization;
+using SpectralAcquisition;
 using SpectralData;
 using Xunit;
 using static Inspective.Tests.TestHelpers;
@@ -142,6 +143,9 @@ namespace Inspective.Tests
             Assert.Throws<Exception>(() => set.MergeWavelengths(WavelengthMerging.UseOldWavelengthsForBoth, new Spectrum("n", other, DateTime.MinValue)));
             other.Unit = new Unit("µm");
             Assert.Equal(WavelengthMerging.NeedToMatchUnits, set.CheckWavelengthsBeforeAddingSpectrum(other));
+            // Spectra on another unit are refused before they are added.
+            var e = Assert.ThrowsAny<Exception>(() => AcquisitionTools.MergeWavelengthsBeforeAdd(set, new[] { new Spectrum("n", other, DateTime.MinValue) }));
+            Assert.Contains("different unit", e.Message);
         }
     }
 }
