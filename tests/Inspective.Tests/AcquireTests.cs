@@ -72,7 +72,7 @@ namespace Inspective.Tests
         [Fact]
         public void TakeDarkAndReferenceAreOfferedOnlyForADeviceWithCalibrationSpectra()
         {
-            MainForm mainForm = ShowMainForm();
+            using MainForm mainForm = ShowMainForm();
             var panel = Field<SpectrometerPanel>(mainForm, "spectrometerPanel1");
             var takeDark = Field<ToolStripMenuItem>(mainForm, "takeDarkSpectrumMainMenu");
             var takeReference = Field<ToolStripMenuItem>(mainForm, "takeReferenceSpectrumMainMenu");
@@ -88,7 +88,6 @@ namespace Inspective.Tests
             panel.Spectr = galsafen;
             Assert.True(takeDark.Enabled && takeReference.Enabled);
             panel.CloseDevice();
-            mainForm.Close();
         }
 
         [Fact]

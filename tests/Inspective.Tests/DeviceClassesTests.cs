@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using DeviceClasses;
 using Xunit;
@@ -77,23 +75,15 @@ namespace Inspective.Tests
         [Fact]
         public async Task ALineDeviceOnASerialPathWhereNothingAnswersFailsToOpen()
         {
-            // A pseudo-terminal that never answers, as a manual configuration may name one.
-            string path = "COM" + Process.GetCurrentProcess().Id + "silent";
-            var socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={path},raw,echo=0 -") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            try
+            // A pseudo-terminal that never answers (socat's side is the test's own standard input),
+            // as a manual configuration may name one.
+            using (var silent = new PseudoTerminal("COM" + Process.GetCurrentProcess().Id + "silent", "-"))
             {
-                for (int i = 0; i < 500 && !File.Exists(path); i++) Thread.Sleep(20);
-                var jeti = new JetiSpectrometer(path, 115200);
+                var jeti = new JetiSpectrometer(silent.Port, 115200);
                 Task<Exception> open = Task.Run(() => Record.Exception(jeti.Open));
                 Assert.Same(open, await Task.WhenAny(open, Task.Delay(10000)));
                 Assert.IsType<CommunicationException>(await open);
                 Assert.False(jeti.IsOpen);
-            }
-            finally
-            {
-                socat.Kill();
-                socat.WaitForExit();
-                File.Delete(path);
             }
         }
 

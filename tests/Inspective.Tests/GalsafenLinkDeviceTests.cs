@@ -15,19 +15,19 @@ using static Inspective.Tests.TestHelpers;
 namespace Inspective.Tests
 {
     /// <summary>
-    /// Starts the GalsafenLink stand-in (stubs/GalsafenLinkDevice) on a pseudo-terminal with socat,
-    /// as stubs/GalsafenLinkDevice/start.sh does, under a COM name of its own in the current folder.
-    /// The test host runs with the modem-line shim in LD_PRELOAD (set in the test project).
+    /// A pseudo-terminal that socat makes under the given COM name in the current folder, with
+    /// the given socat address on its other side. The test host runs with the modem-line shim in
+    /// LD_PRELOAD (set in the test project).
     /// </summary>
-    public class GalsafenLinkDevicePair : IDisposable
+    public class PseudoTerminal : IDisposable
     {
-        public readonly string Port = "COM" + Process.GetCurrentProcess().Id;
+        public readonly string Port;
         readonly Process socat;
 
-        public GalsafenLinkDevicePair()
+        public PseudoTerminal(string port, string peer)
         {
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalsafenLinkDevice.exe");
-            socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={Port},raw,echo=0 \"EXEC:mono {exe}\"") { UseShellExecute = false });
+            Port = port;
+            socat = Process.Start(new ProcessStartInfo("socat", $"PTY,link={Port},raw,echo=0 {peer}") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
             var sw = Stopwatch.StartNew();
             while (!File.Exists(Port) && sw.ElapsedMilliseconds < 10000)
                 System.Threading.Thread.Sleep(20);
@@ -39,6 +39,16 @@ namespace Inspective.Tests
             socat.WaitForExit();
             File.Delete(Port);
         }
+    }
+
+    /// <summary>
+    /// The GalsafenLink stand-in (stubs/GalsafenLinkDevice) on a pseudo-terminal, as
+    /// stubs/GalsafenLinkDevice/start.sh starts it, under a COM name of its own.
+    /// </summary>
+    public class GalsafenLinkDevicePair : PseudoTerminal
+    {
+        public GalsafenLinkDevicePair()
+            : base("COM" + Process.GetCurrentProcess().Id, $"\"EXEC:mono {Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalsafenLinkDevice.exe")}\"") { }
     }
 
     public class GalsafenLinkDeviceTests : IClassFixture<GalsafenLinkDevicePair>
