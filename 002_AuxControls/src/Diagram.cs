@@ -485,7 +485,7 @@ namespace AuxControls
                 // Logarithmic ticks are the whole decades inside the range. For min 0.5 and max
                 // 2000, exp1 is 0 and n is 3 - 0 + 1 = 4, giving 1, 10, 100, 1000.
                 int exp1 = (int)Math.Ceiling(Math.Log10(min));
-                int n = (int)Math.Log10(max) - exp1 + 1;
+                int n = (int)Math.Floor(Math.Log10(max)) - exp1 + 1;
                 float[] result = new float[n];
                 for (int i = 0; i < n; i++)
                 {
@@ -566,7 +566,7 @@ namespace AuxControls
             // Infinite results are clamped to the top or bottom of the control, because GDI+
             // cannot draw lines to infinite coordinates.
             if (float.IsFinite(r)) return r;
-            if (float.IsPositiveInfinity(r)) return 0;
+            if (float.IsNegativeInfinity(r)) return 0;
             return height1;
         }
 
@@ -850,7 +850,7 @@ namespace AuxControls
                         {
                             FillAreaDataLayer layer = layers[i] as FillAreaDataLayer;
                             if (layer.DataX.Length == 0) continue;
-                            double v = layer.DataX[0];
+                            double v = layer.DataY[0];
                             // The fill is drawn as one vertical line per pixel column from the
                             // bottom of the canvas up to the interpolated curve value, with each
                             // column colored by the color scale at that x.
@@ -861,7 +861,8 @@ namespace AuxControls
                                 // A single data point gives a flat fill at its y value.
                                 if (layer.DataX.Length > 1)
                                     v = Interpolate(layer.DataX, layer.DataY, layer.Slope, x1);
-                                gr.DrawLine(new Pen(color), j, offsetY + canvasHeight, j, coordToCanvasY((float)v));
+                                using (Pen pen = new Pen(color))
+                                    gr.DrawLine(pen, j, offsetY + canvasHeight, j, coordToCanvasY((float)v));
                             }
                         }
                         else if (layers[i] is HorizontalSelectionLayer)
@@ -1114,7 +1115,9 @@ namespace AuxControls
                         // Span 0 disables the near-zero rounding in FormatFloatAxis for
                         // logarithmic labels.
                         s = FormatFloatAxis(f, 0);
-                        gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + ttextOff);
+                        // The label stands under its own decade, which may lie past maxX.
+                        sx = coordToCanvasX(f);
+                        if (f <= maxX) gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + ttextOff);
                     }
                 }
             }

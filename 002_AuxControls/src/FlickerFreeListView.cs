@@ -61,9 +61,9 @@ namespace AuxControls
                 {
                     Columns[0].Width = newWidth;
                 }
-                // Wbar 0 is SB_VERT; called after the width change, since resizing the column can
+                // Wbar 1 is SB_VERT; called after the width change, since resizing the column can
                 // bring the bar back.
-                ShowScrollBar(Handle, 0, false); //SB_VERT
+                ShowScrollBar(Handle, 1, false); //SB_VERT
             }
             // The base call runs last so handlers see the adjusted column.
             base.OnSizeChanged(e);

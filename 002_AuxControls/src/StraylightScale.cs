@@ -31,9 +31,9 @@ public class StraylightScale : ColorScale
                 return Color.FromArgb((int)(i + 0.5), (int)(i + 0.5), (int)(i + 0.5));
 
 
-            // Low values are stretched 100-fold onto the spectrum ramp. With minimum 0 and
-            // interval 1000, d = 5 becomes 500, V = 2.5, colour (128, 228, 0).
-            d *= thresholdRatio;
+            // Low values are stretched 100-fold from the minimum onto the spectrum ramp. With
+            // minimum 0 and interval 1000, d = 5 becomes 500, V = 2.5, colour (128, 228, 0).
+            d = minimum + (d - minimum) * thresholdRatio;
 
             double V = (d - minimum) / interval * 5;
             double r, g, b;

@@ -16,6 +16,17 @@ namespace Inspective.Tests
                 using (var gr = Graphics.FromImage(bitmap)) updateTransform(gr);
             }
             public float[] Ticks(float mindist, float min, float max, bool log) => getAxisTicks(mindist, min, max, log);
+            public Bitmap DrawAxes()
+            {
+                var bitmap = new Bitmap(Width, Height);
+                using (var gr = Graphics.FromImage(bitmap))
+                {
+                    gr.Clear(Color.White);
+                    updateTransform(gr);
+                    drawAxesToGraphics(gr);
+                }
+                return bitmap;
+            }
         }
 
         class TestFloatBox : FloatBox
@@ -51,6 +62,27 @@ namespace Inspective.Tests
             Assert.Equal(new float[] { -3, -2, -1, 0, 1, 2, 3 }, diagram.Ticks(1, -3.7f, 3.2f, false));
             Assert.Equal(new float[] { 1, 10, 100, 1000 }, diagram.Ticks(0, 0.5f, 2000, true));
             Assert.Throws<ArgumentException>(() => diagram.Ticks(0, -1, 10, true));
+        }
+
+        [Fact]
+        public void LogarithmicXAxisLabelsStandUnderTheirDecades()
+        {
+            var diagram = new TestDiagram { Size = new Size(400, 300), MinX = 2, MaxX = 200, MinY = 0, MaxY = 1, LogX = true };
+            int[] inked;
+            using (Bitmap bitmap = diagram.DrawAxes())
+                // The label row lies under the frame; the y axis labels end left of it.
+                inked = Enumerable.Range(41, 359).Where(x => Enumerable.Range(262, 18).Any(y => bitmap.GetPixel(x, y).R < 128)).ToArray();
+            // "10" is drawn left of the middle and "100" right of it, each centred on its decade.
+            int[] left = inked.Where(x => x < 250).ToArray(), right = inked.Where(x => x >= 250).ToArray();
+            Assert.InRange((left.First() + left.Last()) / 2f, diagram.coordToCanvasX(10) - 3, diagram.coordToCanvasX(10) + 3);
+            Assert.InRange((right.First() + right.Last()) / 2f, diagram.coordToCanvasX(100) - 3, diagram.coordToCanvasX(100) + 3);
+        }
+
+        [Fact]
+        public void StraylightScaleStretchesLowValuesFromItsMinimum()
+        {
+            Assert.Equal(Color.FromArgb(128, 228, 0), new StraylightScale(0, 1000)[5.0]);
+            Assert.Equal(Color.FromArgb(128, 228, 0), new StraylightScale(100, 1100)[105.0]);
         }
 
         [Fact]
