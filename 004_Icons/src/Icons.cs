@@ -31,7 +31,11 @@ namespace Icons
 			Bitmap bitmap;
 			if (size == 48)
 			{
-				bitmap = new Bitmap(stream);
+				// A copy, as a bitmap read from a stream needs that stream for its lifetime.
+				using (var source = new Bitmap(stream))
+				{
+					bitmap = new Bitmap(source);
+				}
 			}
 			else
 			{
