@@ -14,7 +14,8 @@ namespace DeviceForms
 				graphics.SmoothingMode = SmoothingMode.AntiAlias;
 				graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
-				graphics.DrawImage(GetImage(device), new Rectangle(0, 0, Width, Height));
+				using (Image? source = GetImage(device))
+					graphics.DrawImage(source, new Rectangle(0, 0, Width, Height));
 			}
 
 			return bitmap;
