@@ -265,11 +265,10 @@ namespace DeviceClasses
 				wavelengths = new float[pixelCount];
 				for (int i = 0; i < pixelCount; i++)
 				{
-					// Fifth-order polynomial written in Horner-like form. The inner term groups c2
-					// + c3 + c4*i*i rather than a pure Horner chain. With coefficients {200, 0.5,
-					// 0, 0, 0}, pixel 10 maps to 205.
+					// Fourth-order polynomial in Horner form. With coefficients {200, 0.5, 0, 0,
+					// 0}, pixel 10 maps to 205.
 					wavelengths[i] = polyCoeff[0] + (polyCoeff[1] +
-					  (polyCoeff[2] + polyCoeff[3] + polyCoeff[4] * i * i) * i) * i;
+					  (polyCoeff[2] + (polyCoeff[3] + polyCoeff[4] * i) * i) * i) * i;
 					// The pixel count is cut at the first pixel past the sensor's maximum
 					// wavelength, and that pixel is kept. The wavelengths array keeps its original
 					// length.
@@ -407,7 +406,7 @@ namespace DeviceClasses
 				}
 				// Same polynomial form as the wavelength fit, using the voltage from pin 6.
 				return temp0Coeff[0] + (temp0Coeff[1]
-				  + (temp0Coeff[2] + temp0Coeff[3] + temp0Coeff[4] * volt * volt) * volt) * volt;
+				  + (temp0Coeff[2] + (temp0Coeff[3] + temp0Coeff[4] * volt) * volt) * volt) * volt;
 			}
 		}
 

@@ -242,8 +242,8 @@ namespace DeviceClasses
         {
             ReadBulk("R?");
 
-            // The bytes of a valid spectrum sum to zero as an int; any other sum throws.
-            int checksumAdder = 0;
+            // The bytes of a valid spectrum sum to zero modulo 256; any other sum throws.
+            byte checksumAdder = 0;
             for (int i = 0; i < dataCount * 2; i++)
             {
                 checksumAdder += replyBuffer[i];
