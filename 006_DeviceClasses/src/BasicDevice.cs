@@ -187,12 +187,12 @@ namespace DeviceClasses
 		public string ReadString(int commandCode)
 		{
 			// send the command and get the reply
-			SendReceiveMessage(new byte[] { (byte)(commandCode & 0xFF), (byte)(commandCode >> 8), 0, 0 }, replyBuffer);
+			int n = SendReceiveMessage(new byte[] { (byte)(commandCode & 0xFF), (byte)(commandCode >> 8), 0, 0 }, replyBuffer);
 
 			// interpret the reply; read a C# string, delimited by a NUL if possible
-			int end_reg = Array.IndexOf(replyBuffer, (byte)0, 4);
-			// With no NUL, everything from byte 4 to the end of the buffer is decoded.
-			if (end_reg < 0) end_reg = replyBuffer.Length;
+			int end_reg = Array.IndexOf(replyBuffer, (byte)0, 4, n - 4);
+			// With no NUL, everything from byte 4 to the end of the reply is decoded.
+			if (end_reg < 0) end_reg = n;
 			return Encoding.ASCII.GetString(replyBuffer, 4, end_reg - 4);
 		}
 

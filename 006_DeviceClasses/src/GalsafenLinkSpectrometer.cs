@@ -1215,11 +1215,11 @@ namespace DeviceClasses
             byte[] message = new byte[4];
             message[0] = (byte)cmd;
             message[1] = (byte)(cmd >> 8);
-            SendReceiveMessage(message, replyBuffer);
+            int n = SendReceiveMessage(message, replyBuffer);
             // The string starts after the 4-byte status word and ends at the first NUL; with no
-            // NUL, it runs to the end of the buffer.
-            int nameLen = Array.IndexOf(replyBuffer, (byte)'\0', 4);
-            if (nameLen < 0) nameLen = replyBuffer.Length;
+            // NUL, it runs to the end of the reply.
+            int nameLen = Array.IndexOf(replyBuffer, (byte)'\0', 4, n - 4);
+            if (nameLen < 0) nameLen = n;
             return Encoding.ASCII.GetString(replyBuffer, 4, nameLen - 4);
         }
 

@@ -136,6 +136,25 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void AStringRegisterEndsWithItsReply()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            // User data are bytes with no NUL after them, read after a longer string.
+            spectr.WriteUserData(Encoding.ASCII.GetBytes("hi"));
+            Assert.Equal("Galsafen", spectr.ReadString(0x2002));
+            Assert.Equal("hi", spectr.ReadString(0x4003));
+            spectr.Close();
+            var device = new BasicDevice(pair.Port);
+            device.Open();
+            Assert.Equal("Galsafen", device.ReadString(0x2002));
+            Assert.Equal("hi", device.ReadString(0x4003));
+            device.Close();
+            spectr.Open();
+            spectr.WriteUserData(new byte[0]);
+            spectr.Close();
+        }
+
+        [Fact]
         public void ErrorCodesAndMissingRepliesThrow()
         {
             GalsafenLinkSpectrometer spectr = Open();
