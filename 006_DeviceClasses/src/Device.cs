@@ -99,9 +99,8 @@ namespace DeviceClasses
 
         public override int GetHashCode()
         {
-            // The hash is based on the reference, so devices that Equals treats as equal can still
-            // hash differently and will not match as keys in hash-based collections.
-            return base.GetHashCode();
+            // The hash is taken from the same text that Equals compares, so equal devices hash alike.
+            return ToString().GetHashCode();
         }
     }
 }

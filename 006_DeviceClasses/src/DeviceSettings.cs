@@ -158,9 +158,10 @@ namespace DeviceClasses
 
                 case SettingsDataType.Hex:  // 32 bit hex
                     ret = int.TryParse(str, System.Globalization.NumberStyles.HexNumber, null, out fb);
-                    // Hex limits are always checked, so with min = max = 0 only the value 0 is
-                    // accepted.
-                    if ((uint)fb < (uint)min || (uint)fb > (uint)max) ret = false;
+                    // Hex limits are compared unsigned, as for UInt32, and only when max > min.
+                    if ((uint)max > (uint)min)
+                        if ((uint)fb < (uint)min || (uint)fb > (uint)max)
+                            ret = false;
                     return ret;
 
                 case SettingsDataType.String:

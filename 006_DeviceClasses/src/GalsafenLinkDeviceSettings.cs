@@ -149,7 +149,7 @@ namespace DeviceClasses
             else
             {
                 // We are running on an old DLL version, we cannot read min/max/def. 
-                // Make sure that no programming is performed by setting max<min
+                // Mark the limits as unknown by setting max<min
                 for (int i = 0; i < itemCount; i++)
                 {
                     // Min 1 and max 0 is the marker for "no limits known"; the item then blanks

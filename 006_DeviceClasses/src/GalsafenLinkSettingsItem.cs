@@ -171,9 +171,9 @@ namespace DeviceClasses
 
                 case SettingsDataType.Hex:
                     success = Int32.TryParse(str, System.Globalization.NumberStyles.HexNumber, null, out fb);
-                    // Unlike the other numeric types, Hex always checks limits; with the 1/0
-                    // marker every value fails, so nothing can be programmed.
-                    if (unchecked((uint)fb) < unchecked((uint)min) || unchecked((uint)fb) > unchecked((uint)max)) success = false;
+                    // As for UInt32, limits apply only when max > min, compared unsigned.
+                    if (unchecked((uint)max) > unchecked((uint)min))
+                        if (unchecked((uint)fb) < unchecked((uint)min) || unchecked((uint)fb) > unchecked((uint)max)) success = false;
                     return success;
 
                 case SettingsDataType.String:

@@ -87,6 +87,32 @@ namespace Inspective.Tests
             }
         }
 
+        [Fact]
+        public void ADeviceFoundTwiceIsOneDevice()
+        {
+            Spectrometer[] found = SimulatedSpectrometer.FindDevices().Concat(SimulatedSpectrometer.FindDevices()).ToArray();
+            Assert.Equal(found[0], found[1]);
+            Assert.Single(found.Distinct());
+        }
+
+        [Fact]
+        public void AHexSettingWithoutLimitsTakesAnyValue()
+        {
+            // No limits read from the device: the item's own defaults, and the marker min 1, max 0.
+            var item = new GalsafenLinkSettingsItem { Type = (int)SettingsDataType.Hex };
+            Assert.True(item.SetValue("00000100"));
+            item.SetMinMaxDefFromFourBytes(1, 0, 0);
+            Assert.True(item.SetValue("0000FFFF"));
+            Assert.Equal("0000FFFF", item.Value);
+            var settingsItem = new SettingsItem { Type = (int)SettingsDataType.Hex };
+            settingsItem.SetMinMaxDefFromFourBytes(1, 0, 0);
+            Assert.True(settingsItem.SetValue("00000100"));
+            Assert.Equal(0x100, settingsItem.ValueAsFourBytes);
+            // Limits that are there still hold.
+            item.SetMinMaxDefFromFourBytes(0, 0xFFFF, 0);
+            Assert.False(item.SetValue("00010000"));
+        }
+
         /// <summary>
         /// Gives the tests the spectrum conversion of the GalsafenLink protocol; the serial path is
         /// never opened.
