@@ -689,13 +689,13 @@ namespace SpectralData
             try
             {                
                 // Trailing spectrum columns that hold NaN in any line are dropped, working
-                // backwards until a complete column is found. The loop stops at i > 0, so the
-                // first spectrum is never dropped here.
-                for (int i = numSpectra - 1; i > 0; i--)
+                // backwards until a complete column is found. If no column is complete, the load
+                // fails below.
+                for (int i = numSpectra - 1; i >= 0; i--)
                 {
                     bool complete = true;
                     for (int j = 0; j < numWavelengths; j++)
-                        if (double.IsNaN(tbl.Values[i + 1, j]))
+                        if (double.IsNaN(tbl.Values[i + firstDataColumn, j]))
                         {
                             complete = false;
                             break;
