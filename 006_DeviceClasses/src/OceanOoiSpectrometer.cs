@@ -240,9 +240,8 @@ namespace DeviceClasses
                 // The device is opened only long enough to read slot 0 (the serial number), then
                 // closed, so probing leaves no handle open.
                 usb.Open();
-                serialNumber = ReadString(Cmd.QueryInformation, 0);
-
-                usb.Close();
+                try { serialNumber = ReadString(Cmd.QueryInformation, 0); }
+                finally { usb.Close(); }
             }
         }
 

@@ -114,8 +114,8 @@ namespace DeviceClasses
                 // The serial number is read during construction, so the device is opened only
                 // briefly here and closed again before Open is called.
                 usb.Open();
-                serialNumber = ReadString(Cmd.QueryInformation, 0);
-                usb.Close();
+                try { serialNumber = ReadString(Cmd.QueryInformation, 0); }
+                finally { usb.Close(); }
             }
         }
         public bool IsAvailable { get; }

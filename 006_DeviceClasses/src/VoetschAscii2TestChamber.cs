@@ -73,7 +73,16 @@ namespace DeviceClasses
             // Backdating the tick by a second makes the first ReadValues bypass the 200 ms
             // throttle.
             lastReadTick = Environment.TickCount - 1000;
-            ReadValues();
+            try
+            {
+                ReadValues();
+            }
+            catch
+            {
+                // A failed first read closes the port again, so it is not left open and locked.
+                port.Close();
+                throw;
+            }
         }
         public override void Close()
         {

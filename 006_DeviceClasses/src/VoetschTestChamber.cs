@@ -52,7 +52,16 @@ namespace DeviceClasses
             // Moves the last read time back so that the 200 ms throttle in ReadValues does not
             // skip the first read.
             this.lastReadTick = Environment.TickCount - 1000;
-            ReadValues();
+            try
+            {
+                ReadValues();
+            }
+            catch
+            {
+                // A failed first read closes the port again, so it is not left open and locked.
+                this.port.Close();
+                throw;
+            }
         }
 
         public override void Close()
