@@ -807,12 +807,12 @@ namespace DeviceClasses
 				// subtracted. A reply declaring 10 (0x0A, 0x00) carries 8 data bytes.
 				int nData = rxbuffer[2] + 256 * rxbuffer[3] - 2;
 				// A zero in the command byte marks an error reply. The remaining bytes are drained
-				// so the next exchange starts on a packet boundary, and the error code is rebuilt
-				// from header bytes 2 and 3 after that read.
+				// so the next exchange starts on a packet boundary, and the error code is taken
+				// from the first bytes of that payload, which the read places at the buffer start.
 				if (rxbuffer[4] == 0)
 				{   // we got an error instead of a normal response
 					nRead = port.Read(rxbuffer, nData); // flush rest
-					throw new CommunicationException("Error code 0x" + ((rxbuffer[3] << 8) + rxbuffer[2]).ToString("X2") + " received.");
+					throw new CommunicationException("Error code 0x" + ((rxbuffer[1] << 8) + rxbuffer[0]).ToString("X2") + " received.");
 				}
 				else if (rxbuffer[4] != (int)cmd + 0x80)
 				{   // we got an unexpected command answer

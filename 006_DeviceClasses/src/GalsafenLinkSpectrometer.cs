@@ -564,14 +564,14 @@ namespace DeviceClasses
             set
             {
                 float autoExposureTime = value;
-                // Values below the device minimum are raised to it before sending, but the getter
-                // then returns the unclamped value as given.
+                // Values below the device minimum are raised to it before sending, and the getter
+                // returns the value sent.
                 if (autoExposureTime < minAutoExposureTime)
                     autoExposureTime = minAutoExposureTime;
                 // Seconds are sent as whole microseconds; Convert.ToUInt32 rounds and throws on
                 // negative input.
                 WriteInt((int)Cmd2.SetAutoExposureTime, (int)Convert.ToUInt32((autoExposureTime * 1e6f)));
-                this.autoExposureTime = value;
+                this.autoExposureTime = autoExposureTime;
             }
         }
         /// <summary>

@@ -257,10 +257,10 @@ namespace DeviceClasses
             buffer[1] = (byte)(valueRead / 256);
             // This byte is always written as 0.
             buffer[2] = 0;
-            valueRead = (int)(minTemperature * 10) + 999;
+            valueRead = Convert.ToInt32(minTemperature * 10) + 999;
             buffer[3] = (byte)(valueRead % 256);
             buffer[4] = (byte)(valueRead / 256);
-            valueRead = (int)(maxTemperature * 10) + 999;
+            valueRead = Convert.ToInt32(maxTemperature * 10) + 999;
             buffer[5] = (byte)(valueRead % 256);
             buffer[6] = (byte)(valueRead / 256);
             SendCommand('I');
@@ -282,7 +282,7 @@ namespace DeviceClasses
         public string StatusString()
         {
             readValues();
-            return "Target temperature: " + decodeTemperature(reply[0], reply[1]).ToString("0.0") + Environment.NewLine
+            return "Target temperature: " + decodeTemperature(reply[0], (byte)(reply[1] & 0x3f)).ToString("0.0") + Environment.NewLine
                 + "Actual temperature: " + decodeTemperature(reply[5], reply[6]).ToString("0.0") + Environment.NewLine
                 + "Elapsed time: " + decodeTime(reply[3], reply[4]).ToString() + " min" + Environment.NewLine
                 + "Range: " + decodeTemperature(reply[7], reply[8]).ToString("0.0") + " to " + decodeTemperature(reply[9], reply[10]).ToString("0.0") + Environment.NewLine

@@ -280,7 +280,7 @@ namespace DeviceClasses
 				spd.ExposureSettings |= 0x4;
 			if ((pp & 2) != 0)
 				spd.ExposureSettings |= 0x10;
-			if ((pp & 3) != 0)
+			if ((pp & 4) != 0)
 				spd.ExposureSettings |= 0x2;
 			if ((pp & 0x400) != 0)
 				spd.ExposureSettings |= 0x60;
@@ -610,7 +610,7 @@ namespace DeviceClasses
 		{
 			AdjustOffset = 0x01,
 			CorrectNonlinearity = 0x02,
-			RemovePermanentBadPixels = 0x03,
+			RemovePermanentBadPixels = 0x04,
 			SubtractDark = 0x08,
 			RemoveTemporaryBadPixels = 0x10,
 			CompensateStraylight = 0x20,

@@ -585,10 +585,9 @@ namespace DeviceClasses
                 if ((error & 16) == 16) s += "laser driver temperature too high, ";
                 if ((error & 32) == 32) s += "TEC controller temperature too high, ";
                 if ((error & 64) == 64) s += "laser current too high, ";
-                if ((error & 128) == 128) s += "fatal internal error " + ReadString("IE") + ",";
+                if ((error & 128) == 128) s += "fatal internal error " + ReadString("IE") + ", ";
                 if (s == "") return "";
-                // Removes the trailing ", ". The fatal error entry ends in "," without a space, so
-                // the last character of its code is cut off when it comes last.
+                // Removes the trailing ", ".
                 return s.Substring(0, s.Length - 2);
             }
         }
