@@ -243,10 +243,11 @@ namespace DeviceClasses
 
         public virtual void TakeDarkSpectrum()
         {
+            // A running exposure is cancelled first, as in StartExposure, so that the type of a
+            // spectrum already in progress is never changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
             int AvailableSpectra;
-            // A dark or reference spectrum starts only when status is Idle. While exposing, the call
-            // does nothing except set ExposureType.
             SpectrStatus status = GetStatus(out AvailableSpectra);
             if (status == SpectrStatus.Idle)
             {
@@ -256,6 +257,7 @@ namespace DeviceClasses
 
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             int AvailableSpectra;
             SpectrStatus status = GetStatus(out AvailableSpectra);
@@ -278,16 +280,17 @@ namespace DeviceClasses
             }
             UpdateExposureTimeInDevice();
             // Each run gets a new token, so a cancel issued for an earlier run does not stop this
-            // one.
-            cts = new CancellationTokenSource();   // reset token
+            // one. The task keeps its own source: an earlier task that is still ending neither
+            // reads nor clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();   // reset token
             Task.Run(() =>
             {
-                while (numSpectraRemaining != 0)
+                while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                 {
                     try
                     {
                         // Take the next spectrum.
-                        SpectrumData spd = TakeSpectrum(cts.Token);
+                        SpectrumData spd = TakeSpectrum(taskCts.Token);
                         // A null spectrum means cancellation. The loop exits without touching the
                         // queue or the count.
                         if (spd == null) break;     // cancellation detected in TakeSpectrum
@@ -316,7 +319,7 @@ namespace DeviceClasses
                     }
                 }
                 // No more spectra to collect (for now).
-                cts = null;
+                Interlocked.CompareExchange(ref cts, null, taskCts);
             });
         }
 
@@ -382,7 +385,7 @@ namespace DeviceClasses
 
         public override void CancelExposure()
         {
-            if (cts != null) cts.Cancel();
+            cts?.Cancel();
             // The empty lock waits for any exchange in progress under the port lock to finish
             // before the count is reset.
             lock (port)

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using DeviceClasses;
 using Xunit;
@@ -84,6 +88,100 @@ namespace Inspective.Tests
                 Assert.Same(open, await Task.WhenAny(open, Task.Delay(10000)));
                 Assert.IsType<CommunicationException>(await open);
                 Assert.False(jeti.IsOpen);
+            }
+        }
+
+        /// <summary>
+        /// An SDCM device played on the other side of a pseudo-terminal: 4 pixels, 3000 counts in
+        /// a light spectrum and 100 in a dark one.
+        /// </summary>
+        class JetiLine : PseudoTerminal
+        {
+            public JetiLine() : base("COM" + Process.GetCurrentProcess().Id + "jeti", "-") { Task.Run(Answer); }
+
+            static readonly Dictionary<string, string> answers = new Dictionary<string, string>
+            {
+                ["*IDN?"] = "SDCM", ["*PARA:SERN?"] = "1", ["*vers?"] = "SDCM version 1.0.0", ["*para:pixel?"] = "4",
+                ["*para:fit0?"] = "400", ["*para:fit1?"] = "1", ["*para:fit2?"] = "0", ["*para:fit3?"] = "0",
+            };
+
+            void Answer()
+            {
+                Stream from = Peer.StandardOutput.BaseStream, to = Peer.StandardInput.BaseStream;
+                var line = new StringBuilder();
+                for (int b; (b = from.ReadByte()) >= 0;)
+                {
+                    if (b != '\r') { line.Append((char)b); continue; }
+                    string cmd = line.ToString();
+                    line.Clear();
+                    // A measurement: acknowledged, then 0x07, the byte count and the pixels.
+                    int counts = cmd.StartsWith("*meas:dark") ? 100 : 3000;
+                    byte[] reply = cmd.StartsWith("*meas:")
+                        ? new byte[] { 6, 7, 8, 0 }.Concat(Enumerable.Repeat(BitConverter.GetBytes((short)counts), 4).SelectMany(p => p)).ToArray()
+                        : Encoding.ASCII.GetBytes(answers[cmd] + "\r");
+                    to.Write(reply, 0, reply.Length);
+                    to.Flush();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Holds its exposure task once, when a spectrum has been read and the line is free again
+        /// (as a slow thread may stop there), until Release is set.
+        /// </summary>
+        class HeldJeti : JetiSpectrometer
+        {
+            public readonly ManualResetEventSlim Held = new ManualResetEventSlim(), Release = new ManualResetEventSlim();
+            int hold = 1;
+            public HeldJeti(string port) : base(port) { }
+
+            protected override void TakeSpectrumRaw()
+            {
+                base.TakeSpectrumRaw();
+                if (Interlocked.Exchange(ref hold, 0) == 1)
+                {
+                    Held.Set();
+                    Release.Wait();
+                }
+            }
+        }
+
+        [Fact]
+        public void AJetiRunStartedWhileTheCancelledTaskIsEndingKeepsRunningAndStops()
+        {
+            using (var line = new JetiLine())
+            {
+                var jeti = new HeldJeti(line.Port);
+                jeti.Open();
+                jeti.StartExposure(-1);
+                Assert.True(jeti.Held.Wait(10000));
+                // The first task is still in its spectrum when the second run cancels it and starts.
+                jeti.StartExposure(-1);
+                jeti.Release.Set();
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(3000, WaitForSpectrum(jeti).Values[0]);
+                jeti.CancelExposure();
+                Assert.Equal(SpectrStatus.Idle, jeti.GetStatus());
+                jeti.Close();
+            }
+        }
+
+        [Fact]
+        public void AJetiDarkSpectrumTakenDuringARunIsMeasuredDark()
+        {
+            using (var line = new JetiLine())
+            {
+                var jeti = new HeldJeti(line.Port);
+                jeti.Open();
+                jeti.StartExposure(-1);
+                // A light spectrum has been read and is still on its way when Take Dark comes.
+                Assert.True(jeti.Held.Wait(10000));
+                jeti.TakeDarkSpectrum();
+                jeti.Release.Set();
+                Assert.Equal(100, WaitForSpectrum(jeti).Values[0]);
+                Assert.Equal(100, jeti.ReadCalibrSpectrum(GalsafenLinkSpectrometer.CalibrSpectra.DarkSpectrum).Values[0]);
+                Assert.Equal(SpectrStatus.Idle, jeti.GetStatus());
+                jeti.Close();
             }
         }
 

@@ -23,6 +23,8 @@ namespace Inspective.Tests
     {
         public readonly string Port;
         readonly Process socat;
+        /// <summary>socat, whose standard input and output are the other side when the peer is "-".</summary>
+        public Process Peer => socat;
 
         public PseudoTerminal(string port, string peer)
         {
