@@ -241,9 +241,10 @@ namespace DeviceClasses
 
         public virtual void TakeDarkSpectrum()
         {
+            // A running acquisition is cancelled first, as in StartExposure, so that the type of a
+            // spectrum already in progress is never changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
-            // Dark and reference spectra are only started when no acquisition is running;
-            // otherwise only the exposure type changes.
             if (GetStatus(out int available) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
@@ -252,6 +253,7 @@ namespace DeviceClasses
 
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out int available) == SpectrStatus.Idle)
             {
@@ -269,16 +271,18 @@ namespace DeviceClasses
             }
             UpdateExposureTimeInDevice();
 
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
             Task.Run(() =>
             {
-                // The loop ends when the count reaches 0, when TakeSpectrum returns null after
-                // cancellation, or after an error sets the count to 0.
-                while (numSpectraRemaining != 0)
+                // The loop ends when the count reaches 0, when this run is cancelled, or after an
+                // error sets the count to 0.
+                while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                 {
                     try
                     {
-                        SpectrumData spec = TakeSpectrum(cts.Token);
+                        SpectrumData spec = TakeSpectrum(taskCts.Token);
                         if (spec is null) break;
 
                         lock (spdQueue)
@@ -304,7 +308,7 @@ namespace DeviceClasses
                         numSpectraRemaining = 0;
                     }
                 }
-                cts = null;
+                Interlocked.CompareExchange(ref cts, null, taskCts);
             }
             );
 
@@ -331,8 +335,7 @@ namespace DeviceClasses
 
         public override void CancelExposure()
         {
-            if (cts != null)
-                cts.Cancel();
+            cts?.Cancel();
             // Taking and releasing the port lock waits until any transfer in progress has finished
             // before the count is reset.
             lock (port)

@@ -577,9 +577,10 @@ namespace DeviceClasses
         /// </summary>
         public virtual void TakeDarkSpectrum()
         {
+            // A running exposure is cancelled first, as in StartExposure, so that neither the lamp
+            // nor the type of a spectrum already in progress is changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
-            // A dark or reference spectrum starts only when the device is idle; otherwise the call
-            // does nothing except switch the lamp state.
             if (GetStatus(out int _) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
@@ -591,6 +592,7 @@ namespace DeviceClasses
         /// </summary>
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out int _) == SpectrStatus.Idle)
             {
@@ -611,14 +613,16 @@ namespace DeviceClasses
                 // or fails.
                 numSpectraRemaining = NumSpectra;
             }
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
             Task.Run(() =>
             {
-                while (numSpectraRemaining != 0)
+                while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                 {
                     try
                     {
-                        SpectrumData spd = TakeSpectrum(cts.Token);
+                        SpectrumData spd = TakeSpectrum(taskCts.Token);
                         // A null spectrum (taken as cancellation) ends the loop but leaves
                         // numSpectraRemaining unchanged, so the status can stay TakingSpectrum.
                         if (spd is null) { break; }
@@ -640,7 +644,7 @@ namespace DeviceClasses
                         numSpectraRemaining = 0;
                     }
                 }
-                cts = null;
+                Interlocked.CompareExchange(ref cts, null, taskCts);
             });
         }
 
@@ -769,7 +773,7 @@ namespace DeviceClasses
         {
             if (cts is not null)
             {
-                cts.Cancel();
+                cts?.Cancel();      // The ending task may have cleared it since.
                 // Taking and releasing the lock waits until any read in progress has finished
                 // before the count is reset.
                 lock (usb) { }      // Make sure ongoing spectrum reading is finished.

@@ -400,12 +400,16 @@ namespace DeviceClasses
         }
         public virtual void TakeDarkSpectrum()
         {
+            // A running exposure is cancelled first, as in StartExposure, so that neither the lamp
+            // nor the type of a spectrum already in progress is changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
             if (GetStatus(out _) == SpectrStatus.Idle)
                 startExposureContinued(1);
         }
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out _) == SpectrStatus.Idle)
                 startExposureContinued(1);
@@ -413,17 +417,19 @@ namespace DeviceClasses
         private void startExposureContinued(int NumSpectra)
         {
             lock (spdQueue) { spdQueue.Clear(); numSpectraRemaining = NumSpectra; }
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
 
             _ = Task.Run(() =>
               {
                   // -1 means acquire continuously; only positive counts are decremented, and zero
-                  // ends the loop.
-                  while (numSpectraRemaining != 0)
+                  // ends the loop, as does a cancel of this run.
+                  while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                   {
                       try
                       {
-                          SpectrumData spd = TakeSpectrum(cts.Token);
+                          SpectrumData spd = TakeSpectrum(taskCts.Token);
                           if (spd == null) break; // handle cancellation
                           lock (spdQueue)
                           {
@@ -445,7 +451,7 @@ namespace DeviceClasses
                           numSpectraRemaining = 0;
                       }
                   }
-                  cts = null;
+                  Interlocked.CompareExchange(ref cts, null, taskCts);
               }); // task.Run
         }
         protected override ExposureTypes ExposureType
@@ -551,7 +557,7 @@ namespace DeviceClasses
         {
             if (cts != null)
             {
-                cts.Cancel();
+                cts?.Cancel();      // The ending task may have cleared it since.
                 // Taking and releasing the lock waits until any USB transfer in progress has
                 // finished.
                 lock (usb) { }
