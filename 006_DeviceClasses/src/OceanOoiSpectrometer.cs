@@ -848,8 +848,11 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            sendReceiveCommand(1, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                sendReceiveCommand(1, false);
+            }
         }
 
         /// <summary>
@@ -857,9 +860,12 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd, uint val)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(val, 1);
-            sendReceiveCommand(5, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(val, 1);
+                sendReceiveCommand(5, false);
+            }
         }
 
         /// <summary>
@@ -867,11 +873,14 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd, ushort val)
         {
-            buffer[0] = (byte)cmd;
-            // Parameters are sent little-endian: 1000 goes out as 0xE8,0x03.
-            buffer[1] = (byte)val;
-            buffer[2] = (byte)(val >> 8);
-            sendReceiveCommand(3, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                // Parameters are sent little-endian: 1000 goes out as 0xE8,0x03.
+                buffer[1] = (byte)val;
+                buffer[2] = (byte)(val >> 8);
+                sendReceiveCommand(3, false);
+            }
         }
 
         /// <summary>
@@ -879,11 +888,14 @@ namespace DeviceClasses
         /// </summary>
         private void WriteRegister(byte register, ushort val)
         {
-            buffer[0] = (byte)Cmd.WriteRegisterInformation;
-            buffer[1] = register;
-            buffer[2] = (byte)val;
-            buffer[3] = (byte)(val >> 8);
-            sendReceiveCommand(4, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)Cmd.WriteRegisterInformation;
+                buffer[1] = register;
+                buffer[2] = (byte)val;
+                buffer[3] = (byte)(val >> 8);
+                sendReceiveCommand(4, false);
+            }
         }
 
         /// <summary>
@@ -891,11 +903,14 @@ namespace DeviceClasses
         /// </summary>
         private byte[] ReadBytes(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            int count = sendReceiveCommand(1, true);
-            byte[] reply = new byte[count];
-            Array.Copy(buffer, reply, count);
-            return reply;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                int count = sendReceiveCommand(1, true);
+                byte[] reply = new byte[count];
+                Array.Copy(buffer, reply, count);
+                return reply;
+            }
         }
 
         /// <summary>
@@ -903,14 +918,17 @@ namespace DeviceClasses
         /// </summary>
         private byte[] ReadBytes(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            // The byte index is written with the 32-bit helper, so buffer bytes 1..4 are
-            // overwritten while only 2 bytes are sent.
-            toBuffer(index, 1);
-            int count = sendReceiveCommand(2, true);
-            byte[] reply = new byte[count];
-            Array.Copy(buffer, reply, count);
-            return reply;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                // The byte index is written with the 32-bit helper, so buffer bytes 1..4 are
+                // overwritten while only 2 bytes are sent.
+                toBuffer(index, 1);
+                int count = sendReceiveCommand(2, true);
+                byte[] reply = new byte[count];
+                Array.Copy(buffer, reply, count);
+                return reply;
+            }
         }
 
         /// <summary>
@@ -918,17 +936,20 @@ namespace DeviceClasses
         /// </summary>
         private string ReadString(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int count = sendReceiveCommand(2, true);
-            // The reply echoes command and index in bytes 0..1; the text runs from byte 2 to the
-            // first zero or the end of the reply.
-            int end = 2;
-            for (; end < count; end++)
+            lock (usb)
             {
-                if (buffer[end] == 0) { break; }
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int count = sendReceiveCommand(2, true);
+                // The reply echoes command and index in bytes 0..1; the text runs from byte 2 to
+                // the first zero or the end of the reply.
+                int end = 2;
+                for (; end < count; end++)
+                {
+                    if (buffer[end] == 0) { break; }
+                }
+                return System.Text.Encoding.ASCII.GetString(buffer, 2, end - 2);
             }
-            return System.Text.Encoding.ASCII.GetString(buffer, 2, end - 2);
         }
 
         /// <summary>
@@ -936,24 +957,27 @@ namespace DeviceClasses
         /// </summary>
         private void WriteString(Cmd cmd, byte index, string value)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            for (int i = 0; i < 15; i++)
+            lock (usb)
             {
-                if (i >= value.Length)
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                for (int i = 0; i < 15; i++)
                 {
-                    buffer[i + 2] = 0;
+                    if (i >= value.Length)
+                    {
+                        buffer[i + 2] = 0;
+                    }
+                    else
+                    {
+                        // Characters are truncated to their low byte; text longer than 15
+                        // characters is cut off.
+                        buffer[i + 2] = (byte)value[i];
+                    }
                 }
-                else
-                {
-                    // Characters are truncated to their low byte; text longer than 15 characters
-                    // is cut off.
-                    buffer[i + 2] = (byte)value[i];
-                }
+                sendReceiveCommand(17, false);
+                // The device is given time to store the slot before another command is sent.
+                System.Threading.Thread.Sleep(100);
             }
-            sendReceiveCommand(17, false);
-            // The device is given time to store the slot before another command is sent.
-            System.Threading.Thread.Sleep(100);
         }
 
         /// <summary>

@@ -616,67 +616,88 @@ namespace DeviceClasses
         /// <param name="cmd">Command byte</param>
         void Write(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            sendReceiveCommand(1, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                sendReceiveCommand(1, false);
+            }
         }
         void Write(Cmd cmd, uint val)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(val, 1);
-            sendReceiveCommand(5, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(val, 1);
+                sendReceiveCommand(5, false);
+            }
         }
         void Write(Cmd cmd, ushort val)
         {
-            buffer[0] = (byte)cmd;
-            buffer[1] = (byte)(val);
-            buffer[2] = (byte)(val >> 8);
-            sendReceiveCommand(3, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                buffer[1] = (byte)(val);
+                buffer[2] = (byte)(val >> 8);
+                sendReceiveCommand(3, false);
+            }
         }
         byte[] ReadBytes(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            int numRead = sendReceiveCommand(1, true);
-            byte[] ret = new byte[numRead];
-            Array.Copy(buffer, ret, numRead);
-            return ret;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                int numRead = sendReceiveCommand(1, true);
+                byte[] ret = new byte[numRead];
+                Array.Copy(buffer, ret, numRead);
+                return ret;
+            }
         }
         byte[] ReadBytes(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int numRead = sendReceiveCommand(2, true);
-            byte[] ret = new byte[numRead];
-            Array.Copy(buffer, ret, numRead);
-            return ret;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int numRead = sendReceiveCommand(2, true);
+                byte[] ret = new byte[numRead];
+                Array.Copy(buffer, ret, numRead);
+                return ret;
+            }
         }
         string ReadString(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int numRead = sendReceiveCommand(2, true);
-            // Reply bytes 0 and 1 echo the command and index; the text starts at byte 2 and ends
-            // at the first zero byte or at the end of the reply.
-            int i = 2;
-            for (; i < numRead; i++)
+            lock (usb)
             {
-                if (buffer[i] == 0) break;
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int numRead = sendReceiveCommand(2, true);
+                // Reply bytes 0 and 1 echo the command and index; the text starts at byte 2 and
+                // ends at the first zero byte or at the end of the reply.
+                int i = 2;
+                for (; i < numRead; i++)
+                {
+                    if (buffer[i] == 0) break;
+                }
+                return Encoding.ASCII.GetString(buffer, 2, i - 2);
             }
-            return Encoding.ASCII.GetString(buffer, 2, i - 2);
         }
         void WriteString(Cmd cmd, byte index, string value)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            // The string field is 15 bytes and is padded with zeros; characters past 15 are
-            // dropped.
-            for (int i = 0; i < 15; i++)
-                if (i >= value.Length)
-                    buffer[i + 2] = 0;
-                else
-                    buffer[i + 2] = (byte)value[i];
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                // The string field is 15 bytes and is padded with zeros; characters past 15 are
+                // dropped.
+                for (int i = 0; i < 15; i++)
+                    if (i >= value.Length)
+                        buffer[i + 2] = 0;
+                    else
+                        buffer[i + 2] = (byte)value[i];
 
-            sendReceiveCommand(17, false);
-            Thread.Sleep(100);
+                sendReceiveCommand(17, false);
+                Thread.Sleep(100);
+            }
         }
         void toBuffer(uint val, int position)
         {
