@@ -398,12 +398,12 @@ namespace DeviceClasses
         private int ReadInt(MessageTypes MessageType)
         {
             byte[] retval = SendReceiveMessage(MessageType, null, true);
-            // Replies of 1, 2 or 4 bytes are widened to int; the 2-byte case is read as signed, so
-            // values above 32767 come out negative.
+            // Replies of 1, 2 or 4 bytes are widened to int; the 2-byte case is read as unsigned,
+            // so a maximum ADC count of 65535 stays 65535.
             switch (retval.Length)
             {
                 case 1: return retval[0];
-                case 2: return BitConverter.ToInt16(retval, 0);
+                case 2: return BitConverter.ToUInt16(retval, 0);
                 case 4: return BitConverter.ToInt32(retval, 0);
                 default: throw new CommunicationException("Unexpected length of reply " + retval.Length + ".");
             }

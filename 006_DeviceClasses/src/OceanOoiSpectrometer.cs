@@ -1027,15 +1027,15 @@ namespace DeviceClasses
 
         private static Guid DeviceInterfaceGuid = new Guid("{DBBAD306-1786-4f2e-A8AB-340D45F0653F}");
 
-        // Device PIDs for various Ocean (device) types
+        // Device PIDs for various Ocean (device) types; the index of each PID is its DeviceType.
         private static int[] devPID = new int[] {
             0x1002,		// USB2000
-            0x101E,		// USB2000-XR1
-            0x1022,		// USB2000+
-            0x1012,		// USB2000-FLGS, 2000-VISNIR
-            0x2000,		// USB4000 & HR2000+
-            0x1026,		// new USB2000+
-            0x1028,		// USB2000+ DUV, USB2000+ VIS-NIR, NIRQuest
+            0x101E,		// USB2000+
+            0x1022,		// USB4000
+            0x1012,		// HR4000
+            0x2000,		// Jaz
+            0x1026,		// NIRQuest512
+            0x1028,		// NIRQuest256
             0x1018,
             0x1040,
             0x104B,
