@@ -241,9 +241,10 @@ namespace DeviceClasses
 
         public virtual void TakeDarkSpectrum()
         {
+            // A running acquisition is cancelled first, as in StartExposure, so that the type of a
+            // spectrum already in progress is never changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
-            // Dark and reference spectra are only started when no acquisition is running;
-            // otherwise only the exposure type changes.
             if (GetStatus(out int available) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
@@ -252,6 +253,7 @@ namespace DeviceClasses
 
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out int available) == SpectrStatus.Idle)
             {
@@ -269,16 +271,18 @@ namespace DeviceClasses
             }
             UpdateExposureTimeInDevice();
 
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
             Task.Run(() =>
             {
-                // The loop ends when the count reaches 0, when TakeSpectrum returns null after
-                // cancellation, or after an error sets the count to 0.
-                while (numSpectraRemaining != 0)
+                // The loop ends when the count reaches 0, when this run is cancelled, or after an
+                // error sets the count to 0.
+                while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                 {
                     try
                     {
-                        SpectrumData spec = TakeSpectrum(cts.Token);
+                        SpectrumData spec = TakeSpectrum(taskCts.Token);
                         if (spec is null) break;
 
                         lock (spdQueue)
@@ -304,7 +308,7 @@ namespace DeviceClasses
                         numSpectraRemaining = 0;
                     }
                 }
-                cts = null;
+                Interlocked.CompareExchange(ref cts, null, taskCts);
             }
             );
 
@@ -331,8 +335,7 @@ namespace DeviceClasses
 
         public override void CancelExposure()
         {
-            if (cts != null)
-                cts.Cancel();
+            cts?.Cancel();
             // Taking and releasing the port lock waits until any transfer in progress has finished
             // before the count is reset.
             lock (port)
@@ -395,12 +398,12 @@ namespace DeviceClasses
         private int ReadInt(MessageTypes MessageType)
         {
             byte[] retval = SendReceiveMessage(MessageType, null, true);
-            // Replies of 1, 2 or 4 bytes are widened to int; the 2-byte case is read as signed, so
-            // values above 32767 come out negative.
+            // Replies of 1, 2 or 4 bytes are widened to int; the 2-byte case is read as unsigned,
+            // so a maximum ADC count of 65535 stays 65535.
             switch (retval.Length)
             {
                 case 1: return retval[0];
-                case 2: return BitConverter.ToInt16(retval, 0);
+                case 2: return BitConverter.ToUInt16(retval, 0);
                 case 4: return BitConverter.ToInt32(retval, 0);
                 default: throw new CommunicationException("Unexpected length of reply " + retval.Length + ".");
             }

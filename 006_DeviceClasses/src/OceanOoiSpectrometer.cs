@@ -576,9 +576,10 @@ namespace DeviceClasses
         /// </summary>
         public virtual void TakeDarkSpectrum()
         {
+            // A running exposure is cancelled first, as in StartExposure, so that neither the lamp
+            // nor the type of a spectrum already in progress is changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
-            // A dark or reference spectrum starts only when the device is idle; otherwise the call
-            // does nothing except switch the lamp state.
             if (GetStatus(out int _) == SpectrStatus.Idle)
             {
                 startExposureContinued(1);
@@ -590,6 +591,7 @@ namespace DeviceClasses
         /// </summary>
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out int _) == SpectrStatus.Idle)
             {
@@ -610,14 +612,16 @@ namespace DeviceClasses
                 // or fails.
                 numSpectraRemaining = NumSpectra;
             }
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
             Task.Run(() =>
             {
-                while (numSpectraRemaining != 0)
+                while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                 {
                     try
                     {
-                        SpectrumData spd = TakeSpectrum(cts.Token);
+                        SpectrumData spd = TakeSpectrum(taskCts.Token);
                         // A null spectrum (taken as cancellation) ends the loop but leaves
                         // numSpectraRemaining unchanged, so the status can stay TakingSpectrum.
                         if (spd is null) { break; }
@@ -639,7 +643,7 @@ namespace DeviceClasses
                         numSpectraRemaining = 0;
                     }
                 }
-                cts = null;
+                Interlocked.CompareExchange(ref cts, null, taskCts);
             });
         }
 
@@ -768,7 +772,7 @@ namespace DeviceClasses
         {
             if (cts is not null)
             {
-                cts.Cancel();
+                cts?.Cancel();      // The ending task may have cleared it since.
                 // Taking and releasing the lock waits until any read in progress has finished
                 // before the count is reset.
                 lock (usb) { }      // Make sure ongoing spectrum reading is finished.
@@ -843,8 +847,11 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            sendReceiveCommand(1, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                sendReceiveCommand(1, false);
+            }
         }
 
         /// <summary>
@@ -852,9 +859,12 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd, uint val)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(val, 1);
-            sendReceiveCommand(5, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(val, 1);
+                sendReceiveCommand(5, false);
+            }
         }
 
         /// <summary>
@@ -862,11 +872,14 @@ namespace DeviceClasses
         /// </summary>
         private void Write(Cmd cmd, ushort val)
         {
-            buffer[0] = (byte)cmd;
-            // Parameters are sent little-endian: 1000 goes out as 0xE8,0x03.
-            buffer[1] = (byte)val;
-            buffer[2] = (byte)(val >> 8);
-            sendReceiveCommand(3, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                // Parameters are sent little-endian: 1000 goes out as 0xE8,0x03.
+                buffer[1] = (byte)val;
+                buffer[2] = (byte)(val >> 8);
+                sendReceiveCommand(3, false);
+            }
         }
 
         /// <summary>
@@ -874,11 +887,14 @@ namespace DeviceClasses
         /// </summary>
         private void WriteRegister(byte register, ushort val)
         {
-            buffer[0] = (byte)Cmd.WriteRegisterInformation;
-            buffer[1] = register;
-            buffer[2] = (byte)val;
-            buffer[3] = (byte)(val >> 8);
-            sendReceiveCommand(4, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)Cmd.WriteRegisterInformation;
+                buffer[1] = register;
+                buffer[2] = (byte)val;
+                buffer[3] = (byte)(val >> 8);
+                sendReceiveCommand(4, false);
+            }
         }
 
         /// <summary>
@@ -886,11 +902,14 @@ namespace DeviceClasses
         /// </summary>
         private byte[] ReadBytes(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            int count = sendReceiveCommand(1, true);
-            byte[] reply = new byte[count];
-            Array.Copy(buffer, reply, count);
-            return reply;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                int count = sendReceiveCommand(1, true);
+                byte[] reply = new byte[count];
+                Array.Copy(buffer, reply, count);
+                return reply;
+            }
         }
 
         /// <summary>
@@ -898,14 +917,17 @@ namespace DeviceClasses
         /// </summary>
         private byte[] ReadBytes(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            // The byte index is written with the 32-bit helper, so buffer bytes 1..4 are
-            // overwritten while only 2 bytes are sent.
-            toBuffer(index, 1);
-            int count = sendReceiveCommand(2, true);
-            byte[] reply = new byte[count];
-            Array.Copy(buffer, reply, count);
-            return reply;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                // The byte index is written with the 32-bit helper, so buffer bytes 1..4 are
+                // overwritten while only 2 bytes are sent.
+                toBuffer(index, 1);
+                int count = sendReceiveCommand(2, true);
+                byte[] reply = new byte[count];
+                Array.Copy(buffer, reply, count);
+                return reply;
+            }
         }
 
         /// <summary>
@@ -913,17 +935,20 @@ namespace DeviceClasses
         /// </summary>
         private string ReadString(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int count = sendReceiveCommand(2, true);
-            // The reply echoes command and index in bytes 0..1; the text runs from byte 2 to the
-            // first zero or the end of the reply.
-            int end = 2;
-            for (; end < count; end++)
+            lock (usb)
             {
-                if (buffer[end] == 0) { break; }
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int count = sendReceiveCommand(2, true);
+                // The reply echoes command and index in bytes 0..1; the text runs from byte 2 to
+                // the first zero or the end of the reply.
+                int end = 2;
+                for (; end < count; end++)
+                {
+                    if (buffer[end] == 0) { break; }
+                }
+                return System.Text.Encoding.ASCII.GetString(buffer, 2, end - 2);
             }
-            return System.Text.Encoding.ASCII.GetString(buffer, 2, end - 2);
         }
 
         /// <summary>
@@ -931,24 +956,27 @@ namespace DeviceClasses
         /// </summary>
         private void WriteString(Cmd cmd, byte index, string value)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            for (int i = 0; i < 15; i++)
+            lock (usb)
             {
-                if (i >= value.Length)
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                for (int i = 0; i < 15; i++)
                 {
-                    buffer[i + 2] = 0;
+                    if (i >= value.Length)
+                    {
+                        buffer[i + 2] = 0;
+                    }
+                    else
+                    {
+                        // Characters are truncated to their low byte; text longer than 15
+                        // characters is cut off.
+                        buffer[i + 2] = (byte)value[i];
+                    }
                 }
-                else
-                {
-                    // Characters are truncated to their low byte; text longer than 15 characters
-                    // is cut off.
-                    buffer[i + 2] = (byte)value[i];
-                }
+                sendReceiveCommand(17, false);
+                // The device is given time to store the slot before another command is sent.
+                System.Threading.Thread.Sleep(100);
             }
-            sendReceiveCommand(17, false);
-            // The device is given time to store the slot before another command is sent.
-            System.Threading.Thread.Sleep(100);
         }
 
         /// <summary>
@@ -998,15 +1026,15 @@ namespace DeviceClasses
 
         private static Guid DeviceInterfaceGuid = new Guid("{DBBAD306-1786-4f2e-A8AB-340D45F0653F}");
 
-        // Device PIDs for various Ocean (device) types
+        // Device PIDs for various Ocean (device) types; the index of each PID is its DeviceType.
         private static int[] devPID = new int[] {
             0x1002,		// USB2000
-            0x101E,		// USB2000-XR1
-            0x1022,		// USB2000+
-            0x1012,		// USB2000-FLGS, 2000-VISNIR
-            0x2000,		// USB4000 & HR2000+
-            0x1026,		// new USB2000+
-            0x1028,		// USB2000+ DUV, USB2000+ VIS-NIR, NIRQuest
+            0x101E,		// USB2000+
+            0x1022,		// USB4000
+            0x1012,		// HR4000
+            0x2000,		// Jaz
+            0x1026,		// NIRQuest512
+            0x1028,		// NIRQuest256
             0x1018,
             0x1040,
             0x104B,

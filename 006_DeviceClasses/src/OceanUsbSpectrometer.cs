@@ -400,12 +400,16 @@ namespace DeviceClasses
         }
         public virtual void TakeDarkSpectrum()
         {
+            // A running exposure is cancelled first, as in StartExposure, so that neither the lamp
+            // nor the type of a spectrum already in progress is changed.
+            CancelExposure();
             ExposureType = ExposureTypes.DarkSpectrum;
             if (GetStatus(out _) == SpectrStatus.Idle)
                 startExposureContinued(1);
         }
         public virtual void TakeReferenceSpectrum()
         {
+            CancelExposure();
             ExposureType = ExposureTypes.ReferenceSpectrum;
             if (GetStatus(out _) == SpectrStatus.Idle)
                 startExposureContinued(1);
@@ -413,17 +417,19 @@ namespace DeviceClasses
         private void startExposureContinued(int NumSpectra)
         {
             lock (spdQueue) { spdQueue.Clear(); numSpectraRemaining = NumSpectra; }
-            cts = new CancellationTokenSource();
+            // The task keeps its own source: an earlier task that is still ending neither reads nor
+            // clears the source of this run.
+            CancellationTokenSource taskCts = cts = new CancellationTokenSource();
 
             _ = Task.Run(() =>
               {
                   // -1 means acquire continuously; only positive counts are decremented, and zero
-                  // ends the loop.
-                  while (numSpectraRemaining != 0)
+                  // ends the loop, as does a cancel of this run.
+                  while (numSpectraRemaining != 0 && !taskCts.IsCancellationRequested)
                   {
                       try
                       {
-                          SpectrumData spd = TakeSpectrum(cts.Token);
+                          SpectrumData spd = TakeSpectrum(taskCts.Token);
                           if (spd == null) break; // handle cancellation
                           lock (spdQueue)
                           {
@@ -445,7 +451,7 @@ namespace DeviceClasses
                           numSpectraRemaining = 0;
                       }
                   }
-                  cts = null;
+                  Interlocked.CompareExchange(ref cts, null, taskCts);
               }); // task.Run
         }
         protected override ExposureTypes ExposureType
@@ -551,7 +557,7 @@ namespace DeviceClasses
         {
             if (cts != null)
             {
-                cts.Cancel();
+                cts?.Cancel();      // The ending task may have cleared it since.
                 // Taking and releasing the lock waits until any USB transfer in progress has
                 // finished.
                 lock (usb) { }
@@ -610,67 +616,88 @@ namespace DeviceClasses
         /// <param name="cmd">Command byte</param>
         void Write(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            sendReceiveCommand(1, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                sendReceiveCommand(1, false);
+            }
         }
         void Write(Cmd cmd, uint val)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(val, 1);
-            sendReceiveCommand(5, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(val, 1);
+                sendReceiveCommand(5, false);
+            }
         }
         void Write(Cmd cmd, ushort val)
         {
-            buffer[0] = (byte)cmd;
-            buffer[1] = (byte)(val);
-            buffer[2] = (byte)(val >> 8);
-            sendReceiveCommand(3, false);
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                buffer[1] = (byte)(val);
+                buffer[2] = (byte)(val >> 8);
+                sendReceiveCommand(3, false);
+            }
         }
         byte[] ReadBytes(Cmd cmd)
         {
-            buffer[0] = (byte)cmd;
-            int numRead = sendReceiveCommand(1, true);
-            byte[] ret = new byte[numRead];
-            Array.Copy(buffer, ret, numRead);
-            return ret;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                int numRead = sendReceiveCommand(1, true);
+                byte[] ret = new byte[numRead];
+                Array.Copy(buffer, ret, numRead);
+                return ret;
+            }
         }
         byte[] ReadBytes(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int numRead = sendReceiveCommand(2, true);
-            byte[] ret = new byte[numRead];
-            Array.Copy(buffer, ret, numRead);
-            return ret;
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int numRead = sendReceiveCommand(2, true);
+                byte[] ret = new byte[numRead];
+                Array.Copy(buffer, ret, numRead);
+                return ret;
+            }
         }
         string ReadString(Cmd cmd, byte index)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            int numRead = sendReceiveCommand(2, true);
-            // Reply bytes 0 and 1 echo the command and index; the text starts at byte 2 and ends
-            // at the first zero byte or at the end of the reply.
-            int i = 2;
-            for (; i < numRead; i++)
+            lock (usb)
             {
-                if (buffer[i] == 0) break;
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                int numRead = sendReceiveCommand(2, true);
+                // Reply bytes 0 and 1 echo the command and index; the text starts at byte 2 and
+                // ends at the first zero byte or at the end of the reply.
+                int i = 2;
+                for (; i < numRead; i++)
+                {
+                    if (buffer[i] == 0) break;
+                }
+                return Encoding.ASCII.GetString(buffer, 2, i - 2);
             }
-            return Encoding.ASCII.GetString(buffer, 2, i - 2);
         }
         void WriteString(Cmd cmd, byte index, string value)
         {
-            buffer[0] = (byte)cmd;
-            toBuffer(index, 1);
-            // The string field is 15 bytes and is padded with zeros; characters past 15 are
-            // dropped.
-            for (int i = 0; i < 15; i++)
-                if (i >= value.Length)
-                    buffer[i + 2] = 0;
-                else
-                    buffer[i + 2] = (byte)value[i];
+            lock (usb)
+            {
+                buffer[0] = (byte)cmd;
+                toBuffer(index, 1);
+                // The string field is 15 bytes and is padded with zeros; characters past 15 are
+                // dropped.
+                for (int i = 0; i < 15; i++)
+                    if (i >= value.Length)
+                        buffer[i + 2] = 0;
+                    else
+                        buffer[i + 2] = (byte)value[i];
 
-            sendReceiveCommand(17, false);
-            Thread.Sleep(100);
+                sendReceiveCommand(17, false);
+                Thread.Sleep(100);
+            }
         }
         void toBuffer(uint val, int position)
         {
