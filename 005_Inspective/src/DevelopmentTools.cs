@@ -47,8 +47,8 @@ namespace Inspective
                     // it is taken from the same spectrum before it is overwritten.
                     double yshorter = Interpolation.InterpolateSinglePoint(spectraSet.Wavelengths.Lambdas, s.Values, spectraSet.Wavelengths.Lambdas[j] / 2.0);
                     // This is a ratio of the shorter-wavelength value to the current value. A
-                    // current value of zero gives infinity or NaN, and nothing guards against it.
-                    double y = yshorter / ycurrent ;
+                    // current value of zero has no ratio, so the pixel keeps its value of 0.
+                    double y = ycurrent != 0 ? yshorter / ycurrent : 0;
                     s.Values[j] = y;
                     }
                 s.Name = "Test 2nd order " + s.Name;
@@ -356,10 +356,9 @@ namespace Inspective
                     {
                     DateTime tm = spectr.GetSpectrumData().TimeStamp;
                     }
-                // The measured times are never shown. Only "Done." is reported, and with the Error
-                // icon.
+                // The measured times are never shown. Only "Done." is reported.
                 System.Windows.Forms.MessageBox.Show("Done.", "Measure acquisition speed",
-                        System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 }
             catch (Exception ex)
                 {

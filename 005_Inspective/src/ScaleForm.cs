@@ -110,7 +110,7 @@ namespace Inspective
                 switch (scalingMode)
                 {
                     // Target maximum 100 on a spectrum whose maximum is 25 gives a factor of 4. A
-                    // zero maximum or average makes the double division give infinity or NaN.
+                    // zero maximum or average has no factor, so that spectrum is left unscaled.
                     case 1:
                         if (selectionOnlyCheckBox.Checked)
                             value = value / spectraSet[selIndices[j]].SelectedRangeMaximum;
@@ -124,6 +124,8 @@ namespace Inspective
                             value = value / spectraSet[selIndices[j]].Average;
                         break;
                 }
+                if (double.IsNaN(value) || double.IsInfinity(value))
+                    value = 1.0;
                 for (int i = 0; i < n; i++)
                 {
                     newValues[i] = values[i] * value;
