@@ -87,14 +87,14 @@ namespace Inspective
       Settings.Default.WindowState = this.WindowState;
       if (WindowState == FormWindowState.Normal)
       {
-        // The location is converted as a Size because the converter takes sizes. It is cast back
-        // to a Point afterwards.
-        Settings.Default.WindowLocation = (Point)DpiConverter.DeviceToLogicalUnits((Size)this.Location);
+        // The location is a screen position and is stored without DPI conversion, as the start
+        // reads it back; only the size is stored in logical units.
+        Settings.Default.WindowLocation = this.Location;
         Settings.Default.WindowSize = DpiConverter.DeviceToLogicalUnits(this.Size);
       }
       else
       {
-        // RestoreBounds gives the normal-state bounds of a minimised or maximised window. Unlike
+        // RestoreBounds gives the normal-state bounds of a minimised or maximised window. As in
         // the Normal branch, the location is stored without DPI conversion.
         Settings.Default.WindowLocation = this.RestoreBounds.Location;
         Settings.Default.WindowSize = DpiConverter.DeviceToLogicalUnits(this.RestoreBounds.Size);
@@ -440,10 +440,9 @@ namespace Inspective
           try
           {
             // If the last spectrum is still the live acquisition, it is kept before anything is
-            // added. A single file goes through the wavelength merge helper. With several files,
-            // each one must use the same unit as the set and is interpolated onto the set's
-            // wavelength scale.
-            if (spectraSet.LastSpectrumIsCurrent) spectraSet.Do(new KeepCurrentSpectrumCmd(spectraSet));
+            // added, as the first command of the combined one. A single file goes through the
+            // wavelength merge helper. With several files, each one must use the same unit as the
+            // set and is interpolated onto the set's wavelength scale.
             int n = dialog.FileNames.Length;
             List<SpectrumCmd> cmds = new List<SpectrumCmd>();
             if (spectraSet.LastSpectrumIsCurrent)

@@ -24,9 +24,8 @@ namespace Inspective
             {
                 // Only a GalsafenLinkSpectrometer offers factory calibration storage. For any other
                 // device type the menu item does nothing.
-                if (!(spectr is GalsafenLinkSpectrometer))
-                    return;
-                (spectr as GalsafenLinkSpectrometer).SaveFactoryDeviceProperties();
+                if (spectr is GalsafenLinkSpectrometer)
+                    (spectr as GalsafenLinkSpectrometer).SaveFactoryDeviceProperties();
             }
             catch (Exception ex)
             {
@@ -42,9 +41,8 @@ namespace Inspective
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                if (!(spectr is GalsafenLinkSpectrometer))
-                    return;
-                (spectr as GalsafenLinkSpectrometer).RestoreFactoryDeviceProperties();
+                if (spectr is GalsafenLinkSpectrometer)
+                    (spectr as GalsafenLinkSpectrometer).RestoreFactoryDeviceProperties();
             }
             catch (Exception ex)
             {

@@ -447,7 +447,6 @@ namespace Inspective {
             // duplicateMainMenu
             // 
             this.duplicateMainMenu.Name = "duplicateMainMenu";
-            this.duplicateMainMenu.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
             this.duplicateMainMenu.Size = new System.Drawing.Size(168, 22);
             this.duplicateMainMenu.Text = "Duplicate";
             this.duplicateMainMenu.Click += new System.EventHandler(this.duplicateMainMenu_Click);
