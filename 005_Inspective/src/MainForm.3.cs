@@ -714,7 +714,8 @@ namespace Inspective
                 Rectangle r = new Rectangle(0, 0, b.Width, b.Height);
                 // A black layer at alpha 160 of 255 dims the screenshot so the white text stands
                 // out.
-                g.FillRectangle(new SolidBrush(Color.FromArgb(160, Color.Black)), r);
+                using (Brush dim = new SolidBrush(Color.FromArgb(160, Color.Black)))
+                    g.FillRectangle(dim, r);
                 Pen p = new Pen(Color.White, 2);
                 p.CustomEndCap = new AdjustableArrowCap(5, 5);
                 Font f1 = new Font("Segoe Print", 12);
@@ -747,6 +748,9 @@ namespace Inspective
                 // the lower panel when the window is resized.
                 g.DrawString("Properties of the", f1, b1, w1, h1 - 170 * f);
                 g.DrawString("selected spectrum", f1, b1, w1, h1 - 150 * f);
+                p.Dispose();
+                f1.Dispose();
+                f2.Dispose();
             }
             quickStartGuideBox.Image = b;
         }

@@ -30,6 +30,12 @@ namespace Inspective
             get => spectraSet;
             set
             {
+                // The previous set stops redrawing this form.
+                if (spectraSet != null)
+                {
+                    spectraSet.DataChanged -= UpdateData;
+                    spectraSet.SelectedSpectrumChanged -= UpdateData;
+                }
                 spectraSet = value;
                 if (spectraSet == null)
                     return;

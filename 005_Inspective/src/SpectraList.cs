@@ -40,11 +40,16 @@ namespace Inspective
 			get { return spectraSet; }
 			set
 			{
+				// The handlers leave the previous set, so it no longer drives this control.
+				if (spectraSet != null)
+				{
+					spectraSet.DataChanged -= DataChanged;
+					spectraSet.VisibilityChanged -= VisibilityChanged;
+					spectraSet.SelectedSpectrumChanged -= SelectionChanged;
+				}
 				spectraSet = value;
 				if (spectraSet == null)
 					return;
-				// Handlers are only ever added, never removed, so assigning a new set leaves the
-				// old one still driving this control.
 				spectraSet.DataChanged += new EventHandler(DataChanged);
 				spectraSet.VisibilityChanged += new EventHandler(VisibilityChanged);
 				spectraSet.SelectedSpectrumChanged += new EventHandler(SelectionChanged);
@@ -206,7 +211,10 @@ namespace Inspective
 			var s = e.Item.Text;
 			if (s == "current spectrum")
 				f = new Font(f, FontStyle.Italic);
-			e.Graphics.DrawString(s, f, new SolidBrush(e.Item.ForeColor), e.Bounds.X + this.LogicalToDeviceUnits(20), e.Bounds.Y + this.LogicalToDeviceUnits(1));
+			using (Brush textBrush = new SolidBrush(e.Item.ForeColor))
+				e.Graphics.DrawString(s, f, textBrush, e.Bounds.X + this.LogicalToDeviceUnits(20), e.Bounds.Y + this.LogicalToDeviceUnits(1));
+			if (s == "current spectrum")
+				f.Dispose();
 			var bp = new Point(e.Bounds.X + this.LogicalToDeviceUnits(3), e.Bounds.Y + this.LogicalToDeviceUnits(3));
 			CheckBoxRenderer.DrawCheckBox(e.Graphics, bp, e.Item.Checked ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
 		}

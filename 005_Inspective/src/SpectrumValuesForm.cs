@@ -42,6 +42,13 @@ namespace Inspective
                 }
             set
                 {
+                // The previous set stops refreshing this form.
+                if (spectraSet != null)
+                    {
+                    spectraSet.DataChanged -= UpdateData;
+                    spectraSet.SelectedSpectrumChanged -= UpdateData;
+                    }
+
                 spectraSet = value;
 
                 if (spectraSet == null)
