@@ -201,8 +201,8 @@ namespace Inspective
             {
             StringBuilder res = new();
             // Check for uninstalling the driver.
-            RegistryKey baseKey2 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
-            RegistryKey key2 = baseKey2.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\usbflags");
+            using RegistryKey baseKey2 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
+            using RegistryKey key2 = baseKey2.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\usbflags");
             // OpenSubKey returns null when the key is missing, so a missing usbflags or Enum\USB
             // key throws. GetDiagnosticsFile catches that error.
             string[] subkeyNames2 = key2.GetSubKeyNames();
@@ -226,8 +226,8 @@ namespace Inspective
                     }
                 }
             // Check for installing the driver.
-            RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
-            RegistryKey key = baseKey.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\");
+            using RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default);
+            using RegistryKey key = baseKey.OpenSubKey("SYSTEM\\CurrentControlSet\\Enum\\USB\\");
             string[] subkeyNames = key.GetSubKeyNames();   // [USB]\VID_0451&PID_0610\3&24DDEF7&0&5
             // Matching by prefix also catches composite devices whose key names carry an &MI_xx
             // suffix.
@@ -236,11 +236,11 @@ namespace Inspective
                 {
                 if (subkeyName.StartsWith(seek))
                     {
-                    RegistryKey key2c = key.OpenSubKey(subkeyName);
+                    using RegistryKey key2c = key.OpenSubKey(subkeyName);
                     string[] subkeyNames2c = key2c.GetSubKeyNames();
                     foreach (string subkeyName2c in subkeyNames2c)
                         {
-                        RegistryKey key3c = key2c.OpenSubKey(subkeyName2c);
+                        using RegistryKey key3c = key2c.OpenSubKey(subkeyName2c);
                         res.Append(subkeyName + " / " + subkeyName2c + ": ");
                         string[] compatibleIDs = (string[])key3c.GetValue("CompatibleIDs");
                         if (compatibleIDs == null)
@@ -249,7 +249,7 @@ namespace Inspective
                             res.Append("CompatibleIDs include WinUSB. ");
                         else
                             res.Append("CompatibleIDs do not include WinUSB. ");
-                        RegistryKey keyDp = key3c.OpenSubKey("Device Parameters");
+                        using RegistryKey keyDp = key3c.OpenSubKey("Device Parameters");
                         string GUID = (string)keyDp?.GetValue("DeviceInterfaceGUID");
                         if (GUID == null)
                             res.AppendLine("DeviceInterfaceGUID not assigned.");
@@ -271,8 +271,7 @@ namespace Inspective
                 }
             if (res.Length == 0)
                 return "";   // device not yet plugged in
-            // The leading text lacks a "VID=" label, unlike "PID=".
-            return VID.ToString("X4") + " PID=" + PID.ToString("X4") + ": " + res.ToString();
+            return "VID=" + VID.ToString("X4") + " PID=" + PID.ToString("X4") + ": " + res.ToString();
             }
 
 

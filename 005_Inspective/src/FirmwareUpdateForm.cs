@@ -427,7 +427,7 @@ namespace Inspective
         /// Looks for a two-word marker in the image, read as 32-bit words in machine byte order.
         /// The word after the marker is taken as the version, one byte per component from high to
         /// low, so 0x04040400 gives 4.4.4.0. Trailing bytes beyond a multiple of 4 are ignored. The
-        /// result is null if the marker is not found.
+        /// result is null if the marker is not found, or if no version word follows it.
         /// </summary>
         private Version GetVersion(byte[] firmware)
         {
@@ -435,7 +435,7 @@ namespace Inspective
             int len = firmware.Length / 4;
             uint[] words = new uint[len];
             Buffer.BlockCopy(firmware, 0, words, 0, len * 4);
-            for (int i = 0; i < len; i++)
+            for (int i = 0; i + 2 < len; i++)
             {
                 if (words[i] == 0x68507641 && words[i + 1] == 0xBC34A24C)
                 {

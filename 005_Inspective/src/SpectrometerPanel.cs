@@ -251,10 +251,10 @@ namespace Inspective
                 {
                     if (deviceWavelengths_Current == null || deviceWavelengths_Current.Unit != wlUnit)
                     {
-                        deviceWavelengths_Current = (Wavelengths)deviceWavelengths_nm.Clone();
+                        deviceWavelengths_Current = (Wavelengths)deviceWavelengths_nm?.Clone();
                         if (wlUnit != Unit.nm)
                         {
-                            deviceWavelengths_Current.ConvertTo(wlUnit);
+                            deviceWavelengths_Current?.ConvertTo(wlUnit);
                         }
                     }
                     return deviceWavelengths_Current;
@@ -1069,15 +1069,15 @@ namespace Inspective
                                         }
                                         catch (Exception e2)
                                         {
-                                            // On a save error the flag is cleared here, because
-                                            // this return skips the reset at the end of the
-                                            // handler. Setting autoSaveNextTime to
-                                            // DateTime.MaxValue stops further auto-saves for this
-                                            // run, but acquisition continues.
-                                            insideReadoutTimer = false; 
+                                            // On a save error the remaining spectra of this
+                                            // batch are still added and the handler runs to its
+                                            // end. Setting autoSaveNextTime to DateTime.MaxValue
+                                            // stops further auto-saves for this run, but
+                                            // acquisition continues.
                                             autoSaveNextTime = DateTime.MaxValue;
+                                            Cursor.Current = Cursors.Default;
                                             MessageBox.Show(e2.Message, "Cannot Save Spectra Automatically", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                            return;
+                                            continue;
                                         }
 
                                         // increment auto-save timestamp
