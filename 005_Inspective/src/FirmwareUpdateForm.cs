@@ -275,7 +275,9 @@ namespace Inspective
                 {
                     logBox1.LogTextLine("New firmware version: " + firmwareVersion.ToString());
                 }
-                bool keepButtonPressed = spectr != null &&
+                // After enterBootloaderButton_Click the device is closed and its register cannot
+                // be read.
+                bool keepButtonPressed = spectr != null && spectr.IsOpen &&
                     spectr.SoftwareVersion >= new Version(4, 3, 2, 0) && spectr.ReadInt(0x2034) == 1;
                 if (keepButtonPressed &&
                     MessageBox.Show("Please press the button on the device and keep it down until the firmware update has finished." +

@@ -293,10 +293,17 @@ namespace Inspective
 		/// Read all measurement values from device and display them in the list view
 		private void UpdateMeasuredValues(object sender, EventArgs e) {
 			// This refreshes only the values. It depends on ReadMeasuredValues having created one
-			// list item per entry, in the same order.
-			devSettingsMeasVal.UpdateValues();
-			for (int idx = 0; idx < devSettingsMeasVal.Length; ++idx)
-				this.measValuesListView.Items[idx].Text = devSettingsMeasVal[idx].Value;
+			// list item per entry, in the same order. If that read failed, or the device fails now,
+			// the timer is turned off at the first failing tick, so the error is not repeated every
+			// second; opening the tab again starts it again.
+			try {
+				devSettingsMeasVal.UpdateValues();
+				for (int idx = 0; idx < devSettingsMeasVal.Length; ++idx)
+					this.measValuesListView.Items[idx].Text = devSettingsMeasVal[idx].Value;
+			} catch (Exception ex) {
+				this.readValuesTimer.Enabled = false;
+				MessageBox.Show(ex.Message, "Cannot read measured values", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 
 		/// enable writing device properties only if the passcode text box contains anything
@@ -423,8 +430,12 @@ namespace Inspective
                                 else 
 									this.devPropListView.Items[i].Text = value.ToString();
 								// The value goes through the same SetValue as a manual edit. It
-								// stays in memory until 'Write to Device' is clicked.
-								this.devSettingsDevProp[i].SetValue(this.devPropListView.Items[i].Text);
+								// stays in memory until 'Write to Device' is clicked. A value that
+								// SetValue rejects stops the loading, and the list shows the value kept.
+								if (!this.devSettingsDevProp[i].SetValue(this.devPropListView.Items[i].Text)) {
+									this.devPropListView.Items[i].Text = this.devSettingsDevProp[i].Value;
+									throw new Exception("The value " + value + " of " + name + " is not valid.");
+								}
 								break;
 							}
 						}

@@ -170,17 +170,25 @@ namespace Inspective.Tests
 
         /// <summary>
         /// The captions of the dialogs and message boxes that the action shows; each is closed (as
-        /// cancelled) as it opens.
+        /// cancelled) as it opens, but a file dialog opens the given file if there is one.
         /// </summary>
-        static string[] DialogsDuring(Action action)
+        internal static string[] DialogsDuring(Action action, string file = null)
         {
             var captions = new System.Collections.Generic.List<string>();
+            var answered = new System.Collections.Generic.HashSet<Form>();
             EventHandler idle = (s, e) =>
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal && answered.Add(f)).ToList())
                 {
                     captions.Add(box.Text);
-                    box.Close();
+                    ComboBox fileName = file == null ? null : All(box).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                    if (fileName == null)
+                        box.Close();
+                    else
+                    {
+                        fileName.Text = file;
+                        All(box).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                    }
                 }
             };
             Application.Idle += idle;
@@ -261,6 +269,63 @@ namespace Inspective.Tests
             Assert.Equal(new[] { "Save device properties to file" }, DialogsDuring(Field<Button>(form, "saveToFileButton").PerformClick));
             form.Close();
             spectr.Close();
+        }
+
+        [Fact]
+        public void DevicePropertiesFromAFileWithAValueOutOfRangeAreRefusedAndTheValueKept()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var form = new GalsafenLinkDeviceSettingsForm(spectr);
+            form.Show();
+            var properties = Field<ListView>(form, "devPropListView");
+            Pump(() => Field<ListView>(form, "measValuesListView").Items.Count == 9);
+            string file = Path.Combine(Path.GetTempPath(), "GalsafenLinkDeviceTests.json");
+            File.WriteAllText(file, "{ \"DeviceProperties\": { \"SamplingPoint\": 100 } }");
+            Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+            Assert.Equal(new[] { "Load device properties from file", "Cannot load device properties from file" },
+                DialogsDuring(Field<Button>(form, "loadFromFileButton").PerformClick, file));
+            // The sampling point lies between 1 and 78.
+            Assert.Equal("39", properties.Items[21].Text);
+            form.Close();
+            spectr.Close();
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void MeasuredValuesThatCannotBeReadStopTheirTimerAtTheFirstTick()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var form = new GalsafenLinkDeviceSettingsForm(spectr);
+            // The device is gone before the tables are read.
+            spectr.Close();
+            Assert.Equal(new[] { "Cannot read parameters", "Cannot read device properties", "Cannot read measured values" }, DialogsDuring(form.Show));
+            var timer = Field<System.Windows.Forms.Timer>(form, "readValuesTimer");
+            Field<TabControl>(form, "tabControl1").SelectedIndex = 2;
+            Assert.True(timer.Enabled);
+            Assert.Equal(new[] { "Cannot read measured values" }, DialogsDuring(() => Call(form, "UpdateMeasuredValues", timer, EventArgs.Empty)));
+            Assert.False(timer.Enabled);
+            form.Close();
+        }
+
+        [Fact]
+        public void WritingFirmwareAfterTheBootloaderWasStartedGoesOnToTheBootloader()
+        {
+            GalsafenLinkSpectrometer spectr = Open();
+            var form = new FirmwareUpdateForm(spectr);
+            form.Show();
+            string file = Path.Combine(Path.GetTempPath(), "GalsafenLinkDeviceTests.bin");
+            File.WriteAllBytes(file, new byte[0x100]);
+            Field<TextBox>(form, "customFilenameTextBox").Text = file;
+            // What Enter Bootloader leaves when it finds the bootloader: the device closed, the
+            // bootloader device kept.
+            spectr.Close();
+            form.GetType().GetField("dfuDevice", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(form, new GalsafenLinkFirmwareUpdate(@"\\?\usb#vid_0483&pid_df11#1#{00000000-0000-0000-0000-000000000000}"));
+            DialogsDuring(() => Call(form, "writeFirmwareButton_Click", form, EventArgs.Empty));
+            // The bootloader itself cannot be reached here.
+            Assert.Contains("Connecting to bootloader:", Field<TextBox>(form, "logBox1").Text);
+            form.Close();
+            File.Delete(file);
         }
 
         [Fact]
