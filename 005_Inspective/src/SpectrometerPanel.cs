@@ -351,6 +351,8 @@ namespace Inspective
         public void OpenDevice(bool silentOnly = false, bool alwaysShowDialog = false)
         {
             // try to open device ...
+            // The chosen device takes the place of spectr only after the open one is closed.
+            Spectrometer selectedSpectr;
             try
             {
                 selectDeviceForm = new DeviceForms.SelectDeviceForm(typeof(Spectrometer));
@@ -368,11 +370,11 @@ namespace Inspective
 
                     if (!alwaysShowDialog && selectDeviceForm.SearchDevices())
                     {
-                        spectr = (Spectrometer)selectDeviceForm.SelectedDevice;
+                        selectedSpectr = (Spectrometer)selectDeviceForm.SelectedDevice;
                     }
                     else if (!silentOnly && (selectDeviceForm.ShowDialog() == DialogResult.OK))
                     {
-                        spectr = (Spectrometer)selectDeviceForm.SelectedDevice;
+                        selectedSpectr = (Spectrometer)selectDeviceForm.SelectedDevice;
                     } else
                     {
                         // Returning here leaves the current connection open. The finally block
@@ -399,6 +401,7 @@ namespace Inspective
                 {
                     CloseDevice();
                 }
+                spectr = selectedSpectr;
 
                 // open port and get basic parameters
                 devicePictureBox.Image = DeviceForms.DevicePictures.GetImage(spectr, devicePictureBox.Width, devicePictureBox.Height);
@@ -1160,13 +1163,20 @@ namespace Inspective
                 readoutTimer.Enabled = false;
                 MessageBox.Show(ex.Message, "Cannot read spectrum from device", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // When an error occurs with a device connected, the exposure is cancelled and the
-                // status is set to Idle so the run buttons become usable again. Without a device,
-                // the status cannot be read and NotConnected is used instead.
+                // status is set to Idle so the run buttons become usable again. A device that is
+                // gone cannot cancel either, so that error is ignored. Without a device, the status
+                // cannot be read and NotConnected is used instead.
                 if (spectr == null)
                     Status = SpectrStatus.NotConnected;  // (without device, we cannot get the status...)
                 else
                 {
-                    spectr.CancelExposure();
+                    try
+                    {
+                        spectr.CancelExposure();
+                    }
+                    catch
+                    {
+                    }
                     Status = SpectrStatus.Idle;
                 }
                 if (sweeping)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using AuxControls;
@@ -67,6 +68,70 @@ namespace Inspective.Tests
                 spectr.Close();
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void OpeningAnotherDeviceClosesTheOneThatIsOpen()
+        {
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            // The device dialog: the simulator, then OK.
+            EventHandler pick = (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.OfType<DeviceForms.SelectDeviceForm>().Where(f => f.Visible).ToList())
+                {
+                    Find<ListView>(dialog, "deviceListView").Items.Cast<ListViewItem>().Single(i => i.Text == "Simulated Spectrometer").Selected = true;
+                    Find<Button>(dialog, "okButton").PerformClick();
+                }
+            };
+            Application.Idle += pick;
+            try
+            {
+                panel.OpenDevice(false, true);
+                Spectrometer first = panel.Spectr;
+                panel.OpenDevice(false, true);
+                Assert.NotSame(first, panel.Spectr);
+                Assert.False(first.IsOpen);
+                Assert.True(panel.Spectr.IsOpen);
+            }
+            finally
+            {
+                Application.Idle -= pick;
+                panel.CloseDevice();
+            }
+        }
+
+        /// <summary>
+        /// The simulator, until it stops answering as an unplugged device does.
+        /// </summary>
+        class SilentSpectrometer : SimulatedSpectrometer
+        {
+            public bool Silent;
+
+            public override SpectrStatus GetStatus(out int AvailableSpectra)
+            {
+                if (Silent) throw new CommunicationException("The device does not answer.");
+                return base.GetStatus(out AvailableSpectra);
+            }
+
+            public override void CancelExposure()
+            {
+                if (Silent) throw new CommunicationException("The device does not answer.");
+                base.CancelExposure();
+            }
+        }
+
+        [Fact]
+        public void AReadoutErrorOfADeviceThatStopsAnsweringIsShownAtEveryTick()
+        {
+            var spectr = new SilentSpectrometer();
+            spectr.Open();
+            var panel = new SpectrometerPanel { SpectraSet = new SpectraSet() };
+            panel.Spectr = spectr;
+            spectr.Silent = true;
+            string[] Tick() => GalsafenLinkDeviceTests.DialogsDuring(() => Raise(panel, "readoutTimer_Tick"));
+            Assert.Equal(new[] { "Cannot read spectrum from device" }, Tick());
+            Assert.Equal(new[] { "Cannot read spectrum from device" }, Tick());
+            panel.CloseDevice();
         }
 
         [Fact]
