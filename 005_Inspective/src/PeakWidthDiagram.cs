@@ -45,6 +45,8 @@ namespace Inspective
         /// </summary>
         private void SpectrumValuesForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (spectraSet == null)
+                return;
             spectraSet.DataChanged -= UpdateData;
             spectraSet.SelectedSpectrumChanged -= UpdateData;
         }

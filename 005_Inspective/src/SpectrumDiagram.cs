@@ -359,7 +359,7 @@ namespace Inspective
 
         private void diagram1_MouseDown(object sender, MouseEventArgs e)
         {
-            if (spectraSet?.Count == 0)
+            if (spectraSet == null || spectraSet.Count == 0)
                 return;
             if (e.Button == MouseButtons.Left)
             {
@@ -438,7 +438,7 @@ namespace Inspective
 
         private void diagram1_MouseMove(object sender, MouseEventArgs e)
         {
-            if (spectraSet?.Count == 0)
+            if (spectraSet == null || spectraSet.Count == 0)
                 return;
             if (e.Button == MouseButtons.Left)
             {
@@ -614,7 +614,7 @@ namespace Inspective
 
         private void Diagram1_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (spectraSet?.Count == 0)
+            if (spectraSet == null || spectraSet.Count == 0)
                 return;
             autoScaleCheckBox.Checked = false;
             float zoom;

@@ -41,10 +41,9 @@ namespace Inspective
                 }
             set
                 {
-                // A new set is stored before the null check, so assigning null clears the
-                // reference, but handlers on the previous set stay attached. Each non-null
-                // assignment subscribes once more, so assigning the same set twice makes
-                // UpdateData run twice per event.
+                // The handlers on the previous set are removed first, as at closing, so a set that
+                // is replaced, cleared to null or assigned twice keeps no handler of this form.
+                SpectrumValuesForm_FormClosing (this, null);
                 spectraSet = value;
 
                 if (spectraSet == null)
@@ -62,11 +61,14 @@ namespace Inspective
 
         /// <summary>
         /// Unsubscribing here stops the set from keeping this closed form alive through its events.
-        /// spectraSet must have been assigned by this point, because it is used without a null
-        /// check.
+        /// Without a set there is nothing to unsubscribe.
         /// </summary>
         private void SpectrumValuesForm_FormClosing (object sender, FormClosingEventArgs e)
             {
+            if (spectraSet == null)
+                {
+                return;
+                }
             spectraSet.DataChanged -= UpdateData;
             spectraSet.SelectedSpectrumChanged -= UpdateData;
             spectraSet.SelectedRangeChanged -= UpdateData;

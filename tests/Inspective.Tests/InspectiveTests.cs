@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using ClosedXML.Excel;
 using DeviceClasses;
 using SpectralAcquisition;
@@ -58,6 +59,16 @@ namespace Inspective.Tests
             Assert.Equal(data.Values, back.Values);
             Assert.Equal(new object[] { "read", "counts", 3, 0.5f, data.AppliedProcessing, 12f, 3f, 25f, "lamp" },
                 new object[] { back.Name, back.IntensityUnit, back.Averaging, back.ExposureTime, back.AppliedProcessing, back.DarkAvg, back.ReadoutNoise, back.SensorTemperature, back.Sample });
+        }
+
+        [Fact]
+        public void TheDiagramTakesMouseMovesAndTheWheelBeforeItHasASet()
+        {
+            var diagram = new SpectrumDiagram();
+            var plot = Field<AuxControls.Diagram>(diagram, "diagram1");
+            int x = plot.Width / 2, y = plot.Height / 2;
+            Call(diagram, "diagram1_MouseMove", plot, new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+            Call(diagram, "Diagram1_MouseWheel", plot, new MouseEventArgs(MouseButtons.None, 0, x, y, 120));
         }
 
         [Fact]

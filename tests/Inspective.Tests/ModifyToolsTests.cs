@@ -105,6 +105,28 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void ToolWindowsCloseWithoutASetAndKeepNoHandlerOnTheSetsTheyShowed()
+        {
+            var widths = new PeakWidthDiagram();
+            widths.Show();
+            widths.Close();
+            var properties = new SpectrumPropertiesForm();
+            properties.Show();
+            properties.Close();
+
+            SpectraSet first = TwoSpectra(), second = TwoSpectra();
+            properties = new SpectrumPropertiesForm { SpectraSet = first };
+            properties.SpectraSet = first;
+            properties.SpectraSet = second;
+            properties.Show();
+            Assert.StartsWith("2 spectra selected.", Get<TextBox>(properties).Text);
+            properties.Close();
+            // The closed window is not updated by either set.
+            first.DoDataChanged();
+            second.DoDataChanged();
+        }
+
+        [Fact]
         public void ReferenceLinesFileGivesPositionsColorsOrientationAndLabels()
         {
             string file = Path.GetTempFileName();
