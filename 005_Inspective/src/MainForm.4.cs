@@ -128,8 +128,11 @@ namespace Inspective
 						{
 							// Convert.ToInt32 rounds halves to even, so 2.5 goes to bin 2 and 3.5
 							// to bin 4. It throws OverflowException for NaN, and for values
-							// outside the int range, before any clamping can happen.
-							int bin = Convert.ToInt32(values[i]);
+							// outside the int range, so NaN is not counted and the value is
+							// limited to -1 ... 65536 first.
+							if (double.IsNaN(values[i]))
+								continue;
+							int bin = Convert.ToInt32(Math.Max(-1, Math.Min(values[i], bins + 1)));
 							// Negative values are counted in bin 0 and values above 65535 in bin
 							// 65535, so the edge bins also hold out-of-range counts.
 							if (bin < 0)

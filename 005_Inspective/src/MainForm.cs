@@ -447,7 +447,7 @@ namespace Inspective
 		{
 			if (m.Msg == 0x20A)  // WM_MOUSEWHEEL
 			{
-				Point cursorPosition = new Point((short)(m.LParam.ToInt32() & 0xFFFF), (short)(m.LParam.ToInt32() >> 16));
+				Point cursorPosition = new Point((short)(m.LParam.ToInt64() & 0xFFFF), (short)(m.LParam.ToInt64() >> 16));
 				IntPtr hControl = WindowFromPoint(cursorPosition);
 				if (hControl != IntPtr.Zero)
 				{

@@ -176,6 +176,24 @@ namespace Inspective.Tests
         }
 
         [Fact]
+        public void SaveHistogramCountsOutOfRangeValuesInTheEdgeBinsAndLeavesOutNaN()
+        {
+            MainForm form = ShowMainForm();
+            Answer(Table("histogram", "A"));
+            Click(form, "openMainMenu");
+            Set(form).Do(new ChangeValuesSpectrumCmd(new[] { double.NaN, 1e12, -5, 2.4, 70000 }, 0, Set(form)));
+            string file = Path.Combine(Path.GetTempPath(), "FileEditList histogram.dat");
+            File.Delete(file);
+            Answer(file);
+            Click(form, "saveHistogramMainMenu");
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(new[] { "bin\tfrequency", "0\t1", "1\t0", "2\t1" }, lines.Take(4));
+            Assert.Equal("65535\t2", lines.Last());
+            Assert.Equal(4, lines.Skip(1).Sum(l => int.Parse(l.Split('\t')[1])));
+            Close(form);
+        }
+
+        [Fact]
         public void ExitAsksToSaveModifiedDataAndCancelKeepsTheWindow()
         {
             MainForm form = ShowMainForm();
