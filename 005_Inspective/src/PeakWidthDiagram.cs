@@ -30,12 +30,8 @@ namespace Inspective
             get => spectraSet;
             set
             {
-                // The previous set stops redrawing this form.
-                if (spectraSet != null)
-                {
-                    spectraSet.DataChanged -= UpdateData;
-                    spectraSet.SelectedSpectrumChanged -= UpdateData;
-                }
+                // The previous set stops redrawing this form, as at closing.
+                SpectrumValuesForm_FormClosing(this, null);
                 spectraSet = value;
                 if (spectraSet == null)
                     return;

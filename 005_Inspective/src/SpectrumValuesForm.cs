@@ -42,12 +42,8 @@ namespace Inspective
                 }
             set
                 {
-                // The previous set stops refreshing this form.
-                if (spectraSet != null)
-                    {
-                    spectraSet.DataChanged -= UpdateData;
-                    spectraSet.SelectedSpectrumChanged -= UpdateData;
-                    }
+                // The previous set stops refreshing this form, as at closing.
+                SpectrumValuesForm_FormClosing( this, null );
 
                 spectraSet = value;
 
@@ -63,11 +59,15 @@ namespace Inspective
             }
 
         /// <summary>
-        /// Detach from the set so it no longer refreshes, or keeps alive, this closed form. A set
-        /// must have been assigned before closing, because it is used here without a null check.
+        /// Detach from the set so it no longer refreshes, or keeps alive, this closed form. Without
+        /// a set there is nothing to detach.
         /// </summary>
         private void SpectrumValuesForm_FormClosing ( object sender, FormClosingEventArgs e )
             {
+            if (spectraSet == null)
+                {
+                return;
+                }
             spectraSet.DataChanged -= UpdateData;
             spectraSet.SelectedSpectrumChanged -= UpdateData;
             }

@@ -113,6 +113,9 @@ namespace Inspective.Tests
             var properties = new SpectrumPropertiesForm();
             properties.Show();
             properties.Close();
+            var values = new SpectrumValuesForm();
+            values.Show();
+            values.Close();
 
             SpectraSet first = TwoSpectra(), second = TwoSpectra();
             properties = new SpectrumPropertiesForm { SpectraSet = first };
