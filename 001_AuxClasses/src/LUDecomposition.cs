@@ -25,7 +25,7 @@ namespace AuxClasses
             LU = A.Clone();
             // This aliases LU.Data, so writes update LU in place, while A stays unchanged because
             // of the clone.
-            double[,] LUcolj = LU.Data;
+            double[,] lu = LU.Data;
             int numRows = A.numRows;
             int numColumns = A.numColumns;
             pivotVector = new int[numRows];
@@ -46,10 +46,10 @@ namespace AuxClasses
                     double dotProduct = 0.0;
                     for (int k = 0; k < kmax; k++)
                     {
-                        dotProduct +=   LUcolj[i,k] * LUcolj[k,j];
+                        dotProduct +=   lu[i,k] * lu[k,j];
                     }
 
-                    LUcolj[i, j] -= dotProduct;
+                    lu[i, j] -= dotProduct;
                 }
                 // Find the pivot (best) row
 
@@ -57,7 +57,7 @@ namespace AuxClasses
                 for (int i = j + 1; i < numRows; i++)
                 {
                     // Strict > keeps the earlier row on ties, so equal magnitudes cause no swap.
-                    if (System.Math.Abs(LUcolj[i, j]) > System.Math.Abs(LUcolj[p, j]))
+                    if (System.Math.Abs(lu[i, j]) > System.Math.Abs(lu[p, j]))
                     {
                         p = i;
                     }
@@ -70,9 +70,9 @@ namespace AuxClasses
                     for (k = 0; k < numColumns; k++)
                     {
                         double temp;
-                        temp = LUcolj[p, k];
-                        LUcolj[p, k] = LUcolj[j, k];
-                        LUcolj[j, k] = temp;
+                        temp = lu[p, k];
+                        lu[p, k] = lu[j, k];
+                        lu[j, k] = temp;
                     }
 
                     // The swap is mirrored here so Solve can reorder B the same way.
@@ -85,12 +85,12 @@ namespace AuxClasses
 
                 // Compute multipliers
 
-                if (j < numRows && LUcolj[j, j] != 0.0)
-                {//LUcolj[j, j] becomes a denominator
+                if (j < numRows && lu[j, j] != 0.0)
+                {//lu[j, j] becomes a denominator
                     // This is skipped for a zero pivot, and IsSingular then reports the matrix.
                     for (int i = j + 1; i < numRows; i++)
                     {
-                        LUcolj[i, j] /= LUcolj[j, j];
+                        lu[i, j] /= lu[j, j];
                     }
                 }
             }
@@ -131,7 +131,7 @@ namespace AuxClasses
 
             int numColumns = LU.numColumns;
 
-            double[,] LUcolj = LU.Data;
+            double[,] lu = LU.Data;
 
             // Forward substitution through L. Its diagonal is an implied 1, so nothing is divided.
             for (int k = 0; k < numColumns; k++)
@@ -140,7 +140,7 @@ namespace AuxClasses
                 {
                     for (int j = 0; j < nx; j++)
                     {
-                        X[i, j] -= X[k,j] * LUcolj[i,k];
+                        X[i, j] -= X[k,j] * lu[i,k];
                     }
                 }
             }
@@ -150,13 +150,13 @@ namespace AuxClasses
             {
                 for (int j = 0; j < nx; j++)
                 {
-                    X[k,j] /= LUcolj[k,k];
+                    X[k,j] /= lu[k,k];
                 }
                 for (int i =0; i < k; i++)
                 {
                     for (int j = 0;j < nx; j++)
                     {
-                        X[i, j] -= X[k, j] * LUcolj[i, k];
+                        X[i, j] -= X[k, j] * lu[i, k];
                     }
                 }
             }
