@@ -21,7 +21,7 @@ namespace AuxClasses
 
             this.numPoints = numPoints;
             half = numPoints / 2;
-            int order = polyOrder + 1;
+            int numCoefficients = polyOrder + 1;
 
             // Row k of coefficients gives the polynomial's k-th coefficient from the window's
             // values, at offsets -half to half from its centre.
@@ -33,7 +33,7 @@ namespace AuxClasses
             for (int t = -half; t <= half; t++)
             {
                 double[] filter = new double[numPoints];
-                for (int k = derivOrder; k < order; k++)
+                for (int k = derivOrder; k < numCoefficients; k++)
                 {
                     // d^derivOrder/dt^derivOrder of t^k
                     double factor = 1;
