@@ -8,8 +8,6 @@ namespace Icons
 	{
 		public static Image GetIcon(String name, int size)
 		{
-			var tttt = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceNames();
-
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
 			System.IO.Stream stream = null;
 			if (size == 16)
