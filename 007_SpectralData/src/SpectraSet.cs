@@ -1070,15 +1070,15 @@ namespace SpectralData
             firstDataColumn++;
 			numSpectra--;
             items.RemoveAt(items.Count - 1);
-			string[] timeline = tbl.SplitLine(tbl.HeaderLines[0]);
-			string[] dateline = tbl.SplitLine(tbl.HeaderLines[1]);
+			string[] dateline = tbl.SplitLine(tbl.HeaderLines[0]);
+			string[] timeline = tbl.SplitLine(tbl.HeaderLines[1]);
 			string[] nameline = tbl.SplitLine(tbl.HeaderLines[2]);
 			for (int i=0; i<numSpectra; i++)
 			{
 				// The two header cells are joined with a blank and must together match "yyyy-MM-dd
 				// HH:mm:ss". Spectra whose cells don't match keep their previous timestamp. Cells
 				// start at index 2, after the pixel and wavelength captions.
-				if (DateTime.TryParseExact(timeline[i+2] + " " + dateline[i+2], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal, out DateTime datetime))    
+				if (DateTime.TryParseExact(dateline[i+2] + " " + timeline[i+2], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeLocal, out DateTime datetime))    
 					items[i].TimeStamp = datetime;
 				items[i].Name = nameline[i+2];
 			}
