@@ -1270,15 +1270,14 @@ namespace AuxControls
         /// </summary>
         protected override void ScaleControl(SizeF factor, System.Windows.Forms.BoundsSpecified specified)
         {
-            SizeF sc = factor;
             base.ScaleControl(factor, specified);
             // Top and bottom go through the properties, which invalidate the transform; left and
             // right are set directly and rely on those calls.
-            BorderBottom = (int)(BorderBottom * sc.Height + .5f);
-            BorderTop = (int)(BorderTop * sc.Height + .5f);
-            borderLeft = (int)(borderLeft * sc.Width + .5f);
-            borderRight = (int)(borderRight * sc.Width + .5f);
-            dataPointerHalfSize = (int)(dataPointerHalfSize * sc.Width + .5f);
+            BorderBottom = (int)(BorderBottom * factor.Height + .5f);
+            BorderTop = (int)(BorderTop * factor.Height + .5f);
+            borderLeft = (int)(borderLeft * factor.Width + .5f);
+            borderRight = (int)(borderRight * factor.Width + .5f);
+            dataPointerHalfSize = (int)(dataPointerHalfSize * factor.Width + .5f);
         }
 
         /// <summary>

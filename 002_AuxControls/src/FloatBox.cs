@@ -151,30 +151,30 @@ public class FloatBox : ScalingTextBox
                 // Nudging the magnitude up by 1e-5 keeps a value stored just under a power of ten
                 // from dropping to the decade below when the step size is picked.
                 var d = value*(1+1e-5);
-                double direction;
+                double step;
                 if (increment > 0)
                 {
-                    direction = increment;
+                    step = increment;
                 }
                 else if (value == 0)
                 {
-                    direction = 0.1f;
+                    step = 0.1f;
                 }
                 else
                 {
                     // The automatic step is the decade of the value: 250 steps by 100, 0.04 by
                     // 0.01.
-                    direction = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(d))));
+                    step = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(d))));
                 }
                 // This snaps to a multiple of the step, rounding to nearest: Up from 1 gives 2 and
                 // Down from 1 gives 0. The quotient must fit in an int, or Convert.ToInt32 throws
                 // OverflowException.
-                d = Convert.ToInt32((d+sign*direction)/direction)*direction;
+                d = Convert.ToInt32((d+sign*step)/step)*step;
                 // Crossing zero in automatic mode lands on 0.9 of the step instead of 0. Down from
                 // 1 gives 0.9, and the next step is then 0.1; Up from -1 gives -0.9.
                 if (d == 0 && increment <= 0)
                 {
-                    d = -sign * direction * 0.9;
+                    d = -sign * step * 0.9;
                 }
                 this.value = (float)d;
                 Constrain();
@@ -257,11 +257,10 @@ public class FloatBox : ScalingTextBox
 
     protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
     {
-        var size = factor;
         int oldHeight = this.Height;
         base.ScaleControl(factor, specified);
         // Height is recomputed from the pre-scale height and rounded to nearest: 21 px at factor
         // 1.25 gives 26.
-        this.Height = (int)(oldHeight * size.Height + 0.5f);
+        this.Height = (int)(oldHeight * factor.Height + 0.5f);
     }
 }

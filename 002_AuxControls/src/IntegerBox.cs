@@ -149,28 +149,28 @@ public class IntegerBox : ScalingTextBox
                 // committed.
                 ParseText();
 
-                int direction;
+                int step;
                 if (increment > 0)
                 {
-                    direction = increment;
+                    step = increment;
                 }
                 else if (value == 0)
                 {
-                    direction = 1;
+                    step = 1;
                 }
                 else
                 {
                     // The automatic step is the decade of the value: 250 steps by 100, so Up gives
                     // 350 and Down gives 150.
-                    direction = Convert.ToInt32(Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(value)))));
+                    step = Convert.ToInt32(Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(value)))));
                 }
-                this.value += sign * direction;
+                this.value += sign * step;
                 // Crossing zero in automatic mode lands on 9/10 of the step in integer arithmetic.
                 // Down from 10 gives 9 and Up from -10 gives -9, but with a step of 1 the result
                 // stays 0.
                 if (value == 0 && increment <= 0)
                 {
-                    value = -sign * direction * 9/10;
+                    value = -sign * step * 9/10;
                 }
                 Constrain();
                 DisplayValue();
@@ -253,12 +253,11 @@ public class IntegerBox : ScalingTextBox
     }
     protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
     {
-        var size = factor;
         int oldHeight = this.Height;
         base.ScaleControl(factor, specified);
         // Height is recomputed from the pre-scale height and rounded to nearest: 21 px at factor
         // 1.25 gives 26.
-        this.Height = (int)(oldHeight * size.Height + 0.5f);
+        this.Height = (int)(oldHeight * factor.Height + 0.5f);
     }
 
 }
