@@ -983,9 +983,9 @@ namespace AuxControls
                             SizeF sz = gr.MeasureString(layer.Text, Font);
                             // The margin is half a text line but at most 4 percent of the canvas
                             // height.
-                            float minYDist = sz.Height * 0.5f;
-                            if (minYDist > canvasHeight * 0.04f) minYDist = canvasHeight * 0.04f;
-                            float lineDist = minYDist * 2.0f;
+                            float margin = sz.Height * 0.5f;
+                            if (margin > canvasHeight * 0.04f) margin = canvasHeight * 0.04f;
+                            float lineDist = margin * 2.0f;
                             // Line spacing is twice the margin but never less than three quarters
                             // of a text line.
                             if (lineDist < 0.75f * sz.Height) lineDist = 0.75f * sz.Height;
@@ -994,16 +994,16 @@ namespace AuxControls
                             switch (layer.Alignment)
                             {
                                 case ContentAlignment.TopLeft:
-                                    x2 += minYDist;
-                                    y2 += minYDist;
+                                    x2 += margin;
+                                    y2 += margin;
                                     break;
                                 case ContentAlignment.TopCenter:
                                     x2 += canvasWidth / 2 - sz.Width / 2;
-                                    y2 += minYDist;
+                                    y2 += margin;
                                     break;
                                 case ContentAlignment.TopRight:
-                                    x2 += canvasWidth - minYDist - sz.Width;
-                                    y2 += minYDist;
+                                    x2 += canvasWidth - margin - sz.Width;
+                                    y2 += margin;
                                     break;
                                 // Only the three top alignments are supported; any other alignment
                                 // throws and aborts the paint.
@@ -1027,7 +1027,7 @@ namespace AuxControls
                                 throw new Exception("Heatmaps only supported with BitmapBuffer.");
                             }
 
-                            System.Drawing.Rectangle cpr = new Rectangle(offsetX, offsetY, canvasWidth, canvasHeight);
+                            System.Drawing.Rectangle canvasRect = new Rectangle(offsetX, offsetY, canvasWidth, canvasHeight);
                             HeatmapLayer layer = layers[i] as HeatmapLayer;
                             // Each canvas column and row is mapped once to its nearest grid
                             // coordinate, so the pixel loop only does array lookups.
@@ -1045,7 +1045,7 @@ namespace AuxControls
                             // Only the canvas rectangle of the bitmap is locked; its rows are
                             // written one after another with canvasWidth pixels each, which
                             // assumes the stride equals 4 * canvasWidth.
-                            BitmapData bd = bm.LockBits(cpr, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+                            BitmapData bd = bm.LockBits(canvasRect, ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                             try
                             {
                                 int* pix = (int*)bd.Scan0;
@@ -1075,8 +1075,8 @@ namespace AuxControls
         protected void drawAxesToGraphics(Graphics gr)
         {
             // Tick sizes are in logical units converted for the current display scaling.
-            int smallLength1 = this.LogicalToDeviceUnits(2);
-            int ttextOff = this.LogicalToDeviceUnits(3);
+            int smallStickLength = this.LogicalToDeviceUnits(2);
+            int textOffset = this.LogicalToDeviceUnits(3);
             int stickLength = this.LogicalToDeviceUnits(4);
 
 
@@ -1096,28 +1096,28 @@ namespace AuxControls
                 // Starts at the decade at or below minX and steps by that decade; for minX 30 the
                 // steps are 10, 20, 30, and drawing begins at 30.
                 f = (float)Math.Pow(10, Math.Floor(Math.Log10(minX)));
-                float LogfI = f;
+                float decade = f;
 
-                while (f < minX) f += LogfI;
+                while (f < minX) f += decade;
 
                 while (f <= maxX)
                 {
 
                     sx = coordToCanvasX(f);
 
-                    f += LogfI;
+                    f += decade;
                     // On reaching the next decade the step grows tenfold, and only decade ticks
                     // get a label.
-                    if (f >= 10.0f * LogfI)
+                    if (f >= 10.0f * decade)
                     {
                         f = (float)Math.Pow(10, Math.Floor(Math.Log10(f)));
-                        LogfI = f;
+                        decade = f;
                         // Span 0 disables the near-zero rounding in FormatFloatAxis for
                         // logarithmic labels.
                         s = FormatFloatAxis(f, 0);
                         // The label stands under its own decade, which may lie past maxX.
                         sx = coordToCanvasX(f);
-                        if (f <= maxX) gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + ttextOff);
+                        if (f <= maxX) gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + textOffset);
                     }
                 }
             }
@@ -1134,7 +1134,7 @@ namespace AuxControls
 
                     // Draw the labels
                     s = FormatFloatAxis(f, maxX - minX);
-                    gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + ttextOff);
+                    gr.DrawString(s, Font, axisBrush, sx - gr.MeasureString(s, Font).Width / 2, Height - borderBottom + textOffset);
                 }
             }
 
@@ -1146,17 +1146,17 @@ namespace AuxControls
             if (logY)
             {
                 f = (float)Math.Pow(10, Math.Floor(Math.Log10(minY)));
-                float LogfI = f;
-                while (f < minY) f += LogfI;
+                float decade = f;
+                while (f < minY) f += decade;
                 while (f <= maxY)
                 {
                     sy = coordToCanvasY(f);
-                    gr.DrawLine(axisPen, borderLeft, sy, borderLeft + smallLength1, sy);
-                    gr.DrawLine(axisPen, Width - borderRight - smallLength1, sy, Width - borderRight, sy);
-                    f += LogfI;
+                    gr.DrawLine(axisPen, borderLeft, sy, borderLeft + smallStickLength, sy);
+                    gr.DrawLine(axisPen, Width - borderRight - smallStickLength, sy, Width - borderRight, sy);
+                    f += decade;
                     // The 9.5 threshold lets float rounding still switch to the next decade when f
                     // lands slightly below ten times the step.
-                    if (f >= 9.5f * LogfI) LogfI = f;
+                    if (f >= 9.5f * decade) decade = f;
                 }
             }
             // compute a typical span for labels:
@@ -1171,7 +1171,7 @@ namespace AuxControls
                 gr.DrawLine(axisPen, borderLeft, sy, borderLeft + stickLength, sy);
                 gr.DrawLine(axisPen, Width - borderRight - stickLength, sy, Width - borderRight, sy);
                 s = FormatFloatAxis(f, span);
-                gr.DrawString(s, Font, axisBrush, borderLeft - ttextOff - gr.MeasureString(s, Font).Width, sy - sz.Height / 2);
+                gr.DrawString(s, Font, axisBrush, borderLeft - textOffset - gr.MeasureString(s, Font).Width, sy - sz.Height / 2);
 
             }
             // and here comes the label:
@@ -1185,7 +1185,7 @@ namespace AuxControls
         /// Linear interpolation in a curve whose x values are sorted ascending; values outside the
         /// data range are clamped to the first or last y value. The slope array is not used.
         /// </summary>
-        public double Interpolate(double[] Lambda, double[] Value, double[] slop, double myLambda)
+        public double Interpolate(double[] Lambda, double[] Value, double[] slope, double myLambda)
         {
 
             if (Lambda.Length < 2) throw new Exception("Not enough data points in spectrum");
