@@ -72,38 +72,38 @@ namespace DeviceClasses
 			{
 				// Command 0 restarts the device; SendReceiveMessage closes the port after its
 				// reply, so later reads rely on the port being opened again.
-				Write(0);    // device restart
+				Write((int)Cmd.Reset);    // device restart
 
-				softwareVersion = ReadVersion(0x2005);
-				pixelCount = ReadInt(0x2007);
+				softwareVersion = ReadVersion((int)Cmd.GetSoftwareVersion);
+				pixelCount = ReadInt((int)Cmd.GetPixelCount);
 				wavelengths = new float[PixelCount];
 
 				// The wavelength reply holds a 4-byte status word first, so wavelength w is read
 				// from offset 4 + 4*w.
-				int n = ReadBulk(0x4001) / 4;
+				int n = ReadBulk((int)Cmd.GetWavelengths) / 4;
 				for (int w = 0; w < pixelCount; w++)
 				{
 					wavelengths[w] = BitConverter.ToSingle(replyBuffer, w * 4 + 4);
 				}
-				minExposureTime = ReadInt(0x1200) * 1e-6F;
-				maxExposureTime = (float)Math.Floor(ReadInt(0x1300) * 1e-6F);
-				exposureTime = ReadInt(0x1000) * 1e-6F;
-				maxAveraging = ReadInt(0x1301);
-				averaging = ReadInt(0x1001);
+				minExposureTime = ReadInt((int)Cmd.GetMinExposureTime) * 1e-6F;
+				maxExposureTime = (float)Math.Floor(ReadInt((int)Cmd.GetMaxExposureTime) * 1e-6F);
+				exposureTime = ReadInt((int)Cmd.GetExposureTime) * 1e-6F;
+				maxAveraging = ReadInt((int)Cmd.GetMaxAveraging);
+				averaging = ReadInt((int)Cmd.GetAveraging);
 
 				// Gain registers are read on firmware before 4.0.0 or from minFirmwareSensorGain
 				// on.
 				if (softwareVersion >= minFirmwareSensorGain  ||  softwareVersion < new Version(4, 0, 0))
 				{
-					maxSensorGain = ReadInt(0x130D);
-					sensorGain = ReadInt(0x100D);
+					maxSensorGain = ReadInt((int)Cmd.GetMaxSensorGain);
+					sensorGain = ReadInt((int)Cmd.GetSensorGain);
 				}
 				numSpectraRemaining = 0;
 
 				if (devType == DeviceType.GalsafenLink)
 				{
-					subtractDark = ReadInt(0x100E) != 0;
-					intensityUnit = (SpectrIntensityUnits)ReadInt(0x100F);
+					subtractDark = ReadInt((int)Cmd2.GetSubtractDark) != 0;
+					intensityUnit = (SpectrIntensityUnits)ReadInt((int)Cmd2.GetIntensityUnit);
 
 					try
 					{
@@ -127,7 +127,7 @@ namespace DeviceClasses
 					}
 				}
 
-				triggerInConf = ReadInt(0x1004);
+				triggerInConf = ReadInt((int)Cmd.GetTriggerInConfiguration);
 			}
 			catch
 			{
@@ -198,7 +198,7 @@ namespace DeviceClasses
 		public override void StartExposure(int NumSpectra)
 		{
 			exposureType = ExposureTypes.Normal;
-			WriteInt(4, 1);
+			WriteInt((int)Cmd.StartExposure, 1);
 			numSpectraRemaining = NumSpectra;
 		}
 
@@ -211,7 +211,7 @@ namespace DeviceClasses
 			}
 
 			exposureType = ExposureTypes.DarkSpectrum;
-			WriteInt(4, 1);
+			WriteInt((int)Cmd.StartExposure, 1);
 			numSpectraRemaining = 1;
 		}
 
@@ -224,13 +224,13 @@ namespace DeviceClasses
 			}
 
 			exposureType = ExposureTypes.ReferenceSpectrum;
-			WriteInt(4, 1);
+			WriteInt((int)Cmd.StartExposure, 1);
 			numSpectraRemaining = 1;
 		}
 
 		public override void CancelExposure()
 		{
-			Write(5);
+			Write((int)Cmd.CancelExposure);
 			numSpectraRemaining = 0;
 		}
 
@@ -250,14 +250,14 @@ namespace DeviceClasses
 
 		public override SpectrumData GetSpectrumData()
 		{
-			int n = ReadBulk(0x4000);
+			int n = ReadBulk((int)Cmd.GetSpectrum);
 			// A spectrum reply is a 52-byte header followed by one 4-byte float per pixel; any
 			// other length is rejected before the header is parsed.
 			if (n != 52 + pixelCount * 4)
 				throw new Exception("Unexpected number of bytes " + n.ToString() + " in received spectrum.");
 
-			ushort nbt = BitConverter.ToUInt16(replyBuffer, 24);
-			if (nbt != pixelCount)
+			ushort numPixels = BitConverter.ToUInt16(replyBuffer, 24);
+			if (numPixels != pixelCount)
 				throw new Exception("Unexpected PixelCount in received spectrum.");
 
 			int pixelFormat = BitConverter.ToUInt16(replyBuffer, 26);
@@ -340,7 +340,7 @@ namespace DeviceClasses
 
 			// The header holds a device time in milliseconds and register 0x3003 is read again
 			// now, so the timestamp is shifted back from the current time by their difference.
-			spd.TimeStamp = DateTime.Now + TimeSpan.FromMilliseconds(BitConverter.ToInt32(replyBuffer, 12) - ReadInt(0x3003));
+			spd.TimeStamp = DateTime.Now + TimeSpan.FromMilliseconds(BitConverter.ToInt32(replyBuffer, 12) - ReadInt((int)Cmd.GetSysTick));
 
 			if (devType != DeviceType.GalsafenLink)
 			{
@@ -486,7 +486,7 @@ namespace DeviceClasses
 			// A negative count never reaches zero, so acquisition keeps being restarted until
 			// CancelExposure sets the count to zero.
 			if (numSpectraRemaining != 0)
-				WriteInt(4, 1);
+				WriteInt((int)Cmd.StartExposure, 1);
 
 			return spd;
 		}
@@ -674,7 +674,7 @@ namespace DeviceClasses
 			{
 				int v = triggerInConf & ~0xFF00;
 				v |= ((int)value ^ 1) << 8;
-				WriteInt(0x1104, v);
+				WriteInt((int)Cmd.SetTriggerInConfiguration, v);
 				triggerInConf = v;
 			}
 		}
