@@ -473,7 +473,7 @@ namespace DeviceClasses
 				// end of the buffer
 				int val = 0;
 				int idx = firstOffsetPixel;
-				float oldoffsetavg;
+				float offsetChange;
 				// The offset window wraps to index 0 at the end of the buffer, so it may span the
 				// end and start of rawspecbuffer.
 				for (int i = numOffsetPixels; i != 0; i--)
@@ -490,12 +490,12 @@ namespace DeviceClasses
 					// or two extremely high bad readings kills the auto-exposure algorithm
 					OffsetAvg = oldOffsetAvg;
 				}
-				oldoffsetavg = oldOffsetAvg - OffsetAvg;
-				if (oldoffsetavg < 0) oldoffsetavg = -oldoffsetavg;
+				offsetChange = oldOffsetAvg - OffsetAvg;
+				if (offsetChange < 0) offsetChange = -offsetChange;
 				// Small changes (under 22.5 counts) are smoothed 75/25 with the previous value,
 				// for example 100 and 110 give 102.5. Larger jumps are taken as they are so real
 				// level changes follow at once.
-				if (oldoffsetavg < 22.5f)    // threshold chosen empirically
+				if (offsetChange < 22.5f)    // threshold chosen empirically
 				{
 					OffsetAvg = oldOffsetAvg * .75f + OffsetAvg * .25f;
 				}
@@ -509,7 +509,7 @@ namespace DeviceClasses
 				// just reflect noise in the stack overnight
 				int val = 0;
 				int idx = firstDarkPixel;
-				float olddarkavg;
+				float darkChange;
 				// Unlike the offset window, the dark window does not wrap, so firstDarkPixel +
 				// numDarkPixels must stay within the buffer.
 				for (int i = numDarkPixels; i != 0; i--)
@@ -517,9 +517,9 @@ namespace DeviceClasses
 					val += rawspecbuffer[idx++];
 				}
 				DarkAvg = (float)val / numDarkPixels;
-				olddarkavg = oldDarkAvg - DarkAvg;
-				if (olddarkavg < 0) olddarkavg = -olddarkavg;
-				if (olddarkavg < 22.5f)    // threshold chosen empirically
+				darkChange = oldDarkAvg - DarkAvg;
+				if (darkChange < 0) darkChange = -darkChange;
+				if (darkChange < 22.5f)    // threshold chosen empirically
 				{
 					DarkAvg = oldDarkAvg * .75f + DarkAvg * .25f;
 				}
