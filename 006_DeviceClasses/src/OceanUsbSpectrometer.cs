@@ -181,9 +181,9 @@ namespace DeviceClasses
                 }
 
                 //Obtain the nonlinearity coefficients used to convert the raw spectrum into the actual spectrum
-                int nlCoef = int.Parse(ReadString(Cmd.QueryInformation, 14)) + 1;
-                nonlinCoeff = new float[nlCoef];
-                for (int i = 0; i < nlCoef; i++)
+                int numNonlinCoeffs = int.Parse(ReadString(Cmd.QueryInformation, 14)) + 1;
+                nonlinCoeff = new float[numNonlinCoeffs];
+                for (int i = 0; i < numNonlinCoeffs; i++)
                     nonlinCoeff[i] = float.Parse(ReadString(Cmd.QueryInformation, (byte)(i + 6)), System.Globalization.NumberFormatInfo.InvariantInfo);
 
                 Debug.WriteLine("Stray light constant: " + ReadString(Cmd.QueryInformation, 5));
@@ -236,20 +236,20 @@ namespace DeviceClasses
 
                     Debug.WriteLine("Startup Baud Rate: " + ReadString(Cmd.QueryInformation, 18));
 
-                    byte[] baudautonull = ReadBytes(Cmd.QueryInformation, 17);
-                    Debug.WriteLine("Autonulling information raw: " + BitConverter.ToString(baudautonull));
+                    byte[] reply = ReadBytes(Cmd.QueryInformation, 17);
+                    Debug.WriteLine("Autonulling information raw: " + BitConverter.ToString(reply));
                     // Saturation level is a little-endian 16-bit value at bytes 6 and 7 of the
                     // autonulling record.
-                    saturationLevel = baudautonull[6] + 256 * baudautonull[7];
-                    Debug.WriteLine("OffsetControl=" + (baudautonull[2] + 256 * baudautonull[3]) + " OffsetValue=" + (baudautonull[4] + 256 * baudautonull[5])
+                    saturationLevel = reply[6] + 256 * reply[7];
+                    Debug.WriteLine("OffsetControl=" + (reply[2] + 256 * reply[3]) + " OffsetValue=" + (reply[4] + 256 * reply[5])
                         + " SaturationLevel=" + saturationLevel);
 
                     // Another test for the weirdest commands: access the FPGA
-                    baudautonull = ReadBytes(Cmd.ReadRegisterInformation, 0);
-                    Debug.WriteLine("Master clock: " + (48f / (baudautonull[1] + 256 * baudautonull[2])) + " MHz");
+                    reply = ReadBytes(Cmd.ReadRegisterInformation, 0);
+                    Debug.WriteLine("Master clock: " + (48f / (reply[1] + 256 * reply[2])) + " MHz");
 
-                    baudautonull = ReadBytes(Cmd.ReadRegisterInformation, 4);
-                    Debug.WriteLine("FPGA firmware version: " + (baudautonull[2] >> 4) + "." + (baudautonull[2] & 0xf) + (baudautonull[1] >> 4) + "." + (baudautonull[1] & 0xf));
+                    reply = ReadBytes(Cmd.ReadRegisterInformation, 4);
+                    Debug.WriteLine("FPGA firmware version: " + (reply[2] >> 4) + "." + (reply[2] & 0xf) + (reply[1] >> 4) + "." + (reply[1] & 0xf));
                 }
                 // Marking the read time as already in the device prevents
                 // UpdateExposureTimeInDevice from rewriting it right after Open.
@@ -362,8 +362,8 @@ namespace DeviceClasses
         {
             get
             {
-                string stray = ReadString(Cmd.QueryInformation, 15);
-                string config = ReadString(Cmd.QueryInformation, 16);
+                string config1 = ReadString(Cmd.QueryInformation, 15);
+                string config2 = ReadString(Cmd.QueryInformation, 16);
                 return "Stray light constant: " + ReadString(Cmd.QueryInformation, 5) + Environment.NewLine + "...";
             }
         }
@@ -584,9 +584,7 @@ namespace DeviceClasses
                 lock (spdQueue)
                 {
                     AvailableSpectra = spdQueue.Count;
-                    // 0 is idle and 2 is busy, as SpectrStatus values.
-                    SpectrStatus stat = (SpectrStatus)(numSpectraRemaining == 0 ? 0 : 2);
-                    return stat;
+                    return numSpectraRemaining == 0 ? SpectrStatus.Idle : SpectrStatus.TakingSpectrum;
                 }
             }
         }
