@@ -327,7 +327,7 @@ namespace DeviceClasses
                 for (int i = 0; i < pixelCount; i++)
                 {
                     // Pixel values are little-endian unsigned 16-bit, low byte first.
-                    rawspecbuffer[i] = (int)(res[i * 2 + 32] + res[i * 2 + 33] * 256);
+                    rawspecbuffer[i] = res[i * 2 + 32] + res[i * 2 + 33] * 256;
                 }
             }
         }
@@ -421,12 +421,11 @@ namespace DeviceClasses
 
         private float ReadFloat(MessageTypes MessageType, byte Parameter)
         {
-            byte[] Par = new byte[] { Parameter };
-            byte[] retrans = SendReceiveMessage(MessageType, Par, true);
+            byte[] retval = SendReceiveMessage(MessageType, new byte[] { Parameter }, true);
             // A reply shorter than four bytes, including the empty "value not available" reply,
             // yields NaN instead of an exception.
-            if (retrans.Length < 4) return float.NaN;
-            return BitConverter.ToSingle(retrans, 0);
+            if (retval.Length < 4) return float.NaN;
+            return BitConverter.ToSingle(retval, 0);
         }
 
         private float[] ReadFloatArray(MessageTypes MessageType)
@@ -488,7 +487,7 @@ namespace DeviceClasses
                 int parameterLength_smallpart = Data != null && Data.Length <= 16 ? Data.Length : 0;
                 // The payload length always counts the 16-byte unused area and the 4-byte end
                 // marker, so it is 20 when there is no long parameter.
-                int payloadLength = parameterLength + (20);
+                int payloadLength = parameterLength + 20;
 
                 byte[] request = new byte[64 + parameterLength];
                 request[0] = 0xC1; request[1] = 0xC0;
