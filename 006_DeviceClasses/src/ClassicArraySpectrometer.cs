@@ -787,10 +787,10 @@ namespace DeviceClasses
 				// Saturation and peak are shifted by the same offset, so the load fraction matches
 				// the corrected data. Example: sl 65535, load 0.5, offset -1000 gives 31767.5 /
 				// 64535, about 0.49.
-				float l = spd.LoadLevel * sl;
+				float peak = spd.LoadLevel * sl;
 				sl += offset;
-				l += offset;
-				spd.LoadLevel = l / sl;
+				peak += offset;
+				spd.LoadLevel = peak / sl;
 			}
 
 			// scale readings to full internal dynamic range of the spectrometer
