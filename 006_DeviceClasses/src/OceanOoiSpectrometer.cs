@@ -357,7 +357,7 @@ namespace DeviceClasses
                 rawspecbuffer = new int[numDataValues];
 
                 // Read temperature
-                float tempC = ActualTemperature;
+                _ = ActualTemperature;
 
                 // Empty the queue from any old spectra
                 lock (spdQueue) { spdQueue.Clear(); }
