@@ -159,7 +159,7 @@ namespace DeviceClasses
             SetTurnOffLeds = 0x1108,
         }
 
-        protected enum Cmd2
+        protected enum ExtendedCmd
         {
             // basic commands:
             TakeDarkSpectrum = 0x06,
@@ -413,7 +413,7 @@ namespace DeviceClasses
                 const int numCoeff = 4; // max. 4th order polynomial
                 float[] wlCoeff = new float[numCoeff];
                 for (int i = 0; i < numCoeff; i++)
-                    wlCoeff[i] = ReadFloat((int)Cmd2.GetWavelengthCoeff0 + i);
+                    wlCoeff[i] = ReadFloat((int)ExtendedCmd.GetWavelengthCoeff0 + i);
                 // wavelengths is sized from PixelCount, which returns pixelCount as set just
                 // above.
                 wavelengths = new float[PixelCount];
@@ -435,11 +435,11 @@ namespace DeviceClasses
                     sensorGain = ReadInt((int)Cmd.GetSensorGain);
                 }
 
-                autoExposure = ReadInt((int)Cmd2.GetAutoExposureEnable) != 0;
-                autoExposureTime = (float)ReadInt((int)Cmd2.GetAutoExposureTime) * 1e-6f;
-                minAutoExposureTime = (float)ReadInt((int)Cmd2.GetMinAutoExposureTime) * 1e-6f;
-                subtractDark = ReadInt((int)Cmd2.GetSubtractDark) != 0;
-                intensityUnit = (SpectrIntensityUnits)ReadInt((int)Cmd2.GetIntensityUnit);
+                autoExposure = ReadInt((int)ExtendedCmd.GetAutoExposureEnable) != 0;
+                autoExposureTime = (float)ReadInt((int)ExtendedCmd.GetAutoExposureTime) * 1e-6f;
+                minAutoExposureTime = (float)ReadInt((int)ExtendedCmd.GetMinAutoExposureTime) * 1e-6f;
+                subtractDark = ReadInt((int)ExtendedCmd.GetSubtractDark) != 0;
+                intensityUnit = (SpectrIntensityUnits)ReadInt((int)ExtendedCmd.GetIntensityUnit);
 
                 triggerInConf = ReadInt((int)Cmd.GetTriggerInConfiguration);
 
@@ -447,7 +447,7 @@ namespace DeviceClasses
                 // UpdateTimeInDevice checks it.
                 UpdateTimeInDevice();
 
-                float supplyV = ReadFloat((int)Cmd2.GetSupplyVoltage);
+                float supplyV = ReadFloat((int)ExtendedCmd.GetSupplyVoltage);
                 // Outside 4.3 to 5.6 V the open fails; the catch below closes the port before
                 // rethrowing.
                 if (supplyV < 4.3)
@@ -550,7 +550,7 @@ namespace DeviceClasses
             {
                 // The device is written first, so a rejected value leaves the cached flag
                 // unchanged.
-                WriteInt((int)Cmd2.SetAutoExposureEnable, value ? 1 : 0);
+                WriteInt((int)ExtendedCmd.SetAutoExposureEnable, value ? 1 : 0);
                 autoExposure = value;
             }
         }
@@ -570,7 +570,7 @@ namespace DeviceClasses
                     autoExposureTime = minAutoExposureTime;
                 // Seconds are sent as whole microseconds; Convert.ToUInt32 rounds and throws on
                 // negative input.
-                WriteInt((int)Cmd2.SetAutoExposureTime, (int)Convert.ToUInt32((autoExposureTime * 1e6f)));
+                WriteInt((int)ExtendedCmd.SetAutoExposureTime, (int)Convert.ToUInt32(autoExposureTime * 1e6f));
                 this.autoExposureTime = autoExposureTime;
             }
         }
@@ -666,7 +666,7 @@ namespace DeviceClasses
         public virtual void TakeDarkSpectrum()
         {
             UpdateTimeInDevice();
-            Write((int)Cmd2.TakeDarkSpectrum);
+            Write((int)ExtendedCmd.TakeDarkSpectrum);
         }
 
         /// <summary>
@@ -675,7 +675,7 @@ namespace DeviceClasses
         public virtual void TakeReferenceSpectrum()
         {
             UpdateTimeInDevice();
-            Write((int)Cmd2.TakeReferenceSpectrum);
+            Write((int)ExtendedCmd.TakeReferenceSpectrum);
         }
 
         private void UpdateTimeInDevice()
@@ -693,8 +693,8 @@ namespace DeviceClasses
                     int msSinceMidnight = (int)(nowDate.TimeOfDay.TotalMilliseconds * 10);
                     // This counts days since date0 (1 January 1970), the same epoch as
                     // SpectrumHeader.Date.
-                    int daysSince1899 = (int)(nowDate.Date - date0).TotalDays;
-                    WriteTwoInts((int)Cmd2.SetDateTime, msSinceMidnight, daysSince1899);
+                    int daysSince1970 = (int)(nowDate.Date - date0).TotalDays;
+                    WriteTwoInts((int)ExtendedCmd.SetDateTime, msSinceMidnight, daysSince1970);
                     nextTimeUpdate = nowDate + TimeSpan.FromMinutes(1);
                 }
             }
@@ -763,7 +763,7 @@ namespace DeviceClasses
         {
             // This single command returns the count, and then each spectrum arrives as its own
             // packet read straight from the port.
-            int status = ReadInt((int)Cmd2.GetAllAvailableSpectra);
+            int status = ReadInt((int)ExtendedCmd.GetAllAvailableSpectra);
             int numspec = ((status >> 8) & 0xFFFF);
             status &= 0xFF;
             if (status < 0) throw new Exception($"Device status {status} indicates an error.");
@@ -916,7 +916,7 @@ namespace DeviceClasses
 
             // Stored spectra use consecutive command codes, starting at GetOffsetSpectrum for
             // index 0.
-            int len = ReadBulk((int)Cmd2.GetOffsetSpectrum + (int)index);
+            int len = ReadBulk((int)ExtendedCmd.GetOffsetSpectrum + (int)index);
             // A reply of only the 4-byte status word means nothing is stored in that slot.
             if (len == 4) return null;
 
@@ -944,18 +944,18 @@ namespace DeviceClasses
             // A null spectrum is sent as an empty payload.
             byte[] dataToDevice = spd == null ? new byte[0] : ConvertSpectrumToDevice(spd);
             if (hasPasscode)
-                WriteBulk((int)Cmd2.SetOffsetSpectrum + (int)index, passcode, dataToDevice);
+                WriteBulk((int)ExtendedCmd.SetOffsetSpectrum + (int)index, passcode, dataToDevice);
             else
-                WriteBulk((int)Cmd2.SetOffsetSpectrum + (int)index, dataToDevice);
+                WriteBulk((int)ExtendedCmd.SetOffsetSpectrum + (int)index, dataToDevice);
         }
 
         public virtual void RestoreFactoryCalibration(CalibrSpectra index)
         {
             // Only the dark and sensitivity spectra have a factory copy; any other index throws.
             if (index == CalibrSpectra.DarkSpectrum)
-                Write((int)Cmd2.RestoreFactoryDarkSpectrum);
+                Write((int)ExtendedCmd.RestoreFactoryDarkSpectrum);
             else if (index == CalibrSpectra.SensitivityCal)
-                Write((int)Cmd2.RestoreFactorySensitivityCal);
+                Write((int)ExtendedCmd.RestoreFactorySensitivityCal);
             else throw new ArgumentException();
         }
 
@@ -966,7 +966,7 @@ namespace DeviceClasses
         {
             if (softwareVersion < minFirmwareFactoryDevProps)
                 throw new NotSupportedException("Currently not supported by the device. Please update the firmware.");
-            Write((int)Cmd2.RestoreFactoryDevProps);
+            Write((int)ExtendedCmd.RestoreFactoryDevProps);
         }
 
         /// <summary>
@@ -976,7 +976,7 @@ namespace DeviceClasses
         {
             if (softwareVersion < minFirmwareFactoryDevProps)
                 throw new NotSupportedException("Currently not supported by the device. Please update the firmware.");
-            Write((int)Cmd2.SaveFactoryDevProps);
+            Write((int)ExtendedCmd.SaveFactoryDevProps);
         }
 
         /// <summary>
@@ -1007,7 +1007,7 @@ namespace DeviceClasses
         {
             // The maximum size is read from the device on every write, which costs an extra round
             // trip.
-            int maxlen = ReadInt((int)Cmd2.GetUserDataMaxSize);
+            int maxlen = ReadInt((int)ExtendedCmd.GetUserDataMaxSize);
             if (data.Length > maxlen) throw new ArgumentException($"User data exceeds the maximum size of {maxlen} bytes.");
             WriteBulk((int)Cmd.SetUserData, data);
         }
@@ -1026,7 +1026,7 @@ namespace DeviceClasses
             get { return subtractDark; }
             set
             {
-                WriteInt((int)Cmd2.SetSubtractDark, value ? 1 : 0);
+                WriteInt((int)ExtendedCmd.SetSubtractDark, value ? 1 : 0);
                 subtractDark = value;
             }
         }
@@ -1044,7 +1044,7 @@ namespace DeviceClasses
             get { return intensityUnit; }
             set
             {
-                WriteInt((int)Cmd2.SetIntensityUnit, (int)value);
+                WriteInt((int)ExtendedCmd.SetIntensityUnit, (int)value);
                 intensityUnit = value;
             }
         }
@@ -1068,11 +1068,11 @@ namespace DeviceClasses
         {
             get
             {
-                return ReadInt((int)Cmd2.GetAuxVoltageEnable);
+                return ReadInt((int)ExtendedCmd.GetAuxVoltageEnable);
             }
             set
             {
-                WriteInt((int)Cmd2.SetAuxVoltageEnable, value);
+                WriteInt((int)ExtendedCmd.SetAuxVoltageEnable, value);
             }
         }
 
@@ -1218,9 +1218,9 @@ namespace DeviceClasses
             int n = SendReceiveMessage(message, replyBuffer);
             // The string starts after the 4-byte status word and ends at the first NUL; with no
             // NUL, it runs to the end of the reply.
-            int nameLen = Array.IndexOf(replyBuffer, (byte)'\0', 4, n - 4);
-            if (nameLen < 0) nameLen = n;
-            return Encoding.ASCII.GetString(replyBuffer, 4, nameLen - 4);
+            int end = Array.IndexOf(replyBuffer, (byte)'\0', 4, n - 4);
+            if (end < 0) end = n;
+            return Encoding.ASCII.GetString(replyBuffer, 4, end - 4);
         }
 
         /// <summary>
@@ -1348,7 +1348,7 @@ namespace DeviceClasses
             }
 
             // after command 0x02 or entering the bootloader, make sure the connection in use can no longer be used (e.g. for GetAllSpectra)
-            if (sendMessage[0] == 0x02 || sendMessage[0] == (int)Cmd2.EnterBootloader)
+            if (sendMessage[0] == 0x02 || sendMessage[0] == (int)ExtendedCmd.EnterBootloader)
                 if(sendMessage[1] == 0 && sendMessage[2] == 0 && sendMessage[3] == 0)
                     port.Close();
 
