@@ -146,18 +146,18 @@ namespace DeviceClasses
 		/// <summary>
 		/// Sends a message to the device and waits for a reply.
 		/// </summary>
-		/// <param name="sendMessge">Message to send.</param>
+		/// <param name="sendMessage">Message to send.</param>
 		/// <param name="replyBuffer">Buffer to hold the reply.</param>
 		/// <returns>Length of the reply.</returns>
 		/// <exception cref="Exception">Some communication error occurred.</exception>
-		public int SendReceiveMessage(byte[] sendMessge, byte[] replyBuffer)
+		public int SendReceiveMessage(byte[] sendMessage, byte[] replyBuffer)
 		{
 			// send the message
 			if (port == null || !port.IsOpen)
 			{
 				throw new Exception("Interface is closed.");
 			}
-			port.Write(sendMessge, sendMessge.Length);
+			port.Write(sendMessage, sendMessage.Length);
 
 			// receive the reply
 			int n = port.Read(replyBuffer, replyBuffer.Length);
@@ -190,10 +190,10 @@ namespace DeviceClasses
 			int n = SendReceiveMessage(new byte[] { (byte)(commandCode & 0xFF), (byte)(commandCode >> 8), 0, 0 }, replyBuffer);
 
 			// interpret the reply; read a C# string, delimited by a NUL if possible
-			int end_reg = Array.IndexOf(replyBuffer, (byte)0, 4, n - 4);
+			int end = Array.IndexOf(replyBuffer, (byte)0, 4, n - 4);
 			// With no NUL, everything from byte 4 to the end of the reply is decoded.
-			if (end_reg < 0) end_reg = n;
-			return Encoding.ASCII.GetString(replyBuffer, 4, end_reg - 4);
+			if (end < 0) end = n;
+			return Encoding.ASCII.GetString(replyBuffer, 4, end - 4);
 		}
 
 		/// <summary>
