@@ -89,8 +89,8 @@ namespace DeviceClasses
                 case SettingsDataType.UInt32: return ((UInt32)fb).ToString();
                 case SettingsDataType.Float: return BitConverter.ToSingle(BitConverter.GetBytes(fb), 0).ToString();
                 case SettingsDataType.Version:
-                    byte[] bytes1 = BitConverter.GetBytes(fb);
-                    return bytes1[3] + "." + bytes1[2] + "." + bytes1[1] + "." + bytes1[0];
+                    byte[] versionBytes = BitConverter.GetBytes(fb);
+                    return versionBytes[3] + "." + versionBytes[2] + "." + versionBytes[1] + "." + versionBytes[0];
                 case SettingsDataType.String: return "???"; // shouldnt happen
                 case SettingsDataType.Boolean: return (fb != 0) ? "true" : "false";
                 case SettingsDataType.Hex: return ((UInt32)fb).ToString("X8");
@@ -110,8 +110,8 @@ namespace DeviceClasses
                 case SettingsDataType.Float: return BitConverter.ToSingle(BitConverter.GetBytes(ValueAsFourBytes), 0);
 
                 case SettingsDataType.Version:
-                    byte[] bytes1 = BitConverter.GetBytes(ValueAsFourBytes);
-                    return bytes1[3] + "." + bytes1[2] + "." + bytes1[1] + "." + bytes1[0];
+                    byte[] versionBytes = BitConverter.GetBytes(ValueAsFourBytes);
+                    return versionBytes[3] + "." + versionBytes[2] + "." + versionBytes[1] + "." + versionBytes[0];
 
                 case SettingsDataType.String: return Value;
 
@@ -136,28 +136,28 @@ namespace DeviceClasses
                     return success;
 
                 case SettingsDataType.UInt32:
-                    success = UInt32.TryParse(str, out UInt32 uint1);
+                    success = UInt32.TryParse(str, out UInt32 uintValue);
                     // UInt32 and Hex compare limits as unsigned; for example a min of -1 becomes
                     // 4294967295.
                     if (unchecked((uint)max) > unchecked((uint)min))
-                        if (uint1 < unchecked((uint)min) || uint1 > unchecked((uint)max)) success = false;
-                    fb = unchecked((int)uint1);
+                        if (uintValue < unchecked((uint)min) || uintValue > unchecked((uint)max)) success = false;
+                    fb = unchecked((int)uintValue);
                     return success;
 
                 case SettingsDataType.Float:
-                    float float1 = 0;
+                    float floatValue = 0;
                     // A comma is accepted as the decimal separator; for example "1,5" parses as
                     // 1.5 under the invariant culture.
                     str = str.Replace(',', '.');
                     success = Single.TryParse(str,
                       System.Globalization.NumberStyles.Float,
-                      System.Globalization.NumberFormatInfo.InvariantInfo, out float1);
+                      System.Globalization.NumberFormatInfo.InvariantInfo, out floatValue);
                     // Float limits are stored as raw IEEE bits, so they are reinterpreted, not
                     // converted.
                     var fmin = BitConverter.ToSingle(BitConverter.GetBytes(min), 0);
                     var fmax = BitConverter.ToSingle(BitConverter.GetBytes(max), 0);
-                    if (fmax > fmin) if (float1 < fmin || float1 > fmax) success = false;
-                    fb = BitConverter.ToInt32(BitConverter.GetBytes(float1), 0);
+                    if (fmax > fmin) if (floatValue < fmin || floatValue > fmax) success = false;
+                    fb = BitConverter.ToInt32(BitConverter.GetBytes(floatValue), 0);
                     return success;
 
                 case SettingsDataType.Boolean:
@@ -182,13 +182,13 @@ namespace DeviceClasses
                     return success;
 
                 case SettingsDataType.Version:
-                    if (Version.TryParse(str, out Version version1))
+                    if (Version.TryParse(str, out Version version))
                     {
                         // Missing parts are -1 and skipped; for example "4.1" gives 0x04010000.
-                        fb = (version1.Major << 24);
-                        if (version1.Minor >= 0) fb = fb + (version1.Minor << 16);
-                        if (version1.Build >= 0) fb = fb + (version1.Build << 8);
-                        if (version1.Revision >= 0) fb = fb + (version1.Revision);
+                        fb = (version.Major << 24);
+                        if (version.Minor >= 0) fb = fb + (version.Minor << 16);
+                        if (version.Build >= 0) fb = fb + (version.Build << 8);
+                        if (version.Revision >= 0) fb = fb + (version.Revision);
                         return true;
                     }
                     fb = 0;
