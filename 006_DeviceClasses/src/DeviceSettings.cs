@@ -80,13 +80,13 @@ namespace DeviceClasses
             switch ((SettingsDataType)Type)
             {
                 case SettingsDataType.Int32: return fb.ToString();
-                case SettingsDataType.UInt32: { uint temp1 = (uint)fb; return temp1.ToString(); }
+                case SettingsDataType.UInt32: return ((uint)fb).ToString();
                 case SettingsDataType.Float: float f = System.BitConverter.ToSingle(System.BitConverter.GetBytes(fb), 0); return f.ToString();
                 case SettingsDataType.Version: byte[] v = System.BitConverter.GetBytes(fb); return v[3].ToString() + "." + v[2].ToString() + "." + v[1].ToString() + "." + v[0].ToString();
                 case SettingsDataType.String: return "???";
                 case SettingsDataType.Boolean: return fb == 0 ? "false" : "true";
-                case SettingsDataType.Hex: { uint temp1 = (uint)fb; return temp1.ToString("X8"); }
-                case SettingsDataType.Date: uint temp2 = (uint)fb; return temp2.ToString();
+                case SettingsDataType.Hex: return ((uint)fb).ToString("X8");
+                case SettingsDataType.Date: return ((uint)fb).ToString();
                 default: return "DataType " + Type.ToString() + " not implemented yet";
             }
         }
