@@ -252,17 +252,17 @@ namespace DeviceClasses
             byte[] buffer = new byte[7];
             // Temperatures travel as tenths of a degree plus 999, low byte first. Example: 25.0
             // gives 250 + 999 = 1249, sent as 0xE1, 0x04; -40.0 gives 599.
-            int valueRead = Convert.ToInt32(targetTemperature * 10) + 999;
-            buffer[0] = (byte)(valueRead % 256);
-            buffer[1] = (byte)(valueRead / 256);
+            int encoded = Convert.ToInt32(targetTemperature * 10) + 999;
+            buffer[0] = (byte)(encoded % 256);
+            buffer[1] = (byte)(encoded / 256);
             // This byte is always written as 0.
             buffer[2] = 0;
-            valueRead = Convert.ToInt32(minTemperature * 10) + 999;
-            buffer[3] = (byte)(valueRead % 256);
-            buffer[4] = (byte)(valueRead / 256);
-            valueRead = Convert.ToInt32(maxTemperature * 10) + 999;
-            buffer[5] = (byte)(valueRead % 256);
-            buffer[6] = (byte)(valueRead / 256);
+            encoded = Convert.ToInt32(minTemperature * 10) + 999;
+            buffer[3] = (byte)(encoded % 256);
+            buffer[4] = (byte)(encoded / 256);
+            encoded = Convert.ToInt32(maxTemperature * 10) + 999;
+            buffer[5] = (byte)(encoded % 256);
+            buffer[6] = (byte)(encoded / 256);
             SendCommand('I');
             // The 'I' command must come before the 7 data bytes; both writes wait for the command
             // gap.
@@ -334,14 +334,14 @@ namespace DeviceClasses
             previousCmdTick = Environment.TickCount;
         }
 
-        private void SendBytes(byte[] bb)
+        private void SendBytes(byte[] bytes)
         {
             while (Environment.TickCount - previousCmdTick < commandProcessingDelay)
             {
                 System.Threading.Thread.Sleep(20);
                 continue;
             }
-            port.Write(bb, bb.Length);
+            port.Write(bytes, bytes.Length);
             previousCmdTick = Environment.TickCount;
         }
 
