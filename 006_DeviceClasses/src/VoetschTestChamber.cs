@@ -149,44 +149,44 @@ namespace DeviceClasses
             if (Environment.TickCount - lastReadTick < 200)
                 return;
 
-            var i = ReadString('I');
+            var reply = ReadString('I');
 
             // The status reply has a fixed layout: target at characters 0–5, actual at 7–12,
             // control enable at 71, error flag at 72.
-            if (i.Length != 86)
-                throw new CommunicationException(i.Length + " instead of 86 bytes received.");
+            if (reply.Length != 86)
+                throw new CommunicationException(reply.Length + " instead of 86 bytes received.");
 
-            if (i[72] == '1')
+            if (reply[72] == '1')
             {
-                var f = ReadString('F');
+                var error = ReadString('F');
                 // Sends the Q command before throwing.
                 WriteString('Q', "");
-                throw new Exception("Test chamber error: " + f);
+                throw new Exception("Test chamber error: " + error);
             }
 
-            targetTemperature = float.Parse(i.Substring(0, 6), CultureInfo.InvariantCulture);
-            actualTemperature = float.Parse(i.Substring(7, 6), CultureInfo.InvariantCulture);
-            temperatureControlEnabled = (i[71] == '1');
+            targetTemperature = float.Parse(reply.Substring(0, 6), CultureInfo.InvariantCulture);
+            actualTemperature = float.Parse(reply.Substring(7, 6), CultureInfo.InvariantCulture);
+            temperatureControlEnabled = (reply[71] == '1');
             // Kept so that WriteValues can send the flags back unchanged.
-            remainingFlags = i.Substring(72);
+            remainingFlags = reply.Substring(72);
 
             lastReadTick = Environment.TickCount;
         }
 
         private void WriteValues()
         {
-            string t;
+            string payload;
             if(targetTemperature < 0)
-                t = targetTemperature.ToString("000.0", CultureInfo.InvariantCulture);
+                payload = targetTemperature.ToString("000.0", CultureInfo.InvariantCulture);
             else
-                t = targetTemperature.ToString("0000.0", CultureInfo.InvariantCulture);
+                payload = targetTemperature.ToString("0000.0", CultureInfo.InvariantCulture);
 
-            t += " 0000.0 0000.0 0000.0 0000.0 0";
-            t += temperatureControlEnabled ? "1" : "0";
+            payload += " 0000.0 0000.0 0000.0 0000.0 0";
+            payload += temperatureControlEnabled ? "1" : "0";
             // Null until ReadValues has succeeded once; string concatenation then appends nothing.
-            t += remainingFlags;
+            payload += remainingFlags;
 
-            WriteString('E', t);
+            WriteString('E', payload);
         }
 
         private string ReadString(char cmd)
@@ -200,10 +200,10 @@ namespace DeviceClasses
         {
             port.WriteLine(string.Concat("$", address.ToString("00"), cmd.ToString(), string.IsNullOrEmpty(str) ? "" : (" " + str)));
 
-            var b = port.ReadLine();
+            var reply = port.ReadLine();
 
-            if (b != "0")
-                throw new CommunicationException("Invalid reply " + b + " from device.");
+            if (reply != "0")
+                throw new CommunicationException("Invalid reply " + reply + " from device.");
 
             // Invalidates the cache so that the next read fetches fresh values after a write.
             lastReadTick = Environment.TickCount -1000;
@@ -218,7 +218,7 @@ namespace DeviceClasses
 
         public override string ReadLine()
         {
-            var l = base.ReadLine();
+            var line = base.ReadLine();
 
             // Each line is followed by three more bytes, which are consumed here so the next reply
             // starts aligned.
@@ -226,7 +226,7 @@ namespace DeviceClasses
             port.ReadByte();
             port.ReadByte();
 
-            return l;
+            return line;
         }
     }
 }
