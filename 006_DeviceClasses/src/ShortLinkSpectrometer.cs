@@ -23,7 +23,7 @@ namespace DeviceClasses
         private bool mirrorSpectrum;
         private SpectrumData spd = null;
         private float offsetAvg;
-        private DateTime t1;
+        private DateTime exposureEndTime;
         public static ShortLinkSpectrometer[] FindDevices()
         {
             List<ShortLinkSpectrometer> result = new List<ShortLinkSpectrometer>();
@@ -171,8 +171,8 @@ namespace DeviceClasses
         {
             if (numSpectraRemaining != 0)
             {
-                // t1 is the expected finish time of this exposure.
-                t1 = System.DateTime.Now + TimeSpan.FromSeconds(exposureTimeInDevice);
+                // exposureEndTime is the expected finish time of this exposure.
+                exposureEndTime = System.DateTime.Now + TimeSpan.FromSeconds(exposureTimeInDevice);
                 Write("ST");
             }
         }

@@ -16,7 +16,7 @@ namespace DeviceClasses
         private Random rnd = new Random();
         private SpectrumData spd;
         private float offsetAvg;
-        private DateTime t1;
+        private DateTime exposureEndTime;
 
         public static SimulatedSpectrometer[] FindDevices()
         {
@@ -162,9 +162,9 @@ namespace DeviceClasses
             {
                 return;
             }
-            // The spectrum becomes ready once the current time passes t1; GetStatus polls against
+            // The spectrum becomes ready once the current time passes exposureEndTime; GetStatus polls against
             // it.
-            t1 = DateTime.Now + TimeSpan.FromSeconds(this.exposureTimeInDevice);
+            exposureEndTime = DateTime.Now + TimeSpan.FromSeconds(this.exposureTimeInDevice);
         }
 
         public override void CancelExposure()
@@ -183,7 +183,7 @@ namespace DeviceClasses
 
             // Spectra are only produced while GetStatus is being polled; nothing happens in the
             // background.
-            if (numSpectraRemaining != 0 && DateTime.Now > t1)
+            if (numSpectraRemaining != 0 && DateTime.Now > exposureEndTime)
             {
                 TakeSpectrumRaw();
                 // AveragingCycle returns true once enough raw spectra have been summed into spd;
