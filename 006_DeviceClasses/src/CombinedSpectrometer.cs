@@ -323,9 +323,8 @@ namespace DeviceClasses
                 {
                     if (spms[i] != null)
                     {
-                        // The cast always succeeds because Spectrometer implements IThermometer.
                         // Readings at or below -274 are treated as invalid and skipped.
-                        float newtemp = ((IThermometer)spms[i]).ActualTemperature;
+                        float newtemp = spms[i].ActualTemperature;
                         if (newtemp > -274.0f)
                         {
                             temp += newtemp;
