@@ -167,8 +167,8 @@ namespace DeviceClasses
                 // mode is read again for the switch below.
                 if (ReadString("M")[0] == 'S')
                     WriteString("M", "C");
-                char mode2 = ReadString("M")[0];
-                switch (mode2)
+                char modeChar = ReadString("M")[0];
+                switch (modeChar)
                 {
                     case 'C':
                         modulationMode = ModulationModes.InternalConstant;
@@ -183,7 +183,7 @@ namespace DeviceClasses
                         modulationMode = ModulationModes.ExternalCombined;
                         break;
                     default:
-                        throw new InvalidOperationException("Unknown modulation mode '" + mode2 + "' returned by device.");
+                        throw new InvalidOperationException("Unknown modulation mode '" + modeChar + "' returned by device.");
                 }
                 featureDescription = "";
                 if (s.IndexOf('R') >= 0) featureDescription += "Round beam, ";
@@ -353,9 +353,9 @@ namespace DeviceClasses
                 // over too low, and any other error becomes Error.
                 if ((status & 8) != 0)
                 {
-                    int status2 = ReadInt("E");
-                    if ((status2 & 1) != 0) flags |= LightSourceStatusFlags.TemperaureTooHigh;
-                    else if ((status2 & 2) != 0) flags |= LightSourceStatusFlags.TemperatureTooLow;
+                    int errorBits = ReadInt("E");
+                    if ((errorBits & 1) != 0) flags |= LightSourceStatusFlags.TemperaureTooHigh;
+                    else if ((errorBits & 2) != 0) flags |= LightSourceStatusFlags.TemperatureTooLow;
                     else flags |= LightSourceStatusFlags.Error;
                 }
                 return flags;
