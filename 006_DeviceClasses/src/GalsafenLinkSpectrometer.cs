@@ -690,11 +690,11 @@ namespace DeviceClasses
                 {
                     // The unit is 0.1 ms, as in SpectrumHeader.Time; for example, 12:00:00 gives
                     // 432000000, which still fits in an int.
-                    int msSinceMidnight = (int)(nowDate.TimeOfDay.TotalMilliseconds * 10);
+                    int timeSinceMidnight = (int)(nowDate.TimeOfDay.TotalMilliseconds * 10);
                     // This counts days since date0 (1 January 1970), the same epoch as
                     // SpectrumHeader.Date.
                     int daysSince1970 = (int)(nowDate.Date - date0).TotalDays;
-                    WriteTwoInts((int)ExtendedCmd.SetDateTime, msSinceMidnight, daysSince1970);
+                    WriteTwoInts((int)ExtendedCmd.SetDateTime, timeSinceMidnight, daysSince1970);
                     nextTimeUpdate = nowDate + TimeSpan.FromMinutes(1);
                 }
             }
