@@ -102,8 +102,8 @@ namespace DeviceClasses
 
 				if (devType == DeviceType.GalsafenLink)
 				{
-					subtractDark = ReadInt((int)Cmd2.GetSubtractDark) != 0;
-					intensityUnit = (SpectrIntensityUnits)ReadInt((int)Cmd2.GetIntensityUnit);
+					subtractDark = ReadInt((int)ExtendedCmd.GetSubtractDark) != 0;
+					intensityUnit = (SpectrIntensityUnits)ReadInt((int)ExtendedCmd.GetIntensityUnit);
 
 					try
 					{
