@@ -102,7 +102,7 @@ namespace Inspective
 
             // The high nibble of AppliedProcessing is taken to hold the dark-correction bits. If
             // none are set, the step succeeds with only a warning.
-            if (((int)measuredSpectrum.AppliedProcessing & 0xF0) == 0)
+            if ((measuredSpectrum.AppliedProcessing & (int)SpectrumData.ProcessingValues.DarkSpectrum_Mask) == 0)
             {
                 status1pictureBox.Image = Icons.Icons.GetIcon(warningIcon, iconSize);
                 status1label.Text = "The spectrum was taken without dark spectrum correction.";

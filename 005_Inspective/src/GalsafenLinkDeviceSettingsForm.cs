@@ -425,7 +425,7 @@ namespace Inspective
 									break;
 								// Type 6 values are stored as decimal numbers in the file but
 								// shown as eight hex digits; for example, 255 becomes "000000FF".
-								if (this.devSettingsDevProp[i].Type == 6)
+								if (this.devSettingsDevProp[i].Type == (int)SettingsDataType.Hex)
 									this.devPropListView.Items[i].Text = uint.Parse(value.ToString()).ToString("X8");
                                 else 
 									this.devPropListView.Items[i].Text = value.ToString();
