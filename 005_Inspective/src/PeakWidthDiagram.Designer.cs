@@ -151,7 +151,7 @@ namespace Inspective
             Name = "PeakWidthDiagram";
             ShowInTaskbar = false;
             Text = "Peak Width Diagram";
-            FormClosing += SpectrumValuesForm_FormClosing;
+            FormClosing += PeakWidthDiagram_FormClosing;
             ((System.ComponentModel.ISupportInitialize)diagram1).EndInit();
             ResumeLayout(false);
             PerformLayout();

@@ -31,7 +31,7 @@ namespace Inspective
             set
             {
                 // The previous set stops redrawing this form, as at closing.
-                SpectrumValuesForm_FormClosing(this, null);
+                PeakWidthDiagram_FormClosing(this, null);
                 spectraSet = value;
                 if (spectraSet == null)
                     return;
@@ -45,7 +45,7 @@ namespace Inspective
         /// Removes the handlers added by the SpectraSet setter, so the closed form is no longer
         /// redrawn by the set's events.
         /// </summary>
-        private void SpectrumValuesForm_FormClosing(object sender, FormClosingEventArgs e)
+        private void PeakWidthDiagram_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (spectraSet == null)
                 return;

@@ -43,7 +43,7 @@ namespace Inspective
                 {
                 // The handlers on the previous set are removed first, as at closing, so a set that
                 // is replaced, cleared to null or assigned twice keeps no handler of this form.
-                SpectrumValuesForm_FormClosing (this, null);
+                SpectrumPropertiesForm_FormClosing (this, null);
                 spectraSet = value;
 
                 if (spectraSet == null)
@@ -63,7 +63,7 @@ namespace Inspective
         /// Unsubscribing here stops the set from keeping this closed form alive through its events.
         /// Without a set there is nothing to unsubscribe.
         /// </summary>
-        private void SpectrumValuesForm_FormClosing (object sender, FormClosingEventArgs e)
+        private void SpectrumPropertiesForm_FormClosing (object sender, FormClosingEventArgs e)
             {
             if (spectraSet == null)
                 {
@@ -217,7 +217,7 @@ namespace Inspective
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.Text = "Spectrum Properties";
-            this.FormClosing += new FormClosingEventHandler (this.SpectrumValuesForm_FormClosing);
+            this.FormClosing += new FormClosingEventHandler (this.SpectrumPropertiesForm_FormClosing);
             this.ResumeLayout (false);
             this.PerformLayout ();
             }
