@@ -344,13 +344,13 @@ namespace Inspective
                     int INTF = 0;
                     byte[] rData = null;
                     byte[] emptyData = new byte[2];
-                    byte[] i_ = new byte[] { 0x00, 0x01 };
+                    byte[] recipient = new byte[] { 0x00, 0x01 };
                     for (int i = 0; i < 2; i++)
                         {
                         sb.AppendLine();
                         sb.AppendLine((i == 0 ? "Compatible ID" : "Extended Properties") + " Feature Descriptor:");
                         //
-                        byte bmRequestType = (byte)(0xC0 | i_[i]);
+                        byte bmRequestType = (byte)(0xC0 | recipient[i]);
                         byte bRequest = (byte)VendorCode;
                         ushort wValue = (ushort)((INTF << 8) | 0x00);
                         ushort wIndex = (ushort)(i == 0 ? 4 : 5);          // compatibleID:4; Extended:5
