@@ -106,8 +106,7 @@ namespace Inspective
                 double[] newValues = new double[values.Length];
                 int n = values.Length;
                 double value = valueBox.Value;
-                var scalingMode = scalingModeComboBox.SelectedIndex;
-                switch (scalingMode)
+                switch (scalingModeComboBox.SelectedIndex)
                 {
                     // Target maximum 100 on a spectrum whose maximum is 25 gives a factor of 4. A
                     // zero maximum or average has no factor, so that spectrum is left unscaled.
