@@ -48,8 +48,7 @@ namespace Inspective
                     double yshorter = Interpolation.InterpolateSinglePoint(spectraSet.Wavelengths.Lambdas, s.Values, spectraSet.Wavelengths.Lambdas[j] / 2.0);
                     // This is a ratio of the shorter-wavelength value to the current value. A
                     // current value of zero has no ratio, so the pixel keeps its value of 0.
-                    double y = ycurrent != 0 ? yshorter / ycurrent : 0;
-                    s.Values[j] = y;
+                    s.Values[j] = ycurrent != 0 ? yshorter / ycurrent : 0;
                     }
                 s.Name = "Test 2nd order " + s.Name;
                 s.Color = spectraSet.GetNewColor();
