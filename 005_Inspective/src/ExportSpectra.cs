@@ -48,7 +48,7 @@ namespace Inspective {
                 for (int i = 0; i < spset.Count; i++) {
                     // The live spectrum is exported under the label "last spectrum" rather than
                     // its internal name.
-                    if (spset[i].Name == "current spectrum") {
+                    if (spset[i].Name == SpectralData.SpectraSet.CurrentSpectrumName) {
                         excelWriter.Write("last spectrum", i + 2, 11);
                     }
                     else {
