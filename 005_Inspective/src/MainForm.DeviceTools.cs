@@ -634,7 +634,7 @@ namespace Inspective
 			if ((temperatureLogForm == null) || (temperatureLogForm.IsDisposed))
 			{
 				temperatureLogForm = new TemperatureLogForm();
-				temperatureLogForm.Owner = (Form)this;
+				temperatureLogForm.Owner = this;
 			}
 			temperatureLogForm.Show();			
 		}

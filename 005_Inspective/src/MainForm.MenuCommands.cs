@@ -706,7 +706,7 @@ namespace Inspective
                 // then cut out using the client origin's offset from the window bounds.
                 DrawToBitmap(bm, new Rectangle(0, 0, Width, Height));
                 Point p = PointToScreen(Point.Empty);
-                Rectangle toolRect = new Rectangle(new Point((int)(p.X - Bounds.X), (int)(p.Y - Bounds.Y)), ClientSize);
+                Rectangle toolRect = new Rectangle(new Point(p.X - Bounds.X, p.Y - Bounds.Y), ClientSize);
                 b = bm.Clone(toolRect, bm.PixelFormat);
             }
             using (Graphics g = Graphics.FromImage(b))

@@ -278,13 +278,13 @@ namespace Inspective
 
 			if (AuxClasses.DpiConverter.DeviceDpi != 96)
 			{
-				if (showAllToolStripButton.Image is Bitmap bi)
+				if (showAllToolStripButton.Image is Bitmap)
 				{
 					Bitmap o = showAllToolStripButton.Image as Bitmap;
 					this.ScaleBitmapLogicalToDevice(ref o);
 					showAllToolStripButton.Image = o;
 				}
-				if (hideAllToolStripButton.Image is Bitmap b)
+				if (hideAllToolStripButton.Image is Bitmap)
 				{
 					Bitmap o = hideAllToolStripButton.Image as Bitmap;
 					this.ScaleBitmapLogicalToDevice(ref o);
