@@ -137,10 +137,10 @@ namespace Inspective
     /// </summary>
     protected override void WndProc(ref Message m)
     {
-      if (m.Msg == 0x0401)
+      if (m.Msg == SpectraList.UWM_DOVISIBILITYCHANGED)
         spectraSet.DoVisibilityChanged();
 
-      if (m.Msg == 0x0402)
+      if (m.Msg == SpectraList.UWM_DOSELECTIONCHANGED)
         spectraSet.DoSelectionChanged();
 
       base.WndProc(ref m);    // call base WndProc
@@ -466,19 +466,19 @@ namespace Inspective
               }
               else
               {
-                Wavelengths a = spectra[0].Wavelengths;
+                Wavelengths newWavelengths = spectra[0].Wavelengths;
 
-                if (a.Unit != spectraSet.Wavelengths.Unit)
+                if (newWavelengths.Unit != spectraSet.Wavelengths.Unit)
                   throw new Exception("The new wavelength scale has a different unit. Please adjust the wavelength units accordingly before adding any new spectrum.");
 
-                if (spectraSet.Wavelengths != a)
+                if (spectraSet.Wavelengths != newWavelengths)
                 {
-                  Interpolation In = new Interpolation(a.Lambdas, spectraSet.Wavelengths.Lambdas);
+                  Interpolation interpolation = new Interpolation(newWavelengths.Lambdas, spectraSet.Wavelengths.Lambdas);
 
                   for (int j = 0; j < spectra.Length; j++)
                   {
                     spectra[j].Wavelengths = spectraSet.Wavelengths;
-                    spectra[j].Values = In.Interpolate(spectra[j].Values);
+                    spectra[j].Values = interpolation.Interpolate(spectra[j].Values);
                   }
                 }
               }
