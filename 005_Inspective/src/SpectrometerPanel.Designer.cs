@@ -447,7 +447,7 @@ namespace Inspective
             this.triggerEachSpectrumCheckBox.TabIndex = 50;
             this.triggerEachSpectrumCheckBox.Text = "Trigger each spectrum in averaging cycle";
             this.triggerEachSpectrumCheckBox.UseVisualStyleBackColor = true;
-            this.triggerEachSpectrumCheckBox.Click += new System.EventHandler(this.triggerEachExposureCheckBox_CheckedChanged);
+            this.triggerEachSpectrumCheckBox.Click += new System.EventHandler(this.triggerEachSpectrumCheckBox_Click);
             // 
             // externalTriggerCheckBox
             // 

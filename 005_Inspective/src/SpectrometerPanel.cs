@@ -1426,7 +1426,7 @@ namespace Inspective
             }
         }
 
-        private void triggerEachExposureCheckBox_CheckedChanged(object sender, EventArgs e)
+        private void triggerEachSpectrumCheckBox_Click(object sender, EventArgs e)
         {
             try
             {
